@@ -1,0 +1,12 @@
+namespace Behave.Assets
+{
+    /// <summary>
+    /// Comparison kinds for testing values.
+    /// </summary>
+    internal enum TesterType
+    {
+        Larger,
+        Smaller,
+        Equal,
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using Branevia.SuperstarSoccer.Actor;
+using Branevia.SuperstarSoccer.Match;
+using Branevia.SuperstarSoccer.Gameplay;
+using Branevia.SuperstarSoccer.Signals;
+
+namespace Branevia.SuperstarSoccer.Gameplay.Tutorial
+{
+    /// <summary>
+    /// Succeeds on a left-side pass that travels high.
+    /// </summary>
+    public class HighPassTrainingAssist : BaseTrainingAssist 
+    {
+        void OnEnable()
+        {
+            Signals.Gameplay.OnPassActionBegin.AddListener(HandlePass);
+        }
+        void OnDisable()
+        {
+            Signals.Gameplay.OnPassActionBegin.RemoveListener(HandlePass);
+        }
+
+        void HandlePass(BallOwner pOwner, BallOwner pReceiver)
+        {
+            if(pOwner.Team == FieldSide.Left && Ball.Instance.IsPassingHigh)
+            {
+                Success();
+            }
+        }
+    }
+}

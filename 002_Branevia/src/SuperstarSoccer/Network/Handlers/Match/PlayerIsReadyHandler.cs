@@ -1,0 +1,36 @@
+using Branevia.SuperstarSoccer.Network.Events;
+using Branevia.SuperstarSoccer.Network.Util;
+using Branevia.SuperstarSoccer.Utils;
+
+namespace Branevia.SuperstarSoccer.Network.Handlers.Match
+{
+	/// <summary>
+	/// Counts ready (100) and match-end (120) events; this handler does not filter by sender, so
+	/// each arrival adds one.
+	/// </summary>
+	internal class PlayerIsReadyHandler : BaseEventHandler
+	{
+		public static void SendPlayerReadyEvent()
+		{
+			NetworkManager.SendEvent(100, true);
+		}
+
+		public static void SendMatchEndEvent()
+		{
+			NetworkManager.SendEvent(120, true);
+		}
+
+		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager)
+		{
+			switch (p_eventCode)
+			{
+			case 100:
+				NetworkManager.ClientsReady++;
+				break;
+			case 120:
+				NetworkManager.ClientsMatchEnded++;
+				break;
+			}
+		}
+	}
+}

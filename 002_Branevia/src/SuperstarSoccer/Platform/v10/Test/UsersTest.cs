@@ -1,0 +1,12 @@
+using Branevia.SuperstarSoccer.Platform.v10.Call;
+using UnityEngine;
+
+namespace Branevia.SuperstarSoccer.Platform.v10.Test
+{
+    /// <summary>
+    /// Test component with no members yet; it has no behaviour.
+    /// </summary>
+    class UsersTest : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Orientation options for a web view.
+/// </summary>
+public enum UniWebViewOrientation {
+	Portrait,
+	LandScape
+}
