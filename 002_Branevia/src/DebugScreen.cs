@@ -1,4 +1,3 @@
-using Branevia.SuperstarSoccer.UI.Common.Screen;
 using UnityEngine;
 
 /// <summary>

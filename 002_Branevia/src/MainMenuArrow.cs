@@ -1,3 +1,4 @@
+using Branevia.SuperstarSoccer.UI.MainMenu.Component;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.UI.Component;
+using Branevia.SuperstarSoccer.UI.MainMenu.Component;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;

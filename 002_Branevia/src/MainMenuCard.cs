@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Branevia.SuperstarSoccer.UI.MainMenu.Component;
 using Branevia.SuperstarSoccer.UI.Component;
 using Branevia.SuperstarSoccer.Utilities.Filter;
 using strange.extensions.signal.impl;

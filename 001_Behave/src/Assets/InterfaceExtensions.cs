@@ -21,18 +21,18 @@ namespace Behave.Assets
 				return GetBytes(MessageContainer.Create(message));
 		}
 
-		public static UpdateTree Initialize(this UpdateTree message, int treeID, Tree tree)
+		public static UpdateTree Initialize(this UpdateTree message, int treeID, Behave.Runtime.Tree tree)
 		{
 			message.ID = treeID;
 			message.ActiveComponentID = tree.ActiveComponent;
 			message.Plugged = tree.Plugged;
-			Tree subTree = tree.ActiveReferenceTree;
+			Behave.Runtime.Tree subTree = tree.ActiveReferenceTree;
 			if(subTree != null)
 				message.SubtreeUpdate = Initialize(new UpdateTree(),subTree.ID,subTree);
 			return message;
 		}
 
-		public static AddTree Initialize(this AddTree message, int id, Tree tree)
+		public static AddTree Initialize(this AddTree message, int id, Behave.Runtime.Tree tree)
 		{
 			message.ID = id;
 			message.Name = tree.ToString();

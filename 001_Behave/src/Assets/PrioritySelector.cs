@@ -41,7 +41,7 @@ namespace Behave.Assets
 		public PrioritySelector(PrioritySelector original, Tree tree)
 		: base(original as OutputComponent, tree)
 		{
-            m_OutputNames.AddRange(original.m_OutputNames);
+            m_OutputNames = new List<string>(original.m_OutputNames);
 		}
 
 		/// <summary>
@@ -94,7 +94,7 @@ namespace Behave.Assets
 #pragma warning disable 162 // disable warning for unreachable code if default pri selector is written alone
 				// Default selectors need no records; Record selectors are valid only when every
 				// output has a valid record.
-				if(m_Type == PrioritySelectorType.Default) return true;
+				if(m_Type == PrioritySelectorType.Standard) return true;
 				else if(m_Type == PrioritySelectorType.Record) 
 				{
 					foreach(Record record in m_OutputRecords)

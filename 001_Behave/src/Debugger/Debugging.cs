@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Timers;
 using Behave.Assets;
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 using UnityEngine;
 using MulticastOption = System.Net.Sockets.MulticastOption;
 
@@ -57,6 +58,12 @@ namespace Behave.Debugger
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
         public const string kBroadcastGroup = "224.168.100.2";
+
+        /// <summary>
+        /// Where the service is announced: the multicast group by default. Point it at this machine
+        /// (e.g. 127.0.0.1) to keep the announce off the network.
+        /// </summary>
+        public static IPEndPoint BroadcastEndPoint = new IPEndPoint(IPAddress.Parse(kBroadcastGroup), kBroadcastPort);
 
         /// <summary>
         /// Value of the editor's build target group for WebPlayer builds.
@@ -268,15 +275,16 @@ namespace Behave.Debugger
             if (s_Host != null && s_Host.IsBound && s_BroadcastTimer == null) {
                 var broadcastSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 try {
-                    var addr = IPAddress.Parse(kBroadcastGroup);
-                    broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership,
-                        new MulticastOption(addr));
+                    var addr = BroadcastEndPoint.Address;
+                    if ((addr.GetAddressBytes()[0] & 0xF0) == 0xE0) // only a multicast group is joined
+                        broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership,
+                            new MulticastOption(addr));
                     broadcastSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 1);
-                    broadcastSocket.Connect(new IPEndPoint(addr, kBroadcastPort));
+                    broadcastSocket.Connect(BroadcastEndPoint);
                 } catch (Exception ex) {
                     Behave.Runtime.Resources.LogError(string.Format(
                         "Exception when attempting to set up service broadcast ({0}:{1}): {2}",
-                        kBroadcastGroup, kBroadcastPort, ex));
+                        BroadcastEndPoint.Address, BroadcastEndPoint.Port, ex));
                     return false;
                 }
                 s_Broadcaster = new RemoteInterface(broadcastSocket);

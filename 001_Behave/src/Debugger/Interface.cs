@@ -123,7 +123,8 @@ namespace Behave.Debugger
             if (!result.IsCompleted)
                 return;
 
-            var sizeRead = m_Socket.EndReceive(result);
+            int sizeRead;
+            try { sizeRead = m_Socket.EndReceive(result); } catch (Exception) { return; } // closed or reset: stop receiving
             if (sizeRead <= 0)
                 return;
             var offset = 0;

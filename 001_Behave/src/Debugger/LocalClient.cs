@@ -9,6 +9,7 @@ using System.Text;
 
 using Behave.Assets;
 using Behave.Runtime;
+using Tree = Behave.Runtime.Tree;
 
 
 

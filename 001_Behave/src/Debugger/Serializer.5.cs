@@ -248,7 +248,7 @@ namespace Behave.Debugger
 			var type = instance.Type;
 			// The message type is always written, even when it is BroadcastAvailable (0). The
 			// reader therefore never has to rely on a default.
-			global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Varint, writer);
+			global::ProtoBuf.ProtoWriter.WriteFieldHeader(1, global::ProtoBuf.WireType.Variant, writer);
 			global::Behave.Assets.MessageType value = type;
 			// Enum members are mapped to fixed wire numbers and not cast. Renaming or reordering
 			// MessageType leaves the wire values unchanged, while adding a member without a case

@@ -83,17 +83,17 @@ namespace Behave.Debugger {
             if (((object)(instance.GetType())) != typeof(global::Behave.Assets.UpdateTree)) ThrowUnexpectedSubtype(typeof(global::Behave.Assets.UpdateTree), instance.GetType());
             {
                 int num = instance.ID;
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
                 ProtoBuf.ProtoWriter.WriteInt32(num, writer);
             }
             {
                 int num = instance.ActiveComponentID;
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, WireType.Varint, writer);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
                 ProtoBuf.ProtoWriter.WriteInt32(num, writer);
             }
             {
                 bool val = instance.Plugged;
-                ProtoBuf.ProtoWriter.WriteFieldHeader(3, WireType.Varint, writer);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(3, WireType.Variant, writer);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, writer);
             }
             // The nested update is written recursively as a length-delimited sub-item. The chain
@@ -193,7 +193,7 @@ namespace Behave.Debugger {
                 // instance, so this only round-trips if a new VersionContainer starts with
                 // m_Version at 0.
                 if (num != 0) {
-                    ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+                    ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
                     ProtoBuf.ProtoWriter.WriteInt32(num, writer);
                 }
             }
@@ -239,7 +239,7 @@ namespace Behave.Debugger {
         /// breaks compatibility with existing peers.
         /// </summary>
         static void Write(Behave.Assets.TesterType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.TesterType.Larger: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.TesterType.Smaller: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -268,7 +268,7 @@ namespace Behave.Debugger {
         /// uninitialised ComponentCompletionType throws on write.
         /// </summary>
         static void Write(Behave.Assets.ComponentCompletionType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.ComponentCompletionType.One: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
                 case Behave.Assets.ComponentCompletionType.All: ProtoBuf.ProtoWriter.WriteInt32(2, writer); break;
@@ -288,7 +288,7 @@ namespace Behave.Debugger {
             return instance;
         }
         static void Write(Behave.Assets.ChildCompletionType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.ChildCompletionType.Success: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.ChildCompletionType.Failure: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -307,7 +307,7 @@ namespace Behave.Debugger {
             return instance;
         }
         static void Write(Behave.Assets.PrioritySelectorType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.PrioritySelectorType.Standard: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.PrioritySelectorType.Record: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -324,7 +324,7 @@ namespace Behave.Debugger {
             return instance;
         }
         static void Write(Behave.Assets.GateType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.GateType.Largest: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.GateType.Smallest: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -343,7 +343,7 @@ namespace Behave.Debugger {
             return instance;
         }
         static void Write(Behave.Assets.OperatorType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.OperatorType.Addition: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.OperatorType.Subtraction: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -369,7 +369,7 @@ namespace Behave.Debugger {
         /// existing member's number must never change.
         /// </summary>
         static void Write(Behave.Assets.MessageType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.MessageType.BroadcastAvailable: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.MessageType.InitialStateEnd: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
@@ -428,7 +428,7 @@ namespace Behave.Debugger {
             return instance;
         }
         static void Write(Behave.Assets.ParameterType instance, ProtoBuf.ProtoWriter writer) {
-            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Varint, writer);
+            ProtoBuf.ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
             switch(instance) {
                 case Behave.Assets.ParameterType.Context: ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
                 case Behave.Assets.ParameterType.String: ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;

@@ -7,7 +7,7 @@ namespace Behave.Debugger {
 		/// Dispatches on the key that knownTypes assigns to a type; each case casts the incoming
 		/// instance to its exact type and reads into it. Keys outside 0..65 return null.
 		/// </summary>
-		protected internal object Deserialize(int key, object value, ProtoBuf.ProtoReader reader) {
+		protected override object Deserialize(int key, object value, ProtoBuf.ProtoReader reader) {
 			switch (key) {
 	// Keys 0..57 map to reference types, so a null value is passed through for the reader to
 	// create the instance.

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Object = System.Object;
 
 namespace Behave.Runtime
 {

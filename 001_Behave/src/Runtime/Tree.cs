@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Behave.Runtime;
 using UnityEngine;
+using Object = System.Object;
 
 namespace Behave.Runtime
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Branevia.Actors.Presentation;
 using Branevia.Hittable.Signals;
-using Branevia.Physics;
 
 namespace Branevia.Hittable
 {

@@ -8,7 +8,7 @@ namespace Branevia.Utilities
 	/// The only way to ensure you can launch coroutines is to have a gameObject with a behaviour using the coroutine. 
 	/// This class provides means to launch a simple proxy object with a coroutine to avoid the need to create a dummy component.
 	/// </summary>
-	public class CoroutineTools
+	public static class CoroutineTools
 	{
 
 		public delegate IEnumerator CoroutineDelegate();
@@ -131,7 +131,7 @@ namespace Branevia.Utilities
 		/// </summary>
 		/// <param name="p_owner"> MonoBehaviour to launch the coroutine with</param>
 		/// <param name="p_yieldInstruction"> Specifices the yield instruction</param>
-		public static Coroutine InvokeLater(MonoBehaviour p_owner, YieldInstruction p_yieldInstruction, Action p_command)
+		public static Coroutine InvokeLater(this MonoBehaviour p_owner, YieldInstruction p_yieldInstruction, Action p_command)
 		{
 			return p_owner.StartCoroutine(InvokeLaterRoutine(p_yieldInstruction, p_command));
 		}

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 namespace Branevia.Utilities
 {
-	public class GameObjectTools
+	public static class GameObjectTools
     {
 		/// <summary>
 		/// Shared scratch list reused per scene to avoid allocations.
@@ -61,7 +61,7 @@ namespace Branevia.Utilities
 		/// 
 		/// (the layer parameter is the name of the layer, eg. "Player"
 		/// </summary>
-		public static void MoveToLayerRecursive(GameObject p_object, string p_layerName)
+		public static void MoveToLayerRecursive(this GameObject p_object, string p_layerName)
 		{
 			// NameToLayer returns -1 for an unknown name, and setting layer -1 is invalid in
 			// Unity.

@@ -5,13 +5,13 @@ using UnityEngine;
 
 namespace Branevia.Utilities
 {
-    public class RandomTools
+    public static class RandomTools
     {
         /// <summary>
         /// Returns default(T) for a null or empty list; with a predicate it walks the list in order
         /// and falls back to the last item, which may not satisfy the predicate.
         /// </summary>
-        public static T GetRandomItem<T>(IList<T> p_list, Predicate<T> p_condition = null)
+        public static T GetRandomItem<T>(this IList<T> p_list, Predicate<T> p_condition = null)
         {
             if (p_list == null || p_list.Count == 0)
             {

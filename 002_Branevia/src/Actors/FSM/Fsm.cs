@@ -4,7 +4,6 @@ using Branevia.Module;
 using Branevia.Module.Signals;
 using Branevia.Module.Business;
 using Branevia.Actors.Business;
-using Branevia.Actors.Motions;
 using Branevia.Engine.Events;
 using UnityEngine;
 using Branevia.Actors;

@@ -263,19 +263,19 @@ public class InputMapper<AxisType,TriggerType>{
 
     public void ClearTriggerMapping(TriggerType p_action, KeyInputState p_state)
     {
-        if (p_state == KeyInputState.Down || p_state ==KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Down || p_state ==KeyInputState.Both)
             ClearMapping(m_mappingDown, p_action);
 
-        if (p_state == KeyInputState.Up || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Up || p_state == KeyInputState.Both)
             ClearMapping(m_mappingUp, p_action);
     }
 
     public void AddTriggerMapping(TriggerType p_action, KeyCode p_key, int p_player, KeyInputState p_state)
     {
-        if (p_state == KeyInputState.Down || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Down || p_state == KeyInputState.Both)
             AddMapping(m_mappingDown, p_player, p_key, p_action);
 
-        if (p_state == KeyInputState.Up || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Up || p_state == KeyInputState.Both)
             AddMapping(m_mappingUp, p_player, p_key, p_action);
     }
 
@@ -295,10 +295,10 @@ public class InputMapper<AxisType,TriggerType>{
 
     public void RemoveTriggerMapping(TriggerType p_action, KeyCode p_key, int p_player, KeyInputState p_state)
     {
-        if (p_state == KeyInputState.Down || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Down || p_state == KeyInputState.Both)
             RemoveMapping(m_mappingDown, p_player, p_key, p_action);
 
-        if (p_state == KeyInputState.Up || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Up || p_state == KeyInputState.Both)
             RemoveMapping(m_mappingUp, p_player, p_key, p_action);
     }
 
@@ -313,10 +313,10 @@ public class InputMapper<AxisType,TriggerType>{
     {
         List<KeyCode> result = new List<KeyCode>();
 
-        if(p_state == KeyInputState.Down || p_state == KeyInputState.DownAndUp)
+        if(p_state == KeyInputState.Down || p_state == KeyInputState.Both)
             GetMapping(m_mappingDown, p_action, p_player, result);
 
-        if (p_state == KeyInputState.Up || p_state == KeyInputState.DownAndUp)
+        if (p_state == KeyInputState.Up || p_state == KeyInputState.Both)
             GetMapping(m_mappingUp, p_action, p_player, result);
 
         return result;

@@ -111,7 +111,7 @@ namespace Branevia.Module.Presentation
         /// <summary>
         /// Sets up the scanner
         /// </summary>
-        public void Setup(LayerMask p_targetMask, TargetSelectorType p_type = TargetSelectorType.SmallestAngle)
+        public void Setup(LayerMask p_targetMask, TargetSelectorType p_type = TargetSelectorType.ClosestWithAngle)
         {
             // Keeps the current radius, angle and interval, changing only mask and selector.
             this.Setup(this.m_radius, this.Angle, this.m_scanInterval, p_targetMask, p_type);
@@ -120,7 +120,7 @@ namespace Branevia.Module.Presentation
         /// <summary>
         /// Sets up the scanner
         /// </summary>
-        public void Setup(float p_radius, float p_angle, float p_scanInterval, LayerMask p_targetMask, TargetSelectorType p_type = TargetSelectorType.SmallestAngle)
+        public void Setup(float p_radius, float p_angle, float p_scanInterval, LayerMask p_targetMask, TargetSelectorType p_type = TargetSelectorType.ClosestWithAngle)
         {
             this.Angle = p_angle;
             this.m_radius = p_radius;

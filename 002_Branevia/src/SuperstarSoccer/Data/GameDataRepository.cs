@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Branevia.SuperstarSoccer.Player.Profile;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

@@ -66,96 +66,95 @@ namespace Branevia.SuperstarSoccer.Network
             // Registration order within a code's list is the order handlers run for that code
             // during dispatch.
             PlayerStateUpdateHandler = AddHandler<PlayerStateUpdateHandler>();
-            m_handlers[(byte) PlayerEventEnum.PlayerStateUpdate].Add(PlayerStateUpdateHandler);
+            m_handlers[EventCodes.PlayerStateUpdate].Add(PlayerStateUpdateHandler);
             // Both local and remote-controlled state updates go to the same handler, which tells
             // them apart by the event code it receives.
-            m_handlers[(byte) PlayerEventEnum.RemoteControlledPlayerStateUpdate].Add(PlayerStateUpdateHandler);
+            m_handlers[EventCodes.ResetCharacterPositions].Add(PlayerStateUpdateHandler);
 
             SetBallOwnerHandler = AddHandler<SetBallOwnerHandler>();
-            m_handlers[(byte) PlayerEventEnum.SetBallOwner].Add(SetBallOwnerHandler);
+            m_handlers[EventCodes.SetBallOwner].Add(SetBallOwnerHandler);
 
             PassBallHandler = AddHandler<PassBallHandler>();
-            m_handlers[(byte) PlayerEventEnum.PassBall].Add(PassBallHandler);
+            m_handlers[EventCodes.PassBall].Add(PassBallHandler);
 
             ShootBallHandler = AddHandler<ShootBallHandler>();
-            m_handlers[(byte) PlayerEventEnum.ShootBall].Add(ShootBallHandler);
-            // Set pieces (penalty, corner, free kick) share the shot handler; the code passed to
-            // HandleEvent is the only thing that distinguishes them.
-            m_handlers[(byte) PlayerEventEnum.PenaltyKick].Add(ShootBallHandler);
-            m_handlers[(byte) PlayerEventEnum.CornerKick].Add(ShootBallHandler);
-            m_handlers[(byte) PlayerEventEnum.FreeKick].Add(ShootBallHandler);
+            m_handlers[EventCodes.ShootBall].Add(ShootBallHandler);
+            // Lerp shots and tackle kicks share the shot handler; the code passed to HandleEvent
+            // is the only thing that distinguishes them.
+            m_handlers[EventCodes.LerpShotPrepare].Add(ShootBallHandler);
+            m_handlers[EventCodes.TackleKick].Add(ShootBallHandler);
 
             TackleHandler = AddHandler<TackleHandler>();
-            m_handlers[(byte) PlayerEventEnum.MakeTackle].Add(TackleHandler);
-            m_handlers[(byte) PlayerEventEnum.MakeTackleMiss].Add(TackleHandler);
-            m_handlers[(byte) PlayerEventEnum.MakeSingularTackle].Add(TackleHandler);
-            m_handlers[(byte) PlayerEventEnum.MakeSingularTackleMiss].Add(TackleHandler);
+            m_handlers[EventCodes.Tackle].Add(TackleHandler);
+            m_handlers[EventCodes.TackleHitCharacter].Add(TackleHandler);
+            m_handlers[EventCodes.TackleDidntHitCharacter].Add(TackleHandler);
+            m_handlers[EventCodes.TackleFinished].Add(TackleHandler);
 
             DribbleHandler = AddHandler<DribbleHandler>();
-            m_handlers[(byte) PlayerEventEnum.NiceMove].Add(DribbleHandler);
-            m_handlers[(byte) PlayerEventEnum.BackDash].Add(DribbleHandler);
+            m_handlers[EventCodes.Dribble].Add(DribbleHandler);
+            m_handlers[EventCodes.DribbleSuccess].Add(DribbleHandler);
 
             StunHandler = AddHandler<StunHandler>();
-            m_handlers[(byte) PlayerEventEnum.SetStun].Add(StunHandler);
+            m_handlers[EventCodes.Stun].Add(StunHandler);
 
             SpecialMoveHandler = AddHandler<SpecialMoveHandler>();
-            m_handlers[(byte) PlayerEventEnum.ActivateSpecialMove].Add(SpecialMoveHandler);
-            m_handlers[(byte) PlayerEventEnum.DeactivateSpecialMove].Add(SpecialMoveHandler);
-            m_handlers[(byte) PlayerEventEnum.PassToCpHandler].Add(SpecialMoveHandler);
-            m_handlers[(byte) PlayerEventEnum.ChangeSuperstarForm].Add(SpecialMoveHandler);
+            m_handlers[EventCodes.SpecialMoveActivate].Add(SpecialMoveHandler);
+            m_handlers[EventCodes.SpecialMoveHit].Add(SpecialMoveHandler);
+            m_handlers[EventCodes.SpecialMoveSpawn].Add(SpecialMoveHandler);
+            m_handlers[EventCodes.SpecialBarUpdate].Add(SpecialMoveHandler);
 
             HazardHandler = AddHandler<HazardHandler>();
             // Codes from several enums share one 256-slot table, so two enum members with the same
             // byte value would put both handlers on one code and both would run.
-            m_handlers[(byte)HazardEventEnum.HazardStart].Add(HazardHandler);
-            m_handlers[(byte)HazardEventEnum.HazardEnd].Add(HazardHandler);
+            m_handlers[EventCodes.HazardClarenceStart].Add(HazardHandler);
+            m_handlers[EventCodes.HazardClarenceEnd].Add(HazardHandler);
 
             // Penguin and Clarence events are routed to the generic hazard handler, which passes
             // them on to the per-hazard handlers.
-            m_handlers[(byte)HazardEventEnum.AdventureTimeSpawnPenguin].Add(HazardHandler);
-            m_handlers[(byte)HazardEventEnum.AdventureTimeDespawnPenguin].Add(HazardHandler);
+            m_handlers[EventCodes.HazardAdventureTimeSpawnPenguin].Add(HazardHandler);
+            m_handlers[EventCodes.HazardAdventureTimeDespawnPenguin].Add(HazardHandler);
 
-            m_handlers[(byte)HazardEventEnum.ClarenceButtonPressed].Add(HazardHandler);
-            m_handlers[(byte)HazardEventEnum.ClarenceGumHitCharacter].Add(HazardHandler);
-            m_handlers[(byte)HazardEventEnum.ClarenceGumDespawn].Add(HazardHandler);
+            m_handlers[EventCodes.HazardClarenceButtonPressed].Add(HazardHandler);
+            m_handlers[EventCodes.HazardClarenceGumHitCharacter].Add(HazardHandler);
+            m_handlers[EventCodes.HazardClarenceGumDespawn].Add(HazardHandler);
 
             PowerupHandler = AddHandler<PowerupHandler>();
-            m_handlers[(byte) PowerupEventEnum.SpawnPowerup].Add(PowerupHandler);
-            m_handlers[(byte) PowerupEventEnum.PowerupDespawn].Add(PowerupHandler);
-            m_handlers[(byte) PowerupEventEnum.CollectPowerup].Add(PowerupHandler);
-            m_handlers[(byte) PowerupEventEnum.ActivatePowerup].Add(PowerupHandler);
-            m_handlers[(byte) PowerupEventEnum.DeactivatePowerup].Add(PowerupHandler);
+            m_handlers[EventCodes.PowerupSpawn].Add(PowerupHandler);
+            m_handlers[EventCodes.PowerupDespawn].Add(PowerupHandler);
+            m_handlers[EventCodes.PowerupCollected].Add(PowerupHandler);
+            m_handlers[EventCodes.PowerupStart].Add(PowerupHandler);
+            m_handlers[EventCodes.PowerupEnd].Add(PowerupHandler);
 
             FieryBallHandler = AddHandler<FieryBallHandler>();
-            m_handlers[(byte) FieryBallEventEnum.ActivateFieryBall].Add(FieryBallHandler);
+            m_handlers[EventCodes.FieryBallLevelUpdate].Add(FieryBallHandler);
 
             GKDefenseChanceHandler = AddHandler<GKDefenseChanceHandler>();
-            m_handlers[(byte) ShootBallEventEnum.SendGKDefenseChance].Add(GKDefenseChanceHandler);
+            m_handlers[EventCodes.GKChanceRoll].Add(GKDefenseChanceHandler);
 
             GKDefenseReactionHandler = AddHandler<GKDefenseReactionHandler>();
-            m_handlers[(byte) GKDefenseEventEnum.GKDefenseReaction].Add(GKDefenseReactionHandler);
+            m_handlers[EventCodes.GKReaction].Add(GKDefenseReactionHandler);
 
             PlayerIsReadyHandler = AddHandler<PlayerIsReadyHandler>();
-            m_handlers[(byte) PlayerEventEnum.PlayerIsReady].Add(PlayerIsReadyHandler);
+            m_handlers[EventCodes.PlayerIsReady].Add(PlayerIsReadyHandler);
             // A ready-to-start request from the permanent event set is handled by the same handler
             // as a player's ready event.
-            m_handlers[(byte) PermanentEventEnum.RequestReadyToStart].Add(PlayerIsReadyHandler);
+            m_handlers[EventCodes.MatchEnd].Add(PlayerIsReadyHandler);
 
             SetMatchStartTimeHandler = AddHandler<SetMatchStartTimeHandler>();
-            m_handlers[(byte) MatchEventEnum.SetMatchStartTime].Add(SetMatchStartTimeHandler);
+            m_handlers[EventCodes.SetMatchStartTime].Add(SetMatchStartTimeHandler);
 
             MatchInfoHandler = AddHandler<MatchInfoHandler>();
-            m_handlers[(byte) MatchEventEnum.MatchData].Add(MatchInfoHandler);
-            m_handlers[(byte) MatchEventEnum.MatchRulesUpdate].Add(MatchInfoHandler);
-            m_handlers[(byte) MatchEventEnum.MatchHalfMapData].Add(MatchInfoHandler);
-            m_handlers[(byte) MatchEventEnum.MatchClockSync].Add(MatchInfoHandler);
-            m_handlers[(byte) MatchEventEnum.MatchBallInactiveTime].Add(MatchInfoHandler);
+            m_handlers[EventCodes.UpdateMatchInfoTeam].Add(MatchInfoHandler);
+            m_handlers[EventCodes.UpdateMatchInfoStadium].Add(MatchInfoHandler);
+            m_handlers[EventCodes.UpdateMatchInfoRequest].Add(MatchInfoHandler);
+            m_handlers[EventCodes.TeamSelectionFinished].Add(MatchInfoHandler);
+            m_handlers[EventCodes.UpdatePlayerInfo].Add(MatchInfoHandler);
 
             GoalHandler = AddHandler<GoalHandler>();
-            m_handlers[(byte) MatchEventEnum.Goal].Add(GoalHandler);
+            m_handlers[EventCodes.GoalScored].Add(GoalHandler);
 
             CannedChatHandler = AddHandler<CannedChatMessageHandler>();
-            m_handlers[(byte)PermanentEventEnum.CannedChatMessage].Add(CannedChatHandler);
+            m_handlers[EventCodes.CannedChatMessage].Add(CannedChatHandler);
         }
 
         /// <summary>

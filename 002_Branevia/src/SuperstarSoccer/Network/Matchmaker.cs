@@ -13,7 +13,7 @@ using Branevia.SuperstarSoccer.SocialFeatures;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
 using Branevia.SuperstarSoccer.UI.MainMenu.Flow;
 using Branevia.Utilities;
-using Branevia.Utilities.CoroutineTools;
+using static Branevia.Utilities.CoroutineTools;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Network

@@ -5,10 +5,9 @@ using Branevia.SuperstarSoccer.Balance;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Gameplay.Movement;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Settings;
 using Branevia.SuperstarSoccer.Signals;
 using Branevia.SuperstarSoccer.Utilities;
-using Nito;
+using Nito.Collections;
 using System;
 using UnityEngine;
 
@@ -270,7 +269,7 @@ namespace Branevia.SuperstarSoccer.Network
                 if(_currentState.Owner != Ball.Instance.Owner)
                 {
                     DebugLog("Setting Owner: " + BallOwner.GetOwnerName(_currentState.Owner));
-                    Ball.Instance.SetOwner(_currentState.Owner, respectTeamAuth: true);
+                    Ball.Instance.SetOwner(_currentState.Owner, p_sendNetworkEvent: false);
                     DebugLog("=====================================================");
                 }
                 // position is only updated when the ball is free

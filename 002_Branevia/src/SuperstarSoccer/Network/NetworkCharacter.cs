@@ -1,16 +1,13 @@
 using System;
-using Pathfinding;
 using UnityEngine;
 
-using Nito;
+using Nito.Collections;
 
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Gameplay;
-using Branevia.SuperstarSoccer.Gameplay.Ability;
 using Branevia.SuperstarSoccer.Gameplay.Movement;
-using Branevia.SuperstarSoccer.Settings;
 using Branevia.SuperstarSoccer.Network.Handlers.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Actor;
-using Branevia.SuperstarSoccer.Common;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network.Handlers.Match;
@@ -54,7 +53,8 @@ namespace Branevia.SuperstarSoccer.Network
             InLobby,
             JoiningGame,
             InGame,
-            Reconnecting
+            Reconnecting,
+            Offline
         }
 
         /// <summary>
@@ -260,8 +260,8 @@ namespace Branevia.SuperstarSoccer.Network
                 if (!IsInGame)
                     return FieldSide.Undefined;
 
-                // The host's team is always FieldSide.Mine, and the guest's is Theirs.
-                return IsHost ? FieldSide.Mine : FieldSide.Theirs;
+                // The host's team is always FieldSide.Left, and the guest's is Right.
+                return IsHost ? FieldSide.Left : FieldSide.Right;
             }
         }
 
@@ -272,7 +272,7 @@ namespace Branevia.SuperstarSoccer.Network
                 if (!IsInGame)
                     return FieldSide.Undefined;
 
-                return IsHost ? FieldSide.Theirs : FieldSide.Mine;
+                return IsHost ? FieldSide.Right : FieldSide.Left;
             }
         }
 

@@ -61,8 +61,8 @@ namespace Branevia.SuperstarSoccer.Network {
       // the given bounds. The same settings must match in Serialize.
       idx = BytePacker.UnpackPoint(p_data, idx, out Position,
         m_minPosition, m_maxPosition,
-        bits: 14,
-        bitsD0: 0, bitsD1: 10);
+        p_bitsX: 14,
+        p_bitsY: 0, p_bitsZ: 10);
 
       // One byte for the angle: 256 steps, about 1.4 degrees each. For example, a value of 64
       // gives 90 degrees.
@@ -87,9 +87,9 @@ namespace Branevia.SuperstarSoccer.Network {
 
       idx = BytePacker.PackPoint(p_data, idx, Position,
         m_minPosition, m_maxPosition,
-        bits: 14,
-        bitsD0: 0, bitsD1: 10,
-        p_rounding: true);
+        p_bitsX: 14,
+        p_bitsY: 0, p_bitsZ: 10,
+        p_clamp: true);
 
       float ld = Mathf.Atan2(LookDirection.z, LookDirection.x) * Mathf.Rad2Deg;
 

@@ -5,9 +5,9 @@ using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network.Util;
 using Branevia.SuperstarSoccer.Signals;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
-using Branevia.SuperstarSoccer.Signals.Network;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Network;
 using Branevia.Uilities;
 using System;
 using System.Collections.Generic;
@@ -198,7 +198,7 @@ namespace Branevia.SuperstarSoccer.Network
 
         void HandleFloatUpdated(GameDataType p_key, float p_value)
         {
-            GameDataType teamChargeBar = NetworkManager.LocalTeam == FieldSide.Left ? GameDataType.ChargeBarValueLeft : GameDataType.ChargeBarValueRight;
+            GameDataType teamChargeBar = NetworkManager.LocalTeam == FieldSide.Left ? GameDataType.ShootChargeAmountPlayer1 : GameDataType.ShootChargeAmountPlayer2;
             if (teamChargeBar == p_key)
             {
                 m_currentChargeAmountToSend = p_value;
@@ -272,7 +272,7 @@ namespace Branevia.SuperstarSoccer.Network
                 float extrapolatedAmount = Mathf.Clamp01(m_lastChargeAmountReceived + (fixedPipelineDelay * m_lastChargeSpeed) * ChargeBarExtrapolationFactor);
                 m_currentChargeAmount = Mathf.Max(m_currentChargeAmount, Mathf.Lerp(m_currentChargeAmount, extrapolatedAmount, ChargeBarFilterFactor * Time.deltaTime));
 
-                GameDataType teamChargeBar = NetworkManager.RemoteTeam == FieldSide.Left ? GameDataType.ChargeBarValueLeft : GameDataType.ChargeBarValueRight;
+                GameDataType teamChargeBar = NetworkManager.RemoteTeam == FieldSide.Left ? GameDataType.ShootChargeAmountPlayer1 : GameDataType.ShootChargeAmountPlayer2;
                 GameDataRepository.SetData(teamChargeBar, m_currentChargeAmount);
             }
         }

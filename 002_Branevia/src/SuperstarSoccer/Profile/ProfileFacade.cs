@@ -10,7 +10,7 @@ using Branevia.SuperstarSoccer.Profile.Merging;
 using Branevia.SuperstarSoccer.Profile.Model;
 using Branevia.SuperstarSoccer.Profile.Persistence;
 using Branevia.SuperstarSoccer.Profile.View;
-using Branevia.SuperstarSoccer.Signals.Profile;
+using static Branevia.SuperstarSoccer.Signals.Profile;
 using Branevia.SuperstarSoccer.UI;
 using Branevia.Utilities;
 using UnityEngine;

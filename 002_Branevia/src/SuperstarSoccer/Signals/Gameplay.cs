@@ -1,7 +1,6 @@
 using UnityEngine;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Match;
-using Avatar = Branevia.SuperstarSoccer.Avatar;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Mechanics;
 using Branevia.SuperstarSoccer.Gameplay.Hazards;

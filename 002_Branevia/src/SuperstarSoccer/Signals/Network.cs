@@ -1,6 +1,4 @@
 using UnityEngine;
-using Branevia.SuperstarSoccer.Avatar;
-using Branevia.SuperstarSoccer.ScriptableObjects;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
 using strange.extensions.signal.impl;

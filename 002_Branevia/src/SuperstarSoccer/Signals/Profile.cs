@@ -1,6 +1,4 @@
 using UnityEngine;
-using Branevia.SuperstarSoccer.ScriptableObjects;
-using Branevia.SuperstarSoccer.Match.Scoring;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Balance.Character;
 using strange.extensions.signal.impl;

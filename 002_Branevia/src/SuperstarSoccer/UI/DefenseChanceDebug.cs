@@ -1,8 +1,6 @@
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
-using Branevia.SuperstarSoccer.GUI.InGame;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Match.Play;
 using Branevia.SuperstarSoccer.Network;
 using UnityEngine;
 using UnityEngine.UI;

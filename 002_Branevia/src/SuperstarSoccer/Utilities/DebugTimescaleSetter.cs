@@ -20,18 +20,18 @@ namespace Branevia.SuperstarSoccer.Utilities
         {
             for (int i = 0; i < m_keys.Length; ++i)
             {
-                if (Input.GetKeyDown(m_keys[i]))
+                if (UnityEngine.Input.GetKeyDown(m_keys[i]))
                 {
                     Time.timeScale = i * 0.1f;
                 }
             }
             
-            if (Input.GetKeyDown(KeyCode.Minus))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Minus))
             {
                 // This never goes below 0. For example, 1.0 becomes 0.975 with the default step.
                 Time.timeScale = Mathf.Max(Time.timeScale - TimescaleStep, 0);
             }
-            if (Input.GetKeyDown(KeyCode.Equals))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Equals))
             {
                 // This is capped at MaxTimescale, which is 10 by default.
                 Time.timeScale = Mathf.Min(Time.timeScale + TimescaleStep, MaxTimescale) ;

@@ -12,6 +12,7 @@ namespace Branevia.Common.Math.Delaunay
         /// Winding order of the input region; it decides whether points are prepended or appended.
         /// </summary>
         Clockwise,
-        Counterclockwise
+        Counterclockwise,
+        Coliniar
     }
 }

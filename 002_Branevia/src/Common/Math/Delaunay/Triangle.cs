@@ -96,7 +96,7 @@ namespace Branevia.Common.Math.Delaunay
 
             // Swapping the first and last points flips the winding, which flips the sign of the
             // determinant below.
-            if (Point.GetOrientation(a, b, c) == Orientation.Coliniar)
+            if (Point.GetOrientation(a, b, c) == Orientation.Clockwise)
             {
                 a = this.Points[2];
                 c = this.Points[0];

@@ -15,6 +15,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.PowerUps
 	{
 		public enum PowerUpTypes
 		{
+			UNKNOWN = -1,
 			RunningPowerUp,
 			PassingPowerUp,
 			ShootingPowerUp,

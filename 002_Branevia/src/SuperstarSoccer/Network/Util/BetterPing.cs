@@ -1,4 +1,4 @@
-using Branevia.Utilities.CoroutineTools;
+using static Branevia.Utilities.CoroutineTools;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

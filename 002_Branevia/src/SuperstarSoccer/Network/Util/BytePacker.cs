@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Network.Util
 {
-    public class BytePacker
+    public static class BytePacker
     {
         /// <summary>
         /// Pack a short value and returns the next index in the array to write to.
@@ -42,7 +42,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be packed</param>
         /// <returns>next index in the array to pack</returns>
-        public static int PackSemiInt(byte[] p_bytes, int p_startIdx, uint p_value)
+        public static int PackSemiInt(this byte[] p_bytes, int p_startIdx, uint p_value)
         {
             p_bytes[p_startIdx++] = (byte)((p_value >> 0) & 255);
             p_bytes[p_startIdx++] = (byte)((p_value >> 8) & 255);
@@ -57,7 +57,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be packed</param>
         /// <returns>next index in the array to pack</returns>
-        public static int UnpackSemiInt(byte[] p_bytes, int p_startIdx, out uint p_value)
+        public static int UnpackSemiInt(this byte[] p_bytes, int p_startIdx, out uint p_value)
         {
             byte a = p_bytes[p_startIdx++];
             byte b = p_bytes[p_startIdx++];
@@ -74,7 +74,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be packed</param>
         /// <returns>next index in the array to pack</returns>
-        public static int PackInt(byte[] p_bytes, int p_startIdx, uint p_value)
+        public static int PackInt(this byte[] p_bytes, int p_startIdx, uint p_value)
         {
             p_startIdx = PackShort(p_bytes, p_startIdx, (ushort)((p_value >> 0) & 0xffff));
             p_startIdx = PackShort(p_bytes, p_startIdx, (ushort)((p_value >> 16) & 0xffff));
@@ -88,7 +88,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be unpacked</param>
         /// <returns>next index in the array to unpack</returns>
-        public static int UnpackInt(byte[] p_bytes, int p_startIdx, out uint p_value)
+        public static int UnpackInt(this byte[] p_bytes, int p_startIdx, out uint p_value)
         {
             ushort a, b;
             p_startIdx = UnpackShort(p_bytes, p_startIdx, out a);
@@ -324,7 +324,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be packed</param>
         /// <returns>next index in the array to pack</returns>
-        public static int PackSmallFloat(byte[] p_bytes, int p_startIdx, float p_value, float minValue, float maxValue)
+        public static int PackSmallFloat(this byte[] p_bytes, int p_startIdx, float p_value, float minValue, float maxValue)
         {
             p_bytes[p_startIdx++] = (byte)FloatToFixed(p_value, 255, minValue, maxValue);
 
@@ -337,7 +337,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be unpacked</param>
         /// <returns>next index in the array to unpack</returns>
-        public static int UnpackSmallFloat(byte[] p_bytes, int p_startIdx, out float p_value, float minValue, float maxValue)
+        public static int UnpackSmallFloat(this byte[] p_bytes, int p_startIdx, out float p_value, float minValue, float maxValue)
         {
             p_value = FixedToFloat(p_bytes[p_startIdx++], 255, minValue, maxValue);
 
@@ -350,7 +350,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be packed</param>
         /// <returns>next index in the array to pack</returns>
-        public static int PackFloat(byte[] p_bytes, int p_startIdx, float p_value, float minValue, float maxValue)
+        public static int PackFloat(this byte[] p_bytes, int p_startIdx, float p_value, float minValue, float maxValue)
         {
             p_startIdx = PackShort(p_bytes, p_startIdx, (ushort)FloatToFixed(p_value, 65535, minValue, maxValue));
 
@@ -363,7 +363,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be unpacked</param>
         /// <returns>next index in the array to unpack</returns>
-        public static int UnpackFloat(byte[] p_bytes, int p_startIdx, out float p_value, float minValue, float maxValue)
+        public static int UnpackFloat(this byte[] p_bytes, int p_startIdx, out float p_value, float minValue, float maxValue)
         {
             ushort a;
 
@@ -455,7 +455,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_bitsZ">Number of bits for Z axis</param>
         /// <param name="p_clamp"></param>
         /// <returns></returns>
-        public static int PackPoint(byte[] p_bytes, int p_startIdx, Vector3 p_value, Vector3 minValue, Vector3 maxValue, int p_bitsX, int p_bitsY, int p_bitsZ, bool p_clamp = true)
+        public static int PackPoint(this byte[] p_bytes, int p_startIdx, Vector3 p_value, Vector3 minValue, Vector3 maxValue, int p_bitsX, int p_bitsY, int p_bitsZ, bool p_clamp = true)
         {
             int precisionX = (1 << p_bitsX);
             int precisionY = (1 << p_bitsY);
@@ -489,7 +489,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_bitsY">Number of bits for Y axis</param>
         /// <param name="p_bitsZ">Number of bits for Z axis</param>
         /// <returns></returns>
-        public static int UnpackPoint(byte[] p_bytes, int p_startIdx, out Vector3 p_value, Vector3 minValue, Vector3 maxValue, int p_bitsX, int p_bitsY, int p_bitsZ)
+        public static int UnpackPoint(this byte[] p_bytes, int p_startIdx, out Vector3 p_value, Vector3 minValue, Vector3 maxValue, int p_bitsX, int p_bitsY, int p_bitsZ)
         {
             int precisionX = (1 << p_bitsX);
             int precisionY = (1 << p_bitsY);
@@ -660,7 +660,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be sent</param>
         /// <returns>next index in the array to process</returns>
-        public static int PackVector3(byte[] p_bytes, int p_startIdx, Vector3 p_value, Vector3 minValue, Vector3 maxValue)
+        public static int PackVector3(this byte[] p_bytes, int p_startIdx, Vector3 p_value, Vector3 minValue, Vector3 maxValue)
         {
             p_startIdx = PackDirection(p_bytes, p_startIdx, p_value);
             p_startIdx = PackFloat(p_bytes, p_startIdx, p_value.magnitude, minValue.magnitude, maxValue.magnitude);
@@ -675,7 +675,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_startIdx">index to start packing in the array</param>
         /// <param name="p_value">value to be sent</param>
         /// <returns>next index in the array to process</returns>
-        public static int UnpackVector3(byte[] p_bytes, int p_startIdx, out Vector3 p_value, Vector3 minValue, Vector3 maxValue)
+        public static int UnpackVector3(this byte[] p_bytes, int p_startIdx, out Vector3 p_value, Vector3 minValue, Vector3 maxValue)
         {
             p_startIdx = UnpackDirection(p_bytes, p_startIdx, out p_value);
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Branevia.SuperstarSoccer.Signals.Environment;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using Branevia.SuperstarSoccer.Animation;
 
 namespace Branevia.SuperstarSoccer.UI.Controller

@@ -4,17 +4,14 @@ using UnityEngine.Rendering;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Branevia.SuperstarSoccer.Audio.MusicSystem.Model;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.GameFlow;
-using Branevia.SuperstarSoccer.GameFlow.Event;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.GameFlow.Model;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Sound;
 using Branevia.SuperstarSoccer.UI.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
-using Branevia.SuperstarSoccer.GameFlow.ViewUtils;
 
 namespace Branevia.SuperstarSoccer.UI.Controller
 {
@@ -62,7 +59,7 @@ namespace Branevia.SuperstarSoccer.UI.Controller
 
         private void LoadCaptainModel(TeamFormation p_formation, CharacterContainerComponent p_captainContainer, bool p_secondary)
         {
-            p_captainContainer.InstantiateCharacter(p_formation.Captain, p_formation.Captain, p_secondary, null, useGumballHead: true, useGumballFeet: true, p_enableGumball: true, p_generateBackShadow: false, p_extraItems: p_formation.CaptainItems);
+            p_captainContainer.InstantiateCharacter(p_formation.Captain, p_formation.Captain, p_secondary, null, p_equipProfileItems: false, p_customItemsToEquip: p_formation.CaptainItems);
             p_captainContainer.SetAnimatorTrigger(CaptainAnimatorTrigger);
         }
 
@@ -101,12 +98,12 @@ namespace Branevia.SuperstarSoccer.UI.Controller
 
             // Determining if team should use secondary uniform
             SecondaryUniformData.ShouldUseSecondaryUniform(
-                leftTeamControl: matchInfo.LeftTeam.Control,
-                leftTeamCaptainModel: leftTeam.Captain,
-                rightTeamControl: matchInfo.RightTeam.Control,
-                rightTeamCaptainModel: rightTeam.Captain,
-                useLeftTeamSecondaryUniform: out leftTeamUseSecondaryUniform,
-                useRightTeamSecondaryUniform: out rightTeamUseSecondaryUniform
+                p_leftControl: matchInfo.LeftTeam.Control,
+                p_leftCaptain: leftTeam.Captain,
+                p_rightControl: matchInfo.RightTeam.Control,
+                p_rightCaptain: rightTeam.Captain,
+                p_leftUniformSecondary: out leftTeamUseSecondaryUniform,
+                p_rightUniformSecondary: out rightTeamUseSecondaryUniform
             );
 
             LoadCaptainModel(leftTeam, LeftTeamCaptainContainer, leftTeamUseSecondaryUniform);

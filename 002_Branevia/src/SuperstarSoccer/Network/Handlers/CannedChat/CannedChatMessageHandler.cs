@@ -2,7 +2,7 @@ using Branevia.SuperstarSoccer.Log;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 
 using UnityEngine;
 
@@ -57,7 +57,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.CannedChat
             cannedChatMessageEvent.MessageId = (sbyte)pMessageId;
             cannedChatMessageEvent.PlayerClubId = (sbyte)pPlayerClubId;
             cannedChatMessageEvent.IsChampionMessage = pIsChampionMessage;
-            NetworkManager.SendEvent((byte)PermanentEventEnum.CannedChatMessage, cannedChatMessageEvent, false);
+            NetworkManager.SendEvent(EventCodes.CannedChatMessage, cannedChatMessageEvent, false);
         }
 
         public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager)
@@ -71,7 +71,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.CannedChat
 
             switch (p_eventCode)
             {
-                case (byte)PermanentEventEnum.CannedChatMessage:
+                case EventCodes.CannedChatMessage:
                     HandleCannedChatMessageEvent(GetEventData<CannedChatMessageEvent>(p_rawData));
                     break;
             }

@@ -3,7 +3,7 @@ using Branevia.SuperstarSoccer.Gameplay.Hazards.AdventureTime;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
 using Branevia.SuperstarSoccer.Log;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
@@ -88,7 +88,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             spawnPenguinEvent.PenguinId = p_hazardId;
             spawnPenguinEvent.SpawnPosition = new PackedVector3(p_position);
             spawnPenguinEvent.SpawnDirection = new PackedVector3(p_direction);
-            NetworkManager.SendEvent((byte) HazardEventEnum.AdventureTimeSpawnPenguin, spawnPenguinEvent, false);
+            NetworkManager.SendEvent(EventCodes.HazardAdventureTimeSpawnPenguin, spawnPenguinEvent, false);
         }
 
         private void SendPenguinHazardDespawnEvent(int p_hazardId)
@@ -97,7 +97,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             // and direction are whatever the pooled object holds.
             var spawnPenguinEvent = EventPool<HazardAdventureTimeSpawnPenguinEvent>.Get();
             spawnPenguinEvent.PenguinId = p_hazardId;
-            NetworkManager.SendEvent((byte) HazardEventEnum.AdventureTimeDespawnPenguin, spawnPenguinEvent, false);
+            NetworkManager.SendEvent(EventCodes.HazardAdventureTimeDespawnPenguin, spawnPenguinEvent, false);
         }
     }
 }

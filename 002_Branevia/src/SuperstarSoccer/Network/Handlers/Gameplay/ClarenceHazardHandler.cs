@@ -6,7 +6,7 @@ using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Log;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 
 using UnityEngine;
 
@@ -159,7 +159,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             // -128..127.
             hazardStartData.HazardId = (sbyte) p_hazardId;
             hazardStartData.VariationId = (sbyte) p_variationId;
-            NetworkManager.SendEvent((byte) HazardEventEnum.HazardStart, hazardStartData, false);
+            NetworkManager.SendEvent(EventCodes.HazardClarenceStart, hazardStartData, false);
         }
 
         private void SendHazardClarenceEndEvent()
@@ -168,7 +168,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             // End carries a fixed id of 0; the receiver ends the Clarence hazard without reading
             // it.
             hazardEndData.HazardId = 0;
-            NetworkManager.SendEvent((byte) HazardEventEnum.HazardEnd, hazardEndData, false);
+            NetworkManager.SendEvent(EventCodes.HazardClarenceEnd, hazardEndData, false);
         }
 
         private void SendHazardClarenceButtonPressedEvent(int p_buttonId, FieldSide p_side)
@@ -180,7 +180,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             // that precision against its own float time.
             buttonPressedData.Timestamp = new PackedFixed((float) NetworkManager.MatchTimestamp);
 
-            NetworkManager.SendEvent((byte) HazardEventEnum.ClarenceButtonPressed, buttonPressedData, false);
+            NetworkManager.SendEvent(EventCodes.HazardClarenceButtonPressed, buttonPressedData, false);
         }
 
         private void SendHazardClarenceGumHitCharacterEvent(NetworkCharacter p_target)
@@ -188,7 +188,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             var hitCharacterEvent = EventPool<HazardClarenceGumHitCharacterEvent>.Get();
             hitCharacterEvent.CharacterId = p_target.CharacterId.Value;
 
-            NetworkManager.SendEvent((byte) HazardEventEnum.ClarenceGumHitCharacter, hitCharacterEvent, false);
+            NetworkManager.SendEvent(EventCodes.HazardClarenceGumHitCharacter, hitCharacterEvent, false);
         }
 
         private void SendHazardClarenceGumDespawnEvent(int p_bulletId)
@@ -196,7 +196,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
             var gumDespawnEvent = EventPool<HazardClarenceGumDespawnEvent>.Get();
             gumDespawnEvent.GumId = p_bulletId;
 
-            NetworkManager.SendEvent((byte) HazardEventEnum.ClarenceGumDespawn, gumDespawnEvent, false);
+            NetworkManager.SendEvent(EventCodes.HazardClarenceGumDespawn, gumDespawnEvent, false);
         }
     }
 }

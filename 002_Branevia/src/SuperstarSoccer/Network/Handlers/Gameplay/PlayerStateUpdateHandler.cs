@@ -39,7 +39,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
             SendResetCharacterPositionsEvent(NetworkManager.LocalTeam);
         }
 
-        private static void SendResetCharacterPositionsEvent(Match.FieldSide p_team) {
+        private static void SendResetCharacterPositionsEvent(global::Branevia.SuperstarSoccer.Match.FieldSide p_team) {
             ResetCharacterPositionsEvent lEvent = EventPool<ResetCharacterPositionsEvent>.Get();
 
             lEvent.TeamId = (sbyte) p_team;

@@ -3,9 +3,9 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Gameplay.PowerUps;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using UnityEngine;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Match;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
 {

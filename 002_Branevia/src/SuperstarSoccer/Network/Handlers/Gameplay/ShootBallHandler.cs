@@ -6,7 +6,7 @@ using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
 using UnityEngine;
 using Branevia.SuperstarSoccer.Actor;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Match;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay

@@ -7,7 +7,7 @@ using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
 using UnityEngine;
 using Branevia.SuperstarSoccer.Actor;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
 {
@@ -48,7 +48,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
 
         void HandleSpecialMoveHit(CharacterActor p_attacker, Component p_target)
         {
-            if ( NetworkManager.IsInGame && p_attacker.IsLocal && p_attacker.Mechanics.SpecialMoveMechanic.SpecialActionType == SpecialMove.ActionType.NearPlayers )
+            if ( NetworkManager.IsInGame && p_attacker.IsLocal && p_attacker.Mechanics.SpecialMoveMechanic.SpecialActionType == SpecialMove.ActionType.Hit )
             {
                 SendSpecialMoveHitEvent(p_attacker.NetworkCharacter, p_target);
             }

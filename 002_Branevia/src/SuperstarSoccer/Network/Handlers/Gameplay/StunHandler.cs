@@ -3,7 +3,7 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Mechanics;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {

@@ -3,7 +3,7 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Match;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Match {
 	internal class GoalHandler : BaseEventHandler {

@@ -6,7 +6,6 @@ using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
 using Branevia.SuperstarSoccer.Signals;
-using Branevia.SuperstarSoccer.Utils;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Branevia.SuperstarSoccer.Network.Events;
 using Branevia.SuperstarSoccer.Network.Util;
-using Branevia.SuperstarSoccer.Utils;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 {

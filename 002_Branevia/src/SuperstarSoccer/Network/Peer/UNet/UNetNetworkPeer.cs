@@ -304,7 +304,7 @@ namespace Branevia.SuperstarSoccer.Network.Peer.UNet {
 
       string hostName = "Unknown Player";
       if ( ProfileFacade.HasOnlineAccount() ) {
-        hostName = ProfileFacade.GetPlayerName(p_firstOnly: true);
+        hostName = ProfileFacade.GetPlayerName(p_localized: true);
       }
 
       m_broadcastHandler.CreateRoom(p_name, hostName);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Branevia.Utilities;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 
 namespace Branevia.SuperstarSoccer.UI.Common.Controller
 {

@@ -1,6 +1,5 @@
 using Branevia.SuperstarSoccer;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
-using Branevia.SuperstarSoccer.GUI.InGame;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
 using UnityEngine;

@@ -1,11 +1,10 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
-using Branevia.SuperstarSoccer.GameFlow.State;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.Utilities;
 
 namespace Branevia.SuperstarSoccer.UI.Ingame.CannedChat

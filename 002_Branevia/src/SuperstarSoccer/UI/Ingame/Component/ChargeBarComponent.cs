@@ -1,8 +1,8 @@
 using Branevia.SuperstarSoccer.Data;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.UI.Component;
 using Branevia.SuperstarSoccer.Utilities;
 
@@ -205,8 +205,8 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.Component
 
     private void HandleFloatUpdated(GameDataType p_key, float p_value)
     {
-      GameDataType chargeKey = (GameDataType)(Team == FieldSide.Left ? GameDataType.LeftChargeAmount : GameDataType.RightChargeAmount);
-      GameDataType starChargeKey = (GameDataType)(Team == FieldSide.Left ? GameDataType.LeftStarChargeAmount : GameDataType.RightStarChargeAmount);
+      GameDataType chargeKey = (GameDataType)(Team == FieldSide.Left ? GameDataType.ShootChargeAmountPlayer1 : GameDataType.ShootChargeAmountPlayer2);
+      GameDataType starChargeKey = (GameDataType)(Team == FieldSide.Left ? GameDataType.MaxChargeAmountPlayer1 : GameDataType.MaxChargeAmountPlayer2);
 
       if (chargeKey == p_key)
       {

@@ -1,4 +1,3 @@
-using Branevia.SuperstarSoccer.Balance.Input;
 using Branevia.SuperstarSoccer.Input;
 
 using strange.extensions.signal.impl;

@@ -5,7 +5,7 @@ using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.Profile.View;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.Utilities;
 using Branevia.SuperstarSoccer.UI.CharacterVariation;
 

@@ -1,7 +1,6 @@
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Signals;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
-using Branevia.SuperstarSoccer.UI.Common.Settings;
 using Branevia.SuperstarSoccer.UI.Ingame.EndMatch;
 using Branevia.SuperstarSoccer.UI.Ingame.VirtualInput;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;

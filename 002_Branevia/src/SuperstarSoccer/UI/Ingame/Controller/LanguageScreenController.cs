@@ -1,4 +1,3 @@
-using Branevia.SuperstarSoccer.Dependency;
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
 using Branevia.SuperstarSoccer.UI.Ingame.View;

@@ -1,7 +1,6 @@
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.Profile.View;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
-using Branevia.SuperstarSoccer.UI.Common.Settings;
 using Branevia.SuperstarSoccer.UI.Ingame.View;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Model;

@@ -6,9 +6,6 @@ using Branevia.SuperstarSoccer.Gameplay.Tutorial;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Signals;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
-using Branevia.SuperstarSoccer.UI.Common.Settings;
-using Branevia.SuperstarSoccer.UI.Ingame.Flow;
-using Branevia.SuperstarSoccer.UI.Ingame.Gameplay;
 using Branevia.SuperstarSoccer.UI.Ingame.VirtualInput;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Model;
@@ -125,7 +122,7 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.Controller
                             // On cancel the pressed menu button is re-activated so it can be
                             // pressed again; senders that are not MainMenuButton are left as they
                             // are.
-                            var comp = p_sender as MainMenuButton;
+                            var comp = p_sender as MainMenu.MainMenuButton;
                             if (comp != null)
                             {
                                 comp.Activate();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Branevia.Sound;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Character;
-using Branevia.SuperstarSoccer.Balance.Settings;
 using Branevia.SuperstarSoccer.Gameplay.Camera;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.Match;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.UI.Ingame.Component;
-using Branevia.SuperstarSoccer.UI.Ingame.Command;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.UI.Ingame.View {
@@ -108,7 +107,7 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.View {
             VirtualJoystickModelGO.SetActive(InputManager.IsTouchScheme(p_scheme.InputScheme));
             // The physical model is shown only when the virtual one is hidden and the scheme is
             // not TOUCH.
-            PhysicalJoystickModelGO.SetActive(p_scheme.InputScheme != InputSchemes.TOUCH && !VirtualJoystickModelGO.activeSelf);
+            PhysicalJoystickModelGO.SetActive(!InputManager.IsTouchScheme(p_scheme.InputScheme) && !VirtualJoystickModelGO.activeSelf);
 
             bool wasActive = HandednessToggleComponent.gameObject.activeSelf;
             HandednessToggleComponent.gameObject.SetActive(VirtualJoystickModelGO.activeSelf);

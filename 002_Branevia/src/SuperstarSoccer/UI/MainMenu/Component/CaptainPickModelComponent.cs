@@ -193,7 +193,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 
 			// A full-screen-width swipe turns the model by RotationSpeed degrees, for example 75
 			// degrees. Swiping left turns it positive.
-			float rotY = RotationSpeed * -eventData.delta.x / Screen.width;
+			float rotY = RotationSpeed * -eventData.delta.x / UnityEngine.Screen.width;
 			float speed = Mathf.Abs(rotY) / Time.deltaTime;
 
 			if (speed > RotationSpeedToStun)
@@ -211,7 +211,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 				return;
 
 			m_isRotating = true;
-			m_deltaRotation = RotationSpeed * -eventData.delta.x / Screen.width;
+			m_deltaRotation = RotationSpeed * -eventData.delta.x / UnityEngine.Screen.width;
 
 			// Chosen so each frame removes about RotationDrag of the release step, scaled by frame
 			// time. At 0.025 the spin fades out in roughly 40 frames at a steady frame rate.

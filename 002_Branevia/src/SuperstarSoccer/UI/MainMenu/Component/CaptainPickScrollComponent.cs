@@ -431,12 +431,12 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 		{
 			// A swipe the full screen height moves the list by TouchScrollFactor slots. Dragging
 			// up moves it toward lower indices.
-			m_currentValue -= (TouchScrollFactor * eventData.delta.y / Screen.height);
+			m_currentValue -= (TouchScrollFactor * eventData.delta.y / UnityEngine.Screen.height);
 		}
 
 		public void OnEndDrag(PointerEventData eventData)
 		{
-			var displacement = TouchScrollFactor * eventData.delta.y / Screen.height;
+			var displacement = TouchScrollFactor * eventData.delta.y / UnityEngine.Screen.height;
 
 			// Only the last frame's delta sets the coast speed. The coast stops when a new press
 			// arrives or a selection lerp starts.

@@ -5,7 +5,7 @@ using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.Profile.Model;
 using Branevia.SuperstarSoccer.Signals;
-using Branevia.SuperstarSoccer.Signals.Profile;
+using static Branevia.SuperstarSoccer.Signals.Profile;
 using Branevia.Utilities;
 using UnityEngine;
 using UnityEngine.UI;

@@ -305,7 +305,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         }
       }
 
-      Utilities.CoroutineTools.Invoke( SetNewCharacter );
+      Branevia.Utilities.CoroutineTools.Invoke( SetNewCharacter );
     }
 
     private GameObject GetCaptainPrefab( CharacterModel p_captain )

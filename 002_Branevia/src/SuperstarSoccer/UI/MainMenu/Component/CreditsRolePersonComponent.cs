@@ -24,7 +24,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
           }
           else
           {
-            m_roleLabel.text = Utilities.TextLocalization.Get( "role_" + value ).ToUpper();
+            m_roleLabel.text = TextLocalization.Get( "role_" + value ).ToUpper();
           }
         }
       }

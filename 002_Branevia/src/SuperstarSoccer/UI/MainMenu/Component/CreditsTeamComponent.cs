@@ -12,7 +12,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
       set
       {
         // The team text is written in upper case between dashes, e.g. "- NAME -".
-        m_teamLabel.text = string.Format( "- {0} -", Utilities.TextLocalization.Get( "team_" + value ) ).ToUpper();
+        m_teamLabel.text = string.Format( "- {0} -", TextLocalization.Get( "team_" + value ) ).ToUpper();
       }
     }
   }

@@ -181,7 +181,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         {
             // Drag is scaled to screen width, so a full-width swipe turns the model by
             // RotationSpeed degrees, 75 by default.
-            float deltaRotation = -eventData.delta.x / Screen.width * RotationSpeed;
+            float deltaRotation = -eventData.delta.x / UnityEngine.Screen.width * RotationSpeed;
             float speed = (Mathf.Abs (deltaRotation) / Time.deltaTime);
             if (speed > RotationSpeedToStun)
             {
@@ -194,7 +194,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         public void OnEndDrag (PointerEventData eventData)
         {
             m_isRotating = true;
-            m_deltaRotation = (-eventData.delta.x / Screen.width * RotationSpeed);
+            m_deltaRotation = (-eventData.delta.x / UnityEngine.Screen.width * RotationSpeed);
             // Deceleration is set so the step shrinks by RotationDrag, 2.5 percent of its starting
             // value, each frame at the drag's frame time, stopping the spin in about 40 frames.
             m_deceleration = (RotationDrag * m_deltaRotation / Time.unscaledDeltaTime);

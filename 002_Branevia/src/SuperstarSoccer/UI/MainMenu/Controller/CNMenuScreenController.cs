@@ -17,7 +17,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 			PluginIntegrationRoot.Instance.Upsight.ReportEvent(Integration.UpsightIntegration.EventType.Menu);
 		}
 
-		protected override void OnCustomAction(ECustomAction p_action, Component p_sender)
+		protected override void OnCustomAction(ECustomAction p_action, UnityEngine.Component p_sender)
 		{
 			switch (p_action)
 			{

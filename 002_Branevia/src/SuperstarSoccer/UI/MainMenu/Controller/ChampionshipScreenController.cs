@@ -71,11 +71,11 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 
         private void DoBracketsStateTransition(SinglePlayerChampionshipController p_targetState)
         {
-            ScreenView.SetupBrackets(p_targetState);
+            ScreenView.SetupBrackets(p_targetState, false);
 
             // A Center standing is treated as the player having been knocked out, which plays the
             // failed animation.
-            if (GameFlowFacade.Championship.PlayerStanding == ChampionshipCellPosition.Center)
+            if (GameFlowFacade.Championship.PlayerStanding == EPlayerStanding.Disqualified)
             {
                 ScreenView.SetTrigger("Failed");
                 ScreenView.SetupFailedCell(p_targetState.PlayerTeam.Captain);

@@ -6,7 +6,6 @@ using Branevia.SuperstarSoccer.UI.MainMenu.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.View;
 using Branevia.SuperstarSoccer.UI.Common.Controller;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
-using Branevia.SuperstarSoccer.UI.Common.Component;
 using Branevia.SuperstarSoccer.AttachableItems;
 
 namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller

@@ -5,7 +5,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 	using Integration;
 	using Model;
 	using Screen;
-	using Signals.Input;
+	using static Signals.Input;
 	using UnityEngine;
 	using UnityEngine.EventSystems;
 

@@ -94,10 +94,10 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Flow
             m_noChampionshipList.Add(new FlowScreenData(EScreenType.SelectCaptain, ScreenFlowButtons.BackAndNext, m_playerTeamData));
             // The captain may have changed on the previous screen, so the formation is rebuilt and
             // saved before team selection shows.
-            m_noChampionshipList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndNext, m_playerTeamData, onShowCallback: () => { CaptainSelectionFinished(m_playerTeamData); }));
+            m_noChampionshipList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndNext, m_playerTeamData, p_onShow: () => { CaptainSelectionFinished(m_playerTeamData); }));
             // Showing the brackets is the point where the championship is created from the chosen
             // team.
-            m_noChampionshipList.Add(new FlowScreenData(EScreenType.ChampionshipBrackets, backAndEditPlayButtons, onShowCallback: () => { TeamSelectionFinished(m_playerTeamData); CreateChampionshipCallback(); }));
+            m_noChampionshipList.Add(new FlowScreenData(EScreenType.ChampionshipBrackets, backAndEditPlayButtons, p_onShow: () => { TeamSelectionFinished(m_playerTeamData); CreateChampionshipCallback(); }));
 
             // Continue the championship
             m_hasChampionshipList.Add(new FlowScreenData(EScreenType.ChampionshipBrackets, backAndEditPlayButtons));

@@ -52,11 +52,11 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Flow
 
             // Going back from captain selection in a friend match aborts the pending matchmaking
             // and starts it again.
-            m_flowList.Add(new FlowScreenData(EScreenType.SelectCaptain, ScreenFlowButtons.BackAndNext, data: m_myTeamData, onReturnCallback: () => { ResetMatchmakingForFriendsFlow(); }));
+            m_flowList.Add(new FlowScreenData(EScreenType.SelectCaptain, ScreenFlowButtons.BackAndNext, p_data: m_myTeamData, p_onReturn: () => { ResetMatchmakingForFriendsFlow(); }));
             // Selecting a team saves it and pushes it to the match on both team and waiting
             // screens, so edits made after Back reach the match.
-            m_flowList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndNext, data: m_myTeamData, onShowCallback: () => { UpdateTeamInfo(); }));
-            m_flowList.Add(new FlowScreenData(EScreenType.WaitingForOpponent, ScreenFlowButtons.Back, onShowCallback: () => { UpdateTeamInfo(); }));
+            m_flowList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndNext, p_data: m_myTeamData, p_onShow: () => { UpdateTeamInfo(); }));
+            m_flowList.Add(new FlowScreenData(EScreenType.WaitingForOpponent, ScreenFlowButtons.Back, p_onShow: () => { UpdateTeamInfo(); }));
 
             // Initial setup(run only once)
             GameFlowFacade.SetTeamControl(FieldSide.Mine, TeamControl.LocalPlayer);
@@ -80,7 +80,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Flow
                 Matchmaker.AbortMatchmaking();
                 // The new matchmaking request is delayed by InvokeLater so that it runs after the
                 // abort.
-                CoroutineTools.InvokeLater(null, () => { Matchmaker.Matchmake(m_matchmakingType); });
+                Branevia.Utilities.CoroutineTools.InvokeLater(null, () => { Matchmaker.Matchmake(m_matchmakingType); });
             }
         }
 

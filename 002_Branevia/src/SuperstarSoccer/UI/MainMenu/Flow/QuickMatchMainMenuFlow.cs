@@ -31,7 +31,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Flow
 
             m_flowList.Add(new FlowScreenData(EScreenType.SelectCaptain, ScreenFlowButtons.BackAndNext, m_playerTeamData));
             // Only two screens; Play on team selection finishes the flow.
-            m_flowList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndPlay, m_playerTeamData, onShowCallback: () => { CaptainSelectionFinished(m_playerTeamData); }));
+            m_flowList.Add(new FlowScreenData(EScreenType.SelectTeam, ScreenFlowButtons.BackAndPlay, m_playerTeamData, p_onShow: () => { CaptainSelectionFinished(m_playerTeamData); }));
         }
 
         /***************************************************************************/
@@ -44,7 +44,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Flow
 
             // The opponent's captain is random, and RandomizeAITeam builds a randomized formation
             // around that captain.
-            TeamFormation captainFormation = new TeamFormation(RandomTools.GetRandomItem(CharacterEnums.AllCaptains));
+            TeamFormation captainFormation = new TeamFormation(Branevia.Utilities.RandomTools.GetRandomItem(CharacterEnums.AllCaptains));
 
             GameFlowFacade.SetTeamFormation(FieldSide.Right, RandomizeAITeam(captainFormation));
             GameFlowFacade.SetTeamControl(FieldSide.Right, TeamControl.AI);

@@ -1,13 +1,9 @@
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
-using Branevia.SuperstarSoccer.GameFlow.Service;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Profile;
-using Branevia.SuperstarSoccer.UI.MainMenu.Command;
-using Branevia.SuperstarSoccer.UI.MainMenu.Event;
 using Branevia.SuperstarSoccer.UI.MainMenu.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.Screen;
-using Branevia.SuperstarSoccer.UI.MainMenu.Service;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using Branevia.SuperstarSoccer.Characters;

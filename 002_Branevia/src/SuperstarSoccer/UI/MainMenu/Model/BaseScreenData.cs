@@ -1,18 +1,10 @@
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Characters;
-using Branevia.SuperstarSoccer.FrameworkLegacy.Animation;
-using Branevia.SuperstarSoccer.FrameworkLegacy.Sound;
-using Branevia.SuperstarSoccer.FrameworkLegacy.UI;
 using Branevia.SuperstarSoccer.Gameplay.Championship;
-using Branevia.SuperstarSoccer.GameFlow.Service;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Profile;
-using Branevia.SuperstarSoccer.UI.MainMenu.Event;
-using Branevia.SuperstarSoccer.UI.Profile.View;
-using Branevia.SuperstarSoccer.UI.Profile.ViewModel;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using Balance = Branevia.SuperstarSoccer.Balance.SuperstarSoccerBalance;
 
 namespace Branevia.SuperstarSoccer.UI.MainMenu.Model
 {
@@ -46,7 +38,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Model
 		{
 			// The provider must be fetched before the stats are read below; Model is set before
 			// Role because the role lookup reads the property rather than the parameter.
-			_provider = Balance.GetCharacterDataProvider (p_model);
+			_provider = Balance.SuperstarSoccerBalance.GetCharacterDataProvider (p_model);
 			Model = p_model;
 			Role = CharacterInfoFacade.GetCharacterRole(Model);
 

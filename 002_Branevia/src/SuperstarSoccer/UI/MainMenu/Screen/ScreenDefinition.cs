@@ -1,6 +1,6 @@
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using Branevia.SuperstarSoccer.UI.Controller;
 using Branevia.SuperstarSoccer.UI.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;

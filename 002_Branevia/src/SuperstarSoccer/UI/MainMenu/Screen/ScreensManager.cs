@@ -589,7 +589,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
                     // A screen marked SetBackgroundModeAsNext only queues its background while the
                     // current situation is Default. In any other situation the background is set
                     // at once.
-                    if( m_currentScreen.SetBackgroundModeAsNext && BGFlagController.CurrentSituation == EBackgroundSituations.Default )
+                    if( m_currentScreen.SetBackgroundModeAsNext && BGFlagController.CurrentSituation == BGFlagSituation.None )
                         BGFlagController.SetNextSituation( m_currentScreen.BackgroundMode );
                     else
                         BGFlagController.SetSituation( m_currentScreen.BackgroundMode );
@@ -812,7 +812,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
                 // Waits one frame at a time while the status is Connecting and the dialog is
                 // unanswered. If the status never leaves Connecting and the dialog is never
                 // answered, the loop keeps waiting.
-                while ( ProfilePlatformSync.ConnectionStatus == Platform.v10.ConnectionStatus.Connecting && result == -1 )
+                while ( ProfilePlatformSync.ConnectionStatus == Platform.v10.ConnectionStatus.Unknown && result == -1 )
                     yield return null;
 
                 GenericPopupController.Hide();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Branevia.SuperstarSoccer.Game;
 using Branevia.SuperstarSoccer.UI.CharacterVariation;
 using Branevia.SuperstarSoccer.UI.MainMenu.View;
 using Branevia.SuperstarSoccer.Utilities;

@@ -83,10 +83,10 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View
             // simply not shown.
             for (int i = 0; i < ClubStandingsList.Count; i++)
             {
-                ClubStandingsList[i].SetupClubStanding(clubId: m_sortableStandings[i].ClubId,
-                                                       clubScore: m_sortableStandings[i].Score,
-                                                       maxScore: maxPoints,
-                                                       isPlayerClub: m_sortableStandings[i].ClubId == p_screenData.PlayerClubId);
+                ClubStandingsList[i].SetupClubStanding(p_clubId: m_sortableStandings[i].ClubId,
+                                                       p_value: m_sortableStandings[i].Score,
+                                                       p_normalizationFactor: maxPoints,
+                                                       p_isPlayerClub: m_sortableStandings[i].ClubId == p_screenData.PlayerClubId);
             }
 
             SwitchEnabledGO.SetActive(p_screenData.IsClubSwitchAvailable);

@@ -70,7 +70,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View
 			if ((int)p_data.PlayerClub >= 0)
 			{
 				// The compact sprite changes when the player's club is the current champion.
-				PlayerClubIcon.sprite = MainMenuSprites.GetClubSprite(p_data.PlayerClub, compact: true, championClub: ProfilePlatformSync.GetCurrentChampionClub() == (int)p_data.PlayerClub);
+				PlayerClubIcon.sprite = MainMenuSprites.GetClubSprite(p_data.PlayerClub, pMini: true, pChampion: ProfilePlatformSync.GetCurrentChampionClub() == (int)p_data.PlayerClub);
 				PlayerClubLabel.text = LocalizationFacade.GetClubName((int)p_data.PlayerClub);
 			}
 

@@ -76,7 +76,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component.Championship
                 PortraitTransform.GetChild(i).gameObject.SetActive(activePortrait);
             }
 
-            BackgroundImage.color = MenuTeamPalettes.GetColor(MenuTeamPalettes.PaletteLocation.CaptainSelectCaptainName, p_captain);
+            BackgroundImage.color = MenuTeamPalettes.GetColor(MenuTeamPalettes.PaletteLocation.CaptainSelectCaptainName, p_captain, false);
         }
 
         public void ShowScore(int p_score)

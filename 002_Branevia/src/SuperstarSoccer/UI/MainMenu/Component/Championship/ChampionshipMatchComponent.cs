@@ -154,7 +154,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component.Championship
                 {
                     // In the first round, the player's match keeps the winner highlighted after it
                     // is decided.
-                    if (p_match.ChampionshipStage == ChampionshipStage.RoundOf16
+                    if (p_match.ChampionshipStage == (int)ChampionshipStage.RoundOf16
                         && p_match.WinnerCaptain == p_match.GetCaptain(p_cellSide))
                     {
                         return ECaptainCellState.Highlighted;

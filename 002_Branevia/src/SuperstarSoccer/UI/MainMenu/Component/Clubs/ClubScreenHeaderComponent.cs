@@ -1,6 +1,5 @@
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Profile.View;
-using Branevia.SuperstarSoccer.Tutorial;
 using Branevia.SuperstarSoccer.UI.CharacterVariation;
 using Branevia.Utilities;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Globalization;
-using Branevia.Drop.Digital;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -62,7 +62,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component.TrophyCollection
 
 		public void SetupButton(bool p_isLocked, bool p_isGolden)
 		{
-			SetupFrame(p_isGolden ? ECaptainFrameType.Champion : ECaptainFrameType.Regular);
+			SetupFrame(p_isGolden ? ECaptainFrameType.Golden : ECaptainFrameType.Regular);
 			RegularBaseGO.SetActive(!p_isLocked);
 			LockedBaseGO.SetActive(p_isLocked);
 			PadlockGO.SetActive(p_isLocked);

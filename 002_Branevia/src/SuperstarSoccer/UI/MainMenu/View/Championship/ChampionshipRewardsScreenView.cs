@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.Profile;
-using Branevia.SuperstarSoccer.Profile.Model.ProgressionData;
+using Branevia.SuperstarSoccer.Profile.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.Screen;
 using Branevia.SuperstarSoccer.Utilities;
 using strange.extensions.signal.impl;
@@ -67,7 +67,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 			XPBaseRewardPrize.RollingValue.SetValueInstant(baseReward.Xp);
 			CoinsBaseRewardPrize.RollingValue.SetValueInstant(baseReward.Coins);
 			
-			Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_xpgold");
+			Branevia.Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_xpgold");
 			
 			yield return new WaitForSeconds(TimeToFinishBaseRewardsShow);
 			
@@ -101,7 +101,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 			yield return new WaitForSeconds(TimeToFinishBaseRewards);
 			
 			//--- Play and aux sound loop ---
-			var audioLoop = Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_loop", null, true);
+			var audioLoop = Branevia.Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_loop", null, true);
 			
 			var xpFinished = false;
 			var coinsFinished = false;
@@ -115,7 +115,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 				if (coinsFinished)
 				{
 					audioLoop.Stop();
-					Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_end");
+					Branevia.Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_end");
 				}
 			});
 			
@@ -126,7 +126,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 				if (xpFinished)
 				{
 					audioLoop.Stop();
-					Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_end");
+					Branevia.Sound.DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_end");
 				}
 			});
 

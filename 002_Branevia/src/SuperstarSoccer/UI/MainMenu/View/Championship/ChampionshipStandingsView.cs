@@ -40,7 +40,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 
 			CharacterSpawner.InstantiateCharacter(
 				p_championship.PlayerTeam.Captain, p_championship.PlayerTeam.Captain, 
-				false, null, showStickerOutline: false, showDegree:true, includeItemVfx:true, includeGenericVfx:true);
+				false, null);
 			CharacterSpawner.SetAnimatorTrigger(CharacterSpawnerTrigger);
 		}
 		#endregion

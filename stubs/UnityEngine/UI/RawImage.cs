@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine (UnityEngine.UI): RawImage, a UI graphic showing a texture.
+namespace UnityEngine.UI
+{
+	public class RawImage : MaskableGraphic
+	{
+		[SerializeField]
+		private Texture m_Texture;
+
+		public Texture texture
+		{
+			get { return m_Texture; }
+			set { m_Texture = value; }
+		}
+	}
+}

@@ -1,0 +1,78 @@
+// Stand-in for the Unity engine (UnityEngine.UI): Slider, a value kept between its limits that raises onValueChanged on a change.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float>
+		{
+		}
+
+		[SerializeField]
+		private float m_MinValue = 0f;
+
+		[SerializeField]
+		private float m_MaxValue = 1f;
+
+		[SerializeField]
+		private bool m_WholeNumbers;
+
+		[SerializeField]
+		protected float m_Value;
+
+		[SerializeField]
+		private SliderEvent m_OnValueChanged = new SliderEvent();
+
+		public float minValue
+		{
+			get { return m_MinValue; }
+			set { m_MinValue = value; Set(m_Value); }
+		}
+
+		public float maxValue
+		{
+			get { return m_MaxValue; }
+			set { m_MaxValue = value; Set(m_Value); }
+		}
+
+		public bool wholeNumbers
+		{
+			get { return m_WholeNumbers; }
+			set { m_WholeNumbers = value; Set(m_Value); }
+		}
+
+		public virtual float value
+		{
+			get { return m_Value; }
+			set { Set(value); }
+		}
+
+		public SliderEvent onValueChanged
+		{
+			get { return m_OnValueChanged; }
+			set { m_OnValueChanged = value; }
+		}
+
+		protected virtual void Set(float input)
+		{
+			float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			if (m_WholeNumbers)
+			{
+				newValue = Mathf.Round(newValue);
+			}
+
+			if (m_Value == newValue)
+			{
+				return;
+			}
+			m_Value = newValue;
+			if (m_OnValueChanged != null)
+			{
+				m_OnValueChanged.Invoke(newValue);
+			}
+		}
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine (UnityEngine.UI): VerticalLayoutGroup, a layout component that lays nothing out here.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class VerticalLayoutGroup : UIBehaviour
+	{
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (UnityEngine): UIVertex, one vertex of a UI mesh.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct UIVertex
+	{
+		public Vector3 position;
+		public Color32 color;
+		public Vector2 uv0;
+		public Vector2 uv1;
+	}
+}
