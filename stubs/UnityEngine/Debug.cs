@@ -26,6 +26,9 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+		public static void LogFormat(Object context, string format, params object[] args) { LogFormat(format, args); }
+		public static void LogWarningFormat(Object context, string format, params object[] args) { LogWarningFormat(format, args); }
+		public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace ?? ""); }
 
 		public static void Assert(bool condition) { Assert(condition, "Assertion failed"); }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): the data passed with UI events, and the pointer's.
+// Stand-in for the Unity engine (UnityEngine): BaseEventData and PointerEventData, the data passed with UI events.
 namespace UnityEngine.EventSystems
 {
 	public class BaseEventData

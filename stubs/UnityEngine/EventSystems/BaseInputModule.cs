@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): BaseInputModule, the component an EventSystem lets process input.
+// Stand-in for the Unity engine (UnityEngine): BaseInputModule, the component an EventSystem lets process input.
 namespace UnityEngine.EventSystems
 {
 	[RequireComponent(typeof(EventSystem))]

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, holding the current selection and ticking its input module.
+// Stand-in for the Unity engine (UnityEngine): EventSystem, holding the current selection and ticking its input module.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -21,7 +21,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
+		[System.NonSerialized]
 		private GameObject m_CurrentSelected;
+
+		[System.NonSerialized]
 		private BaseInputModule m_CurrentInputModule;
 
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }

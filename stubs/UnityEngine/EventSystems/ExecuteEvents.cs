@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): ExecuteEvents, which calls a handler interface on an object's components.
+// Stand-in for the Unity engine (UnityEngine): ExecuteEvents, which calls a handler interface on an object's components.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): the event handler interfaces.
+// Stand-in for the Unity engine (UnityEngine): the UI event handler interfaces (UnityEngine.EventSystems).
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler

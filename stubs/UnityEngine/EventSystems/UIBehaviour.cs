@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): UIBehaviour, the base of UI components, with overridable messages.
+// Stand-in for the Unity engine (UnityEngine): UIBehaviour, the base of UI components, with overridable messages.
 namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour

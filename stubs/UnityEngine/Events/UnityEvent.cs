@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityAction delegates and UnityEvent with runtime listeners.
+// Stand-in for the Unity engine (UnityEngine): UnityAction delegates and UnityEvent with runtime listeners.
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): the channel and host settings of the low-level transport.
+// Stand-in for the Unity engine (UnityEngine): ConnectionConfig, HostTopology and QosType, the settings of the low-level network transport (UnityEngine.Networking).
 using System.Collections.Generic;
 
 namespace UnityEngine.Networking

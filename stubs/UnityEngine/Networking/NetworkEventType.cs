@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): the kinds of transport events and errors.
+// Stand-in for the Unity engine (UnityEngine): NetworkEventType and NetworkError, the events and errors of the low-level network transport.
 namespace UnityEngine.Networking
 {
 	public enum NetworkEventType { DataEvent = 0, ConnectEvent = 1, DisconnectEvent = 2, Nothing = 3, BroadcastEvent = 4 }

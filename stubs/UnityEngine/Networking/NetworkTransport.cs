@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Networking): NetworkTransport, the low-level transport inside this process only: hosts added here connect by port, exchange queued messages and hear broadcasts; nothing leaves this machine.
+// Stand-in for the Unity engine (UnityEngine): NetworkTransport, the low-level network transport (UnityEngine.Networking) inside this process only: hosts added here connect by port, exchange queued messages and hear broadcasts; nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

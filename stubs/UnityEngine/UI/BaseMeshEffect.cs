@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): BaseMeshEffect, the base of components that modify a UI graphic's mesh.
+// Stand-in for the Unity engine (UnityEngine): BaseMeshEffect, the base of components that modify a UI graphic's mesh.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Button, raising onClick when clicked or submitted while interactable.
+// Stand-in for the Unity engine (UnityEngine): Button, raising onClick when clicked or submitted while interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Graphic and MaskableGraphic, the base of drawn UI elements (colour, material, alpha fade).
+// Stand-in for the Unity engine (UnityEngine): Graphic and MaskableGraphic, the base of drawn UI elements (colour, material, alpha fade).
 using System.Collections;
 using UnityEngine.EventSystems;
 
@@ -13,6 +13,7 @@ namespace UnityEngine.UI
 		[SerializeField]
 		private Color m_Color = Color.white;
 
+		[System.NonSerialized]
 		private Coroutine m_Fade;
 
 		public virtual Color color

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Image, a UI graphic showing a sprite, optionally filled.
+// Stand-in for the Unity engine (UnityEngine): Image, a UI graphic showing a sprite, optionally filled.
 namespace UnityEngine.UI
 {
 	public class Image : MaskableGraphic

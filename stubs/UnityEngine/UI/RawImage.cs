@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): RawImage, a UI graphic showing a texture.
+// Stand-in for the Unity engine (UnityEngine): RawImage, a UI graphic showing a texture.
 namespace UnityEngine.UI
 {
 	public class RawImage : MaskableGraphic

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Selectable, the base of interactive UI controls, and its Navigation settings.
+// Stand-in for the Unity engine (UnityEngine): Selectable, the base of interactive UI controls, and its Navigation settings.
 using System;
 using UnityEngine.EventSystems;
 

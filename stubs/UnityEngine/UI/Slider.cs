@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Slider, a value kept between its limits that raises onValueChanged on a change.
+// Stand-in for the Unity engine (UnityEngine): Slider, a value kept between its limits that raises onValueChanged on a change.
 using System;
 using UnityEngine.Events;
 

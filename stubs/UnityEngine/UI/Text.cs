@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Text, a UI label holding its string and font settings.
+// Stand-in for the Unity engine (UnityEngine): Text, a UI label holding its string and font settings.
 namespace UnityEngine.UI
 {
 	public class Text : MaskableGraphic

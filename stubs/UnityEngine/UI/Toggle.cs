@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): Toggle, an on/off control that raises onValueChanged on a change and keeps its ToggleGroup to one on.
+// Stand-in for the Unity engine (UnityEngine): Toggle, an on/off control that raises onValueChanged on a change and keeps its ToggleGroup to one on.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): ToggleGroup, which keeps at most one of its toggles on.
+// Stand-in for the Unity engine (UnityEngine): ToggleGroup, which keeps at most one of its toggles on.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): VertexHelper, the vertices and triangles of a UI mesh being built.
+// Stand-in for the Unity engine (UnityEngine): VertexHelper, the vertices and triangles of a UI mesh being built.
 using System.Collections.Generic;
 
 namespace UnityEngine.UI

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.UI): VerticalLayoutGroup, a layout component that lays nothing out here.
+// Stand-in for the Unity engine (UnityEngine): VerticalLayoutGroup, a layout component that lays nothing out here.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -4,8 +4,8 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.Field;
 using UnityEngine;
 
@@ -53,7 +53,7 @@ namespace Branevia.SuperstarSoccer.AI
 					{
 						float maxOffsetBack = 0f, maxOffsetMid = 0f, maxOffsetFront = 0f;
 
-						if (Actor.Model == CharacterModel.CoolKid)
+						if (Actor.Model == CharacterModel.OffensiveKid)
 						{
 							maxOffsetBack = OffensiveAdvanceAtBackField;
 							maxOffsetMid = OffensiveAdvanceAtMidField;

@@ -13,8 +13,8 @@ using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
 using Branevia.SuperstarSoccer.Signals;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.Utilities;
 
 using System.Collections.Generic;

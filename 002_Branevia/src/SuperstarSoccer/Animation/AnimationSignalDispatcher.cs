@@ -1,7 +1,7 @@
 using Branevia.SuperstarSoccer.Environment;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Environment;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Animation

@@ -118,7 +118,7 @@ namespace Branevia.SuperstarSoccer.Animation
 		{
 			// Only the charge of the team that last had the ball is forwarded; updates for the
 			// other player's charge are ignored.
-			GameDataType compareType = (Ball.Instance.LastTeamWithBall == FieldSide.Left) ? GameDataType.PlayerOneCharge : GameDataType.PlayerTwoCharge;
+			GameDataType compareType = (Ball.Instance.LastTeamWithBall == FieldSide.Left) ? GameDataType.ShootChargeAmountPlayer1 : GameDataType.ShootChargeAmountPlayer2;
 			
 			if (compareType == p_key)
 			{

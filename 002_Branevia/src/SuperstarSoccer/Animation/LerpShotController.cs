@@ -4,7 +4,6 @@ namespace Branevia.SuperstarSoccer.Animation
     using Field;
     using Balance.Character;
     using Utilities;
-    using Actions;
     using Input;
     using Environment;
     using UI;
@@ -255,7 +254,7 @@ namespace Branevia.SuperstarSoccer.Animation
             {
                 // High balls map onto their own shoot or pass actions; every other action is
                 // passed through with the lerp shot strength stat.
-                Actor.BallOwner.ExecuteBallAction(m_finalAction == CharacterAction.Shoot ? CharacterAction.HighBallShoot : CharacterAction.HighBallPass, false, false);
+                Actor.BallOwner.ExecuteBallAction(m_finalAction == CharacterAction.Shoot ? CharacterAction.HeadStrike : CharacterAction.HeadPass, false, false);
             }
             else
             {

@@ -1,9 +1,7 @@
-using Branevia.SuperstarSoccer.Freya.GameCore;
 using Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
-using Branevia.SuperstarSoccer.Utils;
 using strange.extensions.signal.impl;
 using UnityEngine;
 

@@ -103,7 +103,7 @@ namespace Branevia.SuperstarSoccer.AttachableItems
         {
             get
             {
-                return Descriptor != null && Descriptor.UnlockPrerequisite != AttachableItemUnlockPrerequisite.NoneAvailable
+                return Descriptor != null && Descriptor.UnlockPrerequisite != AttachableItemUnlockPrerequisite.None
                     && (Descriptor.UnlockMethod == AttachableItemUnlockMethod.Gold || Descriptor.UnlockMethod == AttachableItemUnlockMethod.Rentable);
             }
         }

@@ -158,7 +158,7 @@ namespace Branevia.SuperstarSoccer.Characters
         public static string GetRandomMinionForRole(CharacterRole p_role, params string[] p_ignoredKeys )
         {
             string[] matchingKeys = m_instance.Minions.Where( x => x.Role == p_role).Select(x => x.NameKey).Except(p_ignoredKeys).ToArray();
-            string result = Utilities.RandomTools.GetRandomItem( matchingKeys );
+            string result = Branevia.Utilities.RandomTools.GetRandomItem( matchingKeys );
             return result;
         }
 
@@ -214,7 +214,7 @@ namespace Branevia.SuperstarSoccer.Characters
                             minionModel,
                             capt,
                             captUniforms.MinionPrimaryUniform,
-                            p_minion.NameKey
+                            p_minion.NameKey, null
                             );
 
 

@@ -9,9 +9,9 @@ using Branevia.SuperstarSoccer.Gameplay.FieryBall;
 using Branevia.SuperstarSoccer.Gameplay.PowerUps;
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Environment;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.SuperstarSoccer.Utilities;
 
 namespace Branevia.SuperstarSoccer.Environment

@@ -69,7 +69,7 @@ namespace Branevia.SuperstarSoccer.Environment
                     var animTrigger = RandomTools.GetRandomItem(TriggerList[i].AnimatorTriggerIDs);
                     // The side is set before the trigger so the transition it starts already sees
                     // the new value; FieldSide.None leaves the previous side unchanged.
-                    if (m_hasRightSideParameter && p_data.FieldSide != FieldSide.None)
+                    if (m_hasRightSideParameter && p_data.FieldSide != FieldSide.Undefined)
                     {
                         bool isRightSide = (p_data.FieldSide == FieldSide.Right);
                         m_animator.SetBool(m_isRightSideParameterId, isRightSide);

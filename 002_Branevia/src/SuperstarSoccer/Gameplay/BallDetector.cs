@@ -5,7 +5,7 @@ using Branevia.Common.Utilities;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Balance.Mechanics;
 using Branevia.SuperstarSoccer.Actor;
-using Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Environment;
 
 
 namespace Branevia.SuperstarSoccer.Gameplay

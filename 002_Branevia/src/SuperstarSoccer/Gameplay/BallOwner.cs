@@ -11,7 +11,7 @@ using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Network;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 
 

@@ -10,9 +10,9 @@ using Branevia.Utilities;
 using Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves;
 using Branevia.SuperstarSoccer.Gameplay.PowerUps;
 using Branevia.SuperstarSoccer.Signals;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
-using Branevia.SuperstarSoccer.Signals.Match;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using Branevia.SuperstarSoccer.Utilities;
 
 namespace Branevia.SuperstarSoccer.Input

@@ -1,8 +1,7 @@
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Data;
 using Branevia.SuperstarSoccer.Gameplay.Camera;
-using Branevia.SuperstarSoccer.ScriptableObjects.Players;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Input

@@ -53,7 +53,7 @@ namespace Branevia.SuperstarSoccer.Input {
 		}
 
 		private InputDevice GetAvailableInputDevice() {
-			var devices = InputManager.Devices;
+			var devices = InControl.InputManager.Devices;
 			for ( int i = 0; i < devices.Count; ++i ) {
 				if ( !m_usedDevices.Contains(devices[i]) && !IsTouchDevice(devices[i]) ) {
 					m_usedDevices.Add(devices[i]);

@@ -165,7 +165,7 @@ namespace Branevia.SuperstarSoccer.Match
             if (p_mainTeam)
                 returnFormation = new TeamFormation(formationsForCaptain[0]);
             else
-                returnFormation = new TeamFormation(Utilities.RandomTools.GetRandomItem(formationsForCaptain, null));
+                returnFormation = new TeamFormation(Branevia.Utilities.RandomTools.GetRandomItem(formationsForCaptain, null));
 
             // Each later pick passes the names already chosen as ignored names. This keeps the
             // three minions distinct within one team, provided the dictionary has enough minions

@@ -1,4 +1,3 @@
-using Branevia.SuperstarSoccer.Camera;
 using Branevia.SuperstarSoccer.Signals;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Branevia.SuperstarSoccer.Balance.Stadiums;
 using Branevia.Utilities;
 using System;
 using System.Collections.Generic;

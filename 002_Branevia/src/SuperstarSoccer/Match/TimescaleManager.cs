@@ -1,4 +1,4 @@
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using Branevia.Utilities;
 using System.Collections;
 using UnityEngine;

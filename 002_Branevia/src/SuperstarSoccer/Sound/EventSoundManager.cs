@@ -1,7 +1,6 @@
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Environment;
 using Branevia.Sound;
-using Branevia.Sound.Collections;
 using Branevia.SuperstarSoccer.Signals;
 using Branevia.Utilities;
 using System.Collections.Generic;

@@ -122,7 +122,7 @@ namespace Branevia.SuperstarSoccer.Sound
 			m_cachedBuilder.Append(p_text);
 
 			// Scene >> Field land
-			if (p_data.FieldSide != FieldSide.None)
+			if (p_data.FieldSide != FieldSide.Undefined)
 			{
 				if (p_text.Contains("$FIELDSIDE$")) m_cachedBuilder.Replace("$FIELDSIDE$", MatchEnums.GetFieldSideKey(p_data.FieldSide));
 				if (p_text.Contains("$FIELDCAPTAIN$")) m_cachedBuilder.Replace("$FIELDCAPTAIN$", CharacterEnums.GetCaptainKey(MatchController.GetTeamCaptain(p_data.FieldSide)));

@@ -1,5 +1,5 @@
 using Branevia.SuperstarSoccer.Environment;
-using Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Environment;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Branevia.SuperstarSoccer.AI.Goalkeeper;
 using Branevia.SuperstarSoccer.Input;
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Gameplay;

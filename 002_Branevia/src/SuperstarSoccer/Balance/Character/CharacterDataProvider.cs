@@ -45,7 +45,7 @@ namespace Branevia.SuperstarSoccer.Balance.Character
             // MoveSpeedBoost row.
             if (m_specialMoveBuffActive && p_stat == CharacterStat.MoveSpeed)
 			{
-                buffBonus += m_provider.GetStat((int)CharacterStat.MoveSpeedBoost);
+                buffBonus += m_provider.GetStat((int)CharacterStat.SpecialMoveMovementSpeedBonus);
 			}
 
 			return m_provider.GetStat((int)p_stat) + buffBonus;
@@ -66,7 +66,7 @@ namespace Branevia.SuperstarSoccer.Balance.Character
 
 			if (m_specialMoveBuffActive && p_stat == CharacterStat.MoveSpeed)
 			{
-                buffBonus += m_provider.GetIntStat((int)CharacterStat.MoveSpeedBoost);
+                buffBonus += m_provider.GetIntStat((int)CharacterStat.SpecialMoveMovementSpeedBonus);
 			}
 
 			return m_provider.GetIntStat((int)p_stat) + buffBonus;

@@ -61,7 +61,7 @@ namespace Branevia.SuperstarSoccer.Balance.Character
 		/// Any value not listed here counts as a captain, so new non-captain models must be added
 		/// to this switch.
 		/// </summary>
-		public static bool IsCaptain(CharacterModel p_character)
+		public static bool IsCaptain(this CharacterModel p_character)
 		{
 			switch (p_character)
 			{
@@ -112,7 +112,7 @@ namespace Branevia.SuperstarSoccer.Balance.Character
 		/// <summary>
 		/// Captain and goalkeeper roles give None.
 		/// </summary>
-		public static CharacterModel GetMinionModelFromRole(CharacterRole p_role)
+		public static CharacterModel GetMinionModelFromRole(this CharacterRole p_role)
 		{
 			switch (p_role)
 			{
@@ -130,7 +130,7 @@ namespace Branevia.SuperstarSoccer.Balance.Character
 		/// <summary>
 		/// Anything not a kid or goalkeeper, None included, maps to Captain.
 		/// </summary>
-		public static CharacterRole GetRoleFromCharacter(CharacterModel p_character)
+		public static CharacterRole GetRoleFromCharacter(this CharacterModel p_character)
 		{
 			switch (p_character)
 			{

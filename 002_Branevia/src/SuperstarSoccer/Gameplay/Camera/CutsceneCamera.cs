@@ -55,7 +55,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 		{
 			CheckState();
 
-			Environment.OnAnimationSignal.AddListener(HandleAnimationSignal);
+			Signals.Environment.OnAnimationSignal.AddListener(HandleAnimationSignal);
 		}
 		
 		/// <summary>
@@ -66,7 +66,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 			// Disabling always releases this camera's count, whatever its enabled state was.
 			SetActive(false);
 
-			Environment.OnAnimationSignal.RemoveListener(HandleAnimationSignal);
+			Signals.Environment.OnAnimationSignal.RemoveListener(HandleAnimationSignal);
 
 			m_kickoffTransitionFactor = 0.0f;
 			m_kickoffTransitionSpeed = 0.0f;

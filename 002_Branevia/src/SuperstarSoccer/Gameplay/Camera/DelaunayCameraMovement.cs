@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Branevia.Common.Math.Delaunay.View;
 using Branevia.Common.Math.Delaunay;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Audio;
 using Branevia.SuperstarSoccer.Signals;
 using strange.extensions.signal.impl;
 

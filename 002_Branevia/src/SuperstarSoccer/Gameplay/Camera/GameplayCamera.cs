@@ -39,11 +39,11 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 				m_cameraIsEnabled = enable;
 				if (enable)
 				{
-					Environment.OnGameplayCameraActivate.Dispatch();
+					Signals.Environment.OnGameplayCameraActivate.Dispatch();
 				}
 				else
 				{
-					Environment.OnGameplayCameraDeactivate.Dispatch();
+					Signals.Environment.OnGameplayCameraDeactivate.Dispatch();
 				}
 							
 				if (Camera != null)

@@ -259,8 +259,8 @@ namespace Branevia.SuperstarSoccer.Gameplay.Championship
 
 			TeamFormation f1 = playerIsPlayer1 ? playerFormation : aiFormation;
 			TeamFormation f2 = playerIsPlayer1 ? aiFormation : playerFormation;
-			TeamControl c1 = playerIsPlayer1 ? TeamControl.Player1 : TeamControl.Computer;
-			TeamControl c2 = playerIsPlayer1 ? TeamControl.Computer : TeamControl.Player1;
+			TeamControl c1 = playerIsPlayer1 ? TeamControl.LocalPlayer : TeamControl.AI;
+			TeamControl c2 = playerIsPlayer1 ? TeamControl.AI : TeamControl.LocalPlayer;
 			MatchInfo.Team team1 = new MatchInfo.Team() { Formation = f1, Control = c1 };
 			MatchInfo.Team team2 = new MatchInfo.Team() { Formation = f2, Control = c2 };
 			MatchInfo.Team player1Team = playerIsPlayer1 ? team1 : team2;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.AI;
 using Branevia.SuperstarSoccer.Balance;
-using Branevia.SuperstarSoccer.Balance.Data;
 using Branevia.SuperstarSoccer.Characters;
 using Branevia.SuperstarSoccer.Data;
 using Branevia.SuperstarSoccer.Match;
@@ -222,7 +221,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.FieryBall
 
         private void BroadcastLevelChange()
         {
-            GameDataRepository.SetData<int>(GameDataType.FieryBallLevel, CurrentFireLevel);
+            GameDataRepository.SetData(GameDataType.FieryBallLevel, CurrentFireLevel);
         }
 
         private float GetPower()

@@ -2,7 +2,7 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Mechanics;
 using Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 using System.Collections;
 using UnityEngine;

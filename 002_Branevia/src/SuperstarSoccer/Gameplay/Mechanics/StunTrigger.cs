@@ -1,10 +1,7 @@
 using Branevia.SuperstarSoccer.Actor;
-using Branevia.SuperstarSoccer.Actor.Features;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Balance.Mechanics;
 using UnityEngine;
-using Branevia.SuperstarSoccer.Environment.Obstacles;
-using Branevia.SuperstarSoccer.Environment.Obstacles.ConsumableObstacles;
 
 namespace Branevia.SuperstarSoccer.Gameplay.Mechanics
 {

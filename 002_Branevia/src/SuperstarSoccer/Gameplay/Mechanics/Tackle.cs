@@ -3,7 +3,7 @@ using Branevia.SuperstarSoccer.Balance.Mechanics;
 using Branevia.SuperstarSoccer.Gameplay.Movement;
 using Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using System.Collections;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Branevia.Utilities.Extensions;
 using Branevia.SuperstarSoccer.Balance;
 using Branevia.SuperstarSoccer.Field;
 using Branevia.SuperstarSoccer.Balance.Character;

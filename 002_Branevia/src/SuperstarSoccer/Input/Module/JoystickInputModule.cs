@@ -1,4 +1,4 @@
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Input.Module

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using InControl;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Branevia.SuperstarSoccer.Signals.Input;
+using static Branevia.SuperstarSoccer.Signals.Input;
 using UnityEngine;
 using UnityEngine.Assertions;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Branevia.Utilities;
 using static Branevia.Utilities.CoroutineTools;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Environment;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Environment;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Sound.CrowdChant

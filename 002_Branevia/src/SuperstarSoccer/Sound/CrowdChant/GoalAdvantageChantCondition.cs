@@ -1,6 +1,6 @@
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Match;
+using static Branevia.SuperstarSoccer.Signals.Match;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Sound.CrowdChant

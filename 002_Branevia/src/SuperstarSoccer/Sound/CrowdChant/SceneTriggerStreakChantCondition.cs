@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Environment;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Environment;
+using static Branevia.SuperstarSoccer.Signals.Environment;
 using UnityEngine;
 
 namespace Branevia.SuperstarSoccer.Sound.CrowdChant

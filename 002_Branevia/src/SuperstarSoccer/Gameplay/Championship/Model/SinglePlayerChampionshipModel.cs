@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Branevia.SuperstarSoccer.Profile.Model.ProgressionData;
+using static Branevia.SuperstarSoccer.Profile.Model.ProgressionData;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Balance.Character;
 

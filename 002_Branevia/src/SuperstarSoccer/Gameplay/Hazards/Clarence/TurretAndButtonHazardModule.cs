@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Match;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 using Branevia.SuperstarSoccer.Utilities;
 using UnityEngine;
 

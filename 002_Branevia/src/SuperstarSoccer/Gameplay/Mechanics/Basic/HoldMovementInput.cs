@@ -2,7 +2,6 @@ using UnityEngine;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Input;
-using Branevia.SuperstarSoccer.Gameplay.Mechanics.Mechanics;
 
 namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
 {

@@ -2,8 +2,7 @@ using UnityEngine;
 using Branevia.SuperstarSoccer.Gameplay;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.Environment.Particles;
-using Branevia.SuperstarSoccer.Gameplay.Mechanics.Mechanics;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 
 namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
 {

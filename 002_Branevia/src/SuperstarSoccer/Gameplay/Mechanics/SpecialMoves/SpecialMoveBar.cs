@@ -79,7 +79,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves
             {
                 m_barCompletion = value;
 
-                GameDataRepository.SetData(Team == FieldSide.Left ? GameDataType.LeftSuperstarBarCompletion : GameDataType.RightSuperstarBarCompletion,
+                GameDataRepository.SetData(Team == FieldSide.Left ? GameDataType.LeftSideSpecialBar : GameDataType.RightSideSpecialBar,
                                            m_barCompletion);
 
                 Signals.Gameplay.OnSpecialBarUpdate.Dispatch(Team, m_barCompletion);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Branevia.SuperstarSoccer;
 using Branevia.SuperstarSoccer.Balance;
-using Branevia.SuperstarSoccer.Signals.Gameplay;
+using static Branevia.SuperstarSoccer.Signals.Gameplay;
 
 namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves
 {

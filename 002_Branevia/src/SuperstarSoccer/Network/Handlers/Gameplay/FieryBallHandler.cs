@@ -4,6 +4,7 @@ using Branevia.SuperstarSoccer.Network.Events;
 
 namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     using Branevia.SuperstarSoccer.Network.Events;
+    using Branevia.SuperstarSoccer.Network.Util;
     using Branevia.SuperstarSoccer.Signals;
 
     /// <summary>

@@ -9,6 +9,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     using Branevia.SuperstarSoccer.Match;
     using Branevia.SuperstarSoccer.Network;
     using Branevia.SuperstarSoccer.Network.Events;
+    using Branevia.SuperstarSoccer.Network.Util;
     using Branevia.SuperstarSoccer.Signals;
     using UnityEngine;
 

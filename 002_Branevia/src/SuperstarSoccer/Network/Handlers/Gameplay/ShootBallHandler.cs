@@ -38,7 +38,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
 
         void HandleShoot(BallOwner p_owner, Vector3 p_direction, bool p_isPerfect, bool p_isChipShot)
         {
-            if ( NetworkManager.IsInGame && Match.MatchController.TeamIsLocal(p_owner.Team) )
+            if ( NetworkManager.IsInGame && global::Branevia.SuperstarSoccer.Match.MatchController.TeamIsLocal(p_owner.Team) )
             {
                 SendShootBallEvent(Branevia.SuperstarSoccer.Gameplay.Ball.Instance.transform.position, p_direction, p_isPerfect, p_isChipShot);
             }
