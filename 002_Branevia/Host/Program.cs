@@ -1,7 +1,6 @@
 // The engine's part of the game's start: loads the boot scene's objects, runs frames until the scene it picks is loaded, prints a summary.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using Branevia.SuperstarSoccer.Config;
 using Branevia.SuperstarSoccer.GameFlow;
 using Branevia.SuperstarSoccer.Integration;
@@ -21,16 +20,7 @@ namespace Branevia.Host
 		// PlayerPrefsPersistenceProvider's key for the saved profile.
 		const string ProfileKey = "__@SS2016!profile";
 
-		static bool s_Loaded;
-
 		public static int Main()
-		{
-			Console.Write(Start());
-			return s_Loaded ? 0 : 1;
-		}
-
-		// One start of the game, from the boot scene to the scene it loads; returns the summary.
-		public static string Start()
 		{
 			bool savedBefore = PlayerPrefs.HasKey(ProfileKey);
 			SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[Host] frame " + Time.frameCount + ": scene " + scene.name + " loaded");
@@ -40,22 +30,18 @@ namespace Branevia.Host
 			LoadSceneOnStart launcher = LoadBootObjects();
 			for (int i = 0; i < MaxFrames && SceneManager.GetActiveScene() == boot; i++)
 				EngineLoop.Frame();
-			string scene = SceneManager.GetActiveScene().name;
-			s_Loaded = scene != boot.name;
+			bool loaded = SceneManager.GetActiveScene() != boot;
 
-			bool musicOn;
-			float musicVolume;
-			ProfileFacade.GetMusicSettings(out musicOn, out musicVolume);
 			ClientConfig config = ConfigLoader.IsConfigLoaded ? ConfigLoader.LoadedConfig : null;
-			StringBuilder sb = new StringBuilder("[Host] summary\n");
-			sb.AppendLine("  scene:       " + scene + (s_Loaded ? "" : " (no scene loaded in " + MaxFrames + " frames)") + "; chosen from SceneToLoad " + launcher.SceneToLoad + ", SceneToLoadFirstTime " + launcher.SceneToLoadFirstTime);
-			sb.AppendLine("  profile:     in PlayerPrefs at boot " + YesNo(savedBefore) + ", after " + YesNo(PlayerPrefs.HasKey(ProfileKey)) + "; first start " + ProfileFacade.IsFirstStart());
-			sb.AppendLine("               coins " + ProfileFacade.GetTotalCoins() + ", XP " + ProfileFacade.GetPlayerXP() + ", level " + ProfileFacade.GetPlayerLevel() + ", music on " + musicOn);
-			sb.AppendLine("  language:    " + ProfileFacade.GetSelectedLanguage() + " (profile), " + TextLocalization.SelectedLanguage + " selected of " + string.Join(", ", TextLocalization.AvailableLanguages) + "; player name " + ProfileFacade.GetPlayerName());
-			sb.AppendLine("  sign-in:     " + SocialManager.AuthenticationStatus);
-			sb.AppendLine("  config:      " + (config == null ? "none" : "backend " + config.backend.rootEndpoint + ", Photon app id " + config.multiplayer.photonAppId));
+			Console.WriteLine("[Host] summary");
+			Console.WriteLine("  scene:       " + SceneManager.GetActiveScene().name + (loaded ? "" : " (none loaded in " + MaxFrames + " frames)") + "; SceneToLoad " + launcher.SceneToLoad + ", SceneToLoadFirstTime " + launcher.SceneToLoadFirstTime);
+			Console.WriteLine("  profile:     in PlayerPrefs at boot " + YesNo(savedBefore) + ", after " + YesNo(PlayerPrefs.HasKey(ProfileKey)) + "; first start " + ProfileFacade.IsFirstStart());
+			Console.WriteLine("               coins " + ProfileFacade.GetTotalCoins() + ", XP " + ProfileFacade.GetPlayerXP() + ", level " + ProfileFacade.GetPlayerLevel());
+			Console.WriteLine("  language:    " + ProfileFacade.GetSelectedLanguage() + " (profile), " + TextLocalization.SelectedLanguage + " selected of " + string.Join(", ", TextLocalization.AvailableLanguages) + "; player name " + ProfileFacade.GetPlayerName());
+			Console.WriteLine("  sign-in:     " + SocialManager.AuthenticationStatus);
+			Console.WriteLine("  config:      " + (config == null ? "none" : "backend " + config.backend.rootEndpoint + ", Photon app id " + config.multiplayer.photonAppId));
 			EngineLoop.Quit();
-			return sb.ToString();
+			return loaded ? 0 : 1;
 		}
 
 		// The boot scene's objects with its inspector values; as in a scene load, they wake once all are set.

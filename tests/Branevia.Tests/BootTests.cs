@@ -24,6 +24,13 @@ namespace Branevia.Tests
 			}
 		}
 
+		static void Edit(JsonNode prefs, string key, string from, string to)
+		{
+			string saved = prefs["string"][key].GetValue<string>();
+			Assert.Contains(from, saved);
+			prefs["string"][key] = saved.Replace(from, to);
+		}
+
 		[Fact]
 		public void SecondStartFindsTheProfileSavedByTheFirst()
 		{
@@ -45,16 +52,17 @@ namespace Branevia.Tests
 				Assert.Contains("sign-in:     Unauthenticated", first);
 				Assert.Contains("config:      backend http://127.0.0.1:8080/api/v10", first);
 
-				// Coins put in the saved profile show that the next start uses it, not a new default profile.
+				// Between the starts the player wins coins and starts a match, which ends the first start
+				// (GameFlowFacade.LoadGame); the next start must show both from what it loads.
 				string prefsFile = Path.Combine(home, "PersistentData", "PlayerPrefs.json");
 				JsonNode prefs = JsonNode.Parse(File.ReadAllText(prefsFile));
-				string profile = prefs["string"]["__@SS2016!profile"].GetValue<string>();
-				Assert.Contains("\"Coins\":0,", profile);
-				prefs["string"]["__@SS2016!profile"] = profile.Replace("\"Coins\":0,", "\"Coins\":250,");
+				Edit(prefs, "__@SS2016!profile", "\"Coins\":0,", "\"Coins\":250,");
+				Edit(prefs, "__@SS2016!settings", "\"IsFirstStart\":true,", "\"IsFirstStart\":false,");
 				File.WriteAllText(prefsFile, prefs.ToJsonString());
 
 				string second = Start(home);
-				Assert.Contains("profile:     in PlayerPrefs at boot yes, after yes", second);
+				Assert.Contains("scene UI_menu loaded", second);
+				Assert.Contains("profile:     in PlayerPrefs at boot yes, after yes; first start False", second);
 				Assert.Contains("coins 250", second);
 			}
 			finally

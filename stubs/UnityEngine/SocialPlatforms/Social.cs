@@ -37,6 +37,7 @@ namespace UnityEngine.SocialPlatforms
 
 		public void Authenticate(Action<bool> callback)
 		{
+			Debug.Log("[Social] sign-in refused: the platform's sign-in service is not rebuilt here");
 			callback(false);
 		}
 
