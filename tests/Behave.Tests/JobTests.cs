@@ -34,6 +34,7 @@ namespace Behave.Tests
 			Assert.NotSame(design.Root, copyRoot);
 			Assert.Equal(new[] { typeof(Action), typeof(PrioritySelector), typeof(Parallel) }, copyRoot.Output.Select(c => c.To.GetType()));
 			Assert.Equal(new[] { "Flee", "Rest" }, ((PrioritySelector)copyRoot.Output[1].To).Output.Select(c => c.To is Action ? ((Action)c.To).Name : ((Reference)c.To).Target.Name));
+			Assert.Equal(design.Choose.OutputNames, ((PrioritySelector)copyRoot.Output[1].To).OutputNames);
 			Assert.Equal("target", copy.Parameters.Single().Name);
 
 			// Delete: the component leaves the tree and its parent's outputs.
