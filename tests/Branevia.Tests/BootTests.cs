@@ -38,6 +38,8 @@ namespace Branevia.Tests
 			string home = Path.Combine(Path.GetTempPath(), "branevia-boot-" + Guid.NewGuid().ToString("N"));
 			foreach (string file in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
 			{
+				// PlayerPrefs that the in-process tests saved are not the new player's.
+				if (Path.GetRelativePath(bin, file).StartsWith("PersistentData")) continue;
 				string copy = Path.Combine(home, Path.GetRelativePath(bin, file));
 				Directory.CreateDirectory(Path.GetDirectoryName(copy));
 				File.Copy(file, copy);

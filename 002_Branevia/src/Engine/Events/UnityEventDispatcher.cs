@@ -97,8 +97,8 @@ namespace Branevia.Engine.Events
         {
             m_destroySignal.Dispatch();
 
-            EventUtilities.ClearInvocationList("Listener", m_destroySignal);
-            EventUtilities.ClearInvocationList("Listener", m_updateSignal);
+            EventUtilities.ClearInvocationList("m_listener", m_destroySignal);
+            EventUtilities.ClearInvocationList("m_listener", m_updateSignal);
         }
     }
 }

@@ -95,6 +95,7 @@ namespace Branevia.SuperstarSoccer.Network
         {
             if (_instance != null)
             {
+                _instance.enabled = false;
                 Destroy(_instance.gameObject);
             }
         }

@@ -240,7 +240,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_maxValue">Max value of float range.</param>
         private static uint FloatToFixed(float p_num, int p_fixedRange, float p_minValue, float p_maxValue)
         {
-            return (uint)Mathf.RoundToInt(Mathf.Clamp01((p_num - p_minValue) / (p_maxValue - p_minValue)) * p_fixedRange);
+            return (uint)Mathf.RoundToInt(Mathf.Clamp01((p_num - p_minValue) / (p_maxValue - p_minValue)) * (p_fixedRange - 1));
         }
 
         /// <summary>
@@ -252,11 +252,11 @@ namespace Branevia.SuperstarSoccer.Network.Util
         /// <param name="p_maxValue">Max value of integer range.</param>
         private static float FixedToFloat(uint p_num, int p_fixedRange, float p_minValue, float p_maxValue)
         {
-            if (p_fixedRange == 0) {
+            if (p_fixedRange <= 1) {
                 return p_minValue;
             }
 
-            return (float)p_num / p_fixedRange * (p_maxValue - p_minValue) + p_minValue;
+            return (float)p_num / (p_fixedRange - 1) * (p_maxValue - p_minValue) + p_minValue;
         }
 
         /// <summary>

@@ -410,7 +410,7 @@ namespace Branevia.SuperstarSoccer.Profile.Model
 			{
 				baseReward = MatchWinByDisconnectReward;
 			}
-			else if (!p_playerWon && !tied)
+			else if (!p_playerWon && tied)
 			{
 				baseReward = MatchLoseByDisconnectReward;
 			}

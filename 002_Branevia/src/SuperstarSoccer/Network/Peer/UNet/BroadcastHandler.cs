@@ -202,7 +202,7 @@ namespace Branevia.SuperstarSoccer.Network.Peer.UNet {
 						int port;
 						NetworkTransport.GetBroadcastConnectionInfo(BroadcastHostId, out address, out port, out error);
 
-						OnReceivedBroadcast(address, port, UNetUtils.GetString(m_msgInBuffer));
+						OnReceivedBroadcast(address, port, UNetUtils.GetString(m_msgInBuffer).Substring(0, Mathf.Min(receivedSize, m_kMaxBroadcastMsgSize) / sizeof(char)));
 					}
 				} while (networkEvent != NetworkEventType.Nothing);
 
