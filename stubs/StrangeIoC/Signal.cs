@@ -113,11 +113,6 @@ namespace strange.extensions.signal.impl
 			AddCallback(p_callback);
 		}
 
-		public void AddOnce(Action<T, U> p_callback)
-		{
-			AddOnceCallback(p_callback);
-		}
-
 		public void RemoveListener(Action<T, U> p_callback)
 		{
 			RemoveCallback(p_callback);
@@ -140,11 +135,6 @@ namespace strange.extensions.signal.impl
 			AddCallback(p_callback);
 		}
 
-		public void AddOnce(Action<T, U, V> p_callback)
-		{
-			AddOnceCallback(p_callback);
-		}
-
 		public void RemoveListener(Action<T, U, V> p_callback)
 		{
 			RemoveCallback(p_callback);
@@ -165,11 +155,6 @@ namespace strange.extensions.signal.impl
 		public void AddListener(Action<T, U, V, W> p_callback)
 		{
 			AddCallback(p_callback);
-		}
-
-		public void AddOnce(Action<T, U, V, W> p_callback)
-		{
-			AddOnceCallback(p_callback);
 		}
 
 		public void RemoveListener(Action<T, U, V, W> p_callback)

@@ -134,19 +134,6 @@ namespace Thrift.Protocol
 			WriteVarint(ZigZag(i32));
 		}
 
-		public override void WriteI64(long i64)
-		{
-			ulong n = (ulong)((i64 << 1) ^ (i64 >> 63));
-			int length = 0;
-			while (n > 0x7F)
-			{
-				m_buffer[length++] = (byte)((n & 0x7F) | 0x80);
-				n >>= 7;
-			}
-			m_buffer[length++] = (byte)n;
-			trans.Write(m_buffer, 0, length);
-		}
-
 		public override void WriteDouble(double d)
 		{
 			BinaryPrimitives.WriteDoubleLittleEndian(m_buffer, d);

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+	public enum AnimatorCullingMode { AlwaysAnimate }
 
 	public class AnimatorControllerParameter
 	{
@@ -103,19 +103,13 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { Set(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { Set(id, value); }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-		public void SetFloat(int id, float value, float dampTime, float deltaTime) { SetFloat(id, value); }
-		public float GetFloat(string name) { return Get(StringToHash(name)); }
-		public float GetFloat(int id) { return Get(id); }
 
 		public void SetInteger(string name, int value) { Set(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Set(id, value); }
-		public int GetInteger(string name) { return (int)Get(StringToHash(name)); }
-		public int GetInteger(int id) { return (int)Get(id); }
 
 		public void SetTrigger(string name) { Set(StringToHash(name), 1f); }
 		public void SetTrigger(int id) { Set(id, 1f); }
 		public void ResetTrigger(string name) { Set(StringToHash(name), 0f); }
-		public void ResetTrigger(int id) { Set(id, 0f); }
 
 		// Layers blend clips; with no clips a weight changes nothing.
 		public void SetLayerWeight(int layerIndex, float weight)

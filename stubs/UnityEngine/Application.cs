@@ -27,14 +27,12 @@ namespace UnityEngine
 
 		public static string dataPath { get { return Beside("Data"); } }
 		public static string persistentDataPath { get { return Beside("PersistentData"); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isWebPlayer { get { return false; } }
 		public static bool isMobilePlatform { get { return false; } }
 		public static string unityVersion { get { return "5.6.0f3"; } }
-		public static string version { get { return "1.0"; } }
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static RuntimePlatform platform
@@ -59,8 +57,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
 		public static bool HasProLicense() { return true; }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
@@ -81,13 +77,6 @@ namespace UnityEngine
 		WindowsPlayer = 2,
 		WindowsEditor = 7,
 		LinuxPlayer = 13
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
 	}
 
 	public enum SystemLanguage

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length { get { return 0f; } }
 	}
 
 	public class AudioSource : Behaviour
@@ -11,7 +10,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		public float time;
 		public float spatialBlend;
 		public bool loop;
 		public bool ignoreListenerPause;
@@ -27,16 +25,11 @@ namespace UnityEngine
 		{
 			isPlaying = false;
 		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-		{
-		}
 	}
 
 	public class AudioListener : Behaviour
 	{
 		public static bool pause;
-		public static float volume = 1f;
 
 		// Nothing is mixed, so the output is silence.
 		public static void GetOutputData(float[] samples, int channel)

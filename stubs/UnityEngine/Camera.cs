@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Camera with plain perspective maths from its transform; it draws nothing.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	public class Camera : Behaviour
 	{

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the mouse cursor's settings, held and never drawn.
 namespace UnityEngine
 {
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Cursor
 	{

@@ -31,14 +31,6 @@ namespace UnityEngine
 		public static void LogErrorFormat(Object context, string format, params object[] args) { LogErrorFormat(format, args); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception.ToString(), exception.StackTrace ?? ""); }
 
-		public static void Assert(bool condition) { Assert(condition, "Assertion failed"); }
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-				Write(LogType.Assert, Text(message), "");
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 

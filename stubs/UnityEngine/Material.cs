@@ -72,7 +72,6 @@ namespace UnityEngine
 		public void SetColor(int id, Color value) { m_properties[id] = value; }
 		public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
 
-		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
 		public void SetVector(int id, Vector4 value) { m_properties[id] = value; }
 
 		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }

@@ -11,8 +11,5 @@ namespace UnityEngine
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
 
 		public void Invoke(string methodName, float time) { EngineLoop.Invoke(this, methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Invoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
 	}
 }

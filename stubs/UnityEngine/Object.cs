@@ -88,8 +88,6 @@ namespace UnityEngine
 				go.transform.root.m_GameObject.m_Scene = SceneManagement.SceneManager.DontDestroyScene;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original); }
 
 		public static Object FindObjectOfType(Type type)

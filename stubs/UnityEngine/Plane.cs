@@ -8,9 +8,6 @@ namespace UnityEngine
 
 		public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
 
-		public Vector3 normal { get { return m_Normal; } }
-		public float distance { get { return m_Distance; } }
-
 		// enter is the distance along the ray; false when the ray is parallel or points away.
 		public bool Raycast(Ray ray, out float enter)
 		{

@@ -21,25 +21,6 @@ namespace UnityEngine
 		{
 		}
 
-		// Changing the anchors or pivot keeps anchoredPosition, as in Unity.
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { Vector2 position = anchoredPosition; m_AnchorMin = value; anchoredPosition = position; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { Vector2 position = anchoredPosition; m_AnchorMax = value; anchoredPosition = position; }
-		}
-
-		public Vector2 pivot
-		{
-			get { return m_Pivot; }
-			set { Vector2 position = anchoredPosition; m_Pivot = value; anchoredPosition = position; }
-		}
-
 		public Vector2 sizeDelta
 		{
 			get { return m_SizeDelta; }

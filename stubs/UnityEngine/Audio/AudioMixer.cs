@@ -13,11 +13,6 @@ namespace UnityEngine.Audio
 			return true;
 		}
 
-		public bool GetFloat(string name, out float value)
-		{
-			return m_floats.TryGetValue(name, out value);
-		}
-
 		public bool ClearFloat(string name)
 		{
 			return m_floats.Remove(name);

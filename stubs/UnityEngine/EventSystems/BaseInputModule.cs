@@ -4,8 +4,6 @@ namespace UnityEngine.EventSystems
 	[RequireComponent(typeof(EventSystem))]
 	public abstract class BaseInputModule : UIBehaviour
 	{
-		protected EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
-
 		public virtual void Process()
 		{
 		}
@@ -30,11 +28,6 @@ namespace UnityEngine.EventSystems
 
 		public virtual void UpdateModule()
 		{
-		}
-
-		public virtual bool IsPointerOverGameObject(int pointerId)
-		{
-			return false;
 		}
 	}
 }

@@ -29,8 +29,6 @@ namespace UnityEngine.EventSystems
 
 		public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
 
-		public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
-
 		public bool alreadySelecting { get; private set; }
 
 		/// <summary>

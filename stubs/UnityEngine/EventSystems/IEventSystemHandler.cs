@@ -59,9 +59,4 @@ namespace UnityEngine.EventSystems
 	{
 		void OnDeselect(BaseEventData eventData);
 	}
-
-	public interface ISubmitHandler : IEventSystemHandler
-	{
-		void OnSubmit(BaseEventData eventData);
-	}
 }

@@ -209,28 +209,6 @@ namespace UnityEngine.Networking
 			return true;
 		}
 
-		/// <summary>
-		/// Takes the next event of any host, the lowest host id first.
-		/// </summary>
-		public static NetworkEventType Receive(out int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
-		{
-			SendBroadcasts();
-			foreach (var pair in s_Hosts)
-			{
-				if (pair.Value.events.Count > 0)
-				{
-					hostId = pair.Key;
-					return Deliver(pair.Value, out connectionId, out channelId, buffer, bufferSize, out receivedSize, out error);
-				}
-			}
-			hostId = -1;
-			connectionId = 0;
-			channelId = 0;
-			receivedSize = 0;
-			error = (byte)NetworkError.Ok;
-			return NetworkEventType.Nothing;
-		}
-
 		public static NetworkEventType ReceiveFromHost(int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
 		{
 			SendBroadcasts();

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Rendering): ShadowCastingMode.
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }

@@ -4,7 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
+	public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline }
 
 	public interface IUserProfile
 	{

@@ -1,11 +1,11 @@
-// Stand-in for the Unity engine (UnityEngine): Button, raising onClick when clicked or submitted while interactable.
+// Stand-in for the Unity engine (UnityEngine): Button, raising onClick when clicked while interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent
@@ -36,11 +36,6 @@ namespace UnityEngine.UI
 			{
 				Press();
 			}
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			Press();
 		}
 	}
 }

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool>
@@ -19,12 +19,6 @@ namespace UnityEngine.UI
 		private bool m_IsOn;
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
-
-		public ToggleGroup group
-		{
-			get { return m_Group; }
-			set { SetToggleGroup(value, true); }
-		}
 
 		public bool isOn
 		{
@@ -106,11 +100,6 @@ namespace UnityEngine.UI
 			{
 				InternalToggle();
 			}
-		}
-
-		public virtual void OnSubmit(BaseEventData eventData)
-		{
-			InternalToggle();
 		}
 	}
 }

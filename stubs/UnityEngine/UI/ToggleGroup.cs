@@ -47,16 +47,5 @@ namespace UnityEngine.UI
 		{
 			return m_Toggles.Exists(toggle => toggle.isOn);
 		}
-
-		public void SetAllTogglesOff()
-		{
-			bool oldAllowSwitchOff = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (var toggle in m_Toggles.ToArray())
-			{
-				toggle.isOn = false;
-			}
-			m_AllowSwitchOff = oldAllowSwitchOff;
-		}
 	}
 }
