@@ -32,21 +32,6 @@ namespace UnityEngine
 									s_Values[p.Name] = p.Value.GetSingle();
 							}
 				return s_Values;
-				s_Values = new Dictionary<string, object>();
-				if (File.Exists(FilePath))
-				{
-					using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
-						foreach (JsonProperty p in doc.RootElement.EnumerateObject())
-						{
-							if (p.Value.ValueKind == JsonValueKind.String)
-								s_Values[p.Name] = p.Value.GetString();
-							else if (p.Value.TryGetInt64(out long l) && !p.Value.GetRawText().Contains("."))
-								s_Values[p.Name] = (int)l;
-							else
-								s_Values[p.Name] = (float)p.Value.GetDouble();
-						}
-				}
-				return s_Values;
 			}
 		}
 

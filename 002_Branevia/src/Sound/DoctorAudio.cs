@@ -152,7 +152,10 @@ namespace Branevia.Sound
                     if (m_loopTimeLeft < 0f)
                     {
                         Source.loop = false;
-                        FadeOutAndStop(m_loopFadeOut);
+                        if (m_fadeSpeed >= 0f)
+                        {
+                            FadeOutAndStop(m_loopFadeOut);
+                        }
                     }
                 }
 

@@ -84,9 +84,8 @@ namespace Branevia.SuperstarSoccer.AI
 							maxOffset = Mathf.Lerp(maxOffsetMid, maxOffsetFront, 2f * (xDist - 0.5f));
 						}
 
-						// Offset is added on world x regardless of team side, so its direction
-						// does not flip with FieldSide.
-						m_formationPosition.x += maxOffset;
+						// Offset follows the team's side, as xDist does.
+						m_formationPosition.x += Actor.Team == FieldSide.Left ? maxOffset : -maxOffset;
 					}
 				}
 			}

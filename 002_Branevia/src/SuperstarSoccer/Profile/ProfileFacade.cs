@@ -904,9 +904,8 @@ namespace Branevia.SuperstarSoccer.Profile
                 switch (m_outChampRewards[i])
                 {
                     case ProgressionData.ChampionshipRewardType.StadiumUnlock:
-                        // Owned stadiums are skipped by UnlockStadium; the coin price is charged
-                        // unless the stadium is already owned.
-                        UnlockStadium(ProgressionData.Instance.ChampionshipFirstWinUnlockableStadium);
+                        // Owned stadiums are skipped by UnlockStadium; a prize is given without charging its price.
+                        UnlockStadium(ProgressionData.Instance.ChampionshipFirstWinUnlockableStadium, false);
                         break;
                     case ProgressionData.ChampionshipRewardType.FirstPlaceCoinPack:
                         AddCoins(ProgressionData.Instance.ChampionshipFirstPlaceCoins);

@@ -306,8 +306,8 @@ namespace Branevia.SuperstarSoccer.Gameplay.Tutorial
 
         void CloseStepWithoutSuccess()
         {
-            // The step at index 0 is never closed here.
-            if (CurrentAssistIndex > 0)
+            // -1 means no step is open.
+            if (CurrentAssistIndex >= 0)
             {
                 TrainingAssists[CurrentAssistIndex].CloseAssist(false);
             }
