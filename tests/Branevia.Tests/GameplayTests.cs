@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Branevia.Common.Math.Delaunay.View;
 using Branevia.SuperstarSoccer.Actor;
@@ -42,17 +41,6 @@ namespace Branevia.Tests
 	// Each test starts from an empty scene; what it hooks into the game's static state is undone after it.
 	public class GameplayTests : IDisposable
 	{
-		// The balance tables the game loads from Resources/Balance (none ship with it), holding only what these tests
-		// read; other stats are 0. Rows are stats (or stun actions), columns models (or power-ups, victim states).
-		static readonly Dictionary<string, string> s_Tables = new Dictionary<string, string>
-		{
-			["Characters"] = "Stat\tOffensiveKid\tDefensiveKid\tPlaymakerKid\tGoalKeeper\tFinn\nMoveSpeed\t5\t4\t4.5\t3\t6\n"
-				+ "SpecialMoveMovementSpeedBonus\t0\t0\t0\t0\t2\nSpecialBarChargeMultiplier\t1\t1\t1\t1\t1.5\nTacklingKnockdownTime\t1.5\t1.5\t1.5\t1.5\t1.5\n",
-			["SpecialCharacters"] = "Stat\tOffensiveKid\tDefensiveKid\tPlaymakerKid\tGoalKeeper\tFinn\nMoveSpeed\t5\t4\t4.5\t3\t9\n",
-			["PowerUps"] = "Stat\tRunningPowerUp\tPassingPowerUp\tShootingPowerUp\tTacklingPowerUp\tSpecialMoveBarBonus\nMoveSpeed\t2\t0\t0\t0\t0\n",
-			["Vulnerabilities"] = "Action\tDefault\tHazard\tFinnSpecial\nStrongBallHit\t1\t1\t1\nTackle\t1\t1\t0\n",
-		};
-
 		static readonly List<string> s_Exceptions = new List<string>();
 		readonly List<Action> m_undo = new List<Action>();
 		readonly bool m_normalFlow;
@@ -63,20 +51,9 @@ namespace Branevia.Tests
 			Application.logMessageReceived += (p_message, p_stack, p_type) => { if (p_type == LogType.Exception) s_Exceptions.Add(p_message); };
 		}
 
-		// Ships the tables beside the program, where Resources.Load finds them, and loads an empty scene.
+		// Loads an empty scene; the balance tables are the shipped ones (Resources/Balance).
 		public GameplayTests()
 		{
-			string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "Balance");
-			Directory.CreateDirectory(folder);
-			foreach (KeyValuePair<string, string> table in s_Tables)
-			{
-				string file = Path.Combine(folder, table.Key + ".txt");
-				if (!File.Exists(file) || File.ReadAllText(file) != table.Value)
-				{
-					File.WriteAllText(file, table.Value);
-					Tables.Reload("Balance/" + table.Key);
-				}
-			}
 			SceneManager.LoadScene("Test");
 			EngineLoop.Frame();
 			s_Exceptions.Clear();
@@ -91,16 +68,6 @@ namespace Branevia.Tests
 			GameFlowFacade.IsTrainingMode = false;
 			m_undo.ForEach(p_undo => p_undo());
 			GameFlowFacade.IsNormalFlow = m_normalFlow;
-		}
-
-		// The facade's own cache, dropped when a table file changes, so the next provider reads the file.
-		sealed class Tables : SuperstarSoccerBalance
-		{
-			public static void Reload(string p_id)
-			{
-				Resources.UnloadAsset(Resources.Load<TextAsset>(p_id));
-				m_dataCaches?.Remove(p_id);
-			}
 		}
 
 		static void NoExceptions() { Assert.True(s_Exceptions.Count == 0, string.Join("\n", s_Exceptions)); }
@@ -733,8 +700,8 @@ namespace Branevia.Tests
 			// While its special move runs a captain gets its speed bonus, and a power-up's column adds on top.
 			finn.ActivateSpecialMove();
 			finn.AddPowerUp(SuperstarSoccerBalance.GetPowerUpDataProvider(PowerUp.PowerUpTypes.RunningPowerUp));
-			Assert.Equal(10, finn.GetIntStat(CharacterStat.MoveSpeed));
-			Assert.Equal(0f, finn.GetStat(CharacterStat.TurningSpeed));
+			Assert.Equal(11, finn.GetIntStat(CharacterStat.MoveSpeed));
+			Assert.Equal(20f, finn.GetStat(CharacterStat.TurningSpeed));
 
 			// Captains have their own row while their special move runs, and resist what its victim state column says.
 			Assert.Equal(9f, SuperstarSoccerBalance.GetSpecialCharacterDataProvider(CharacterModel.Finn).GetStat(CharacterStat.MoveSpeed));
