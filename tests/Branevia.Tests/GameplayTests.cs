@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Branevia.Common.Math.Delaunay.View;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.AI;
@@ -24,6 +25,7 @@ using Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic;
 using Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves;
 using Branevia.SuperstarSoccer.Gameplay.Movement;
 using Branevia.SuperstarSoccer.Gameplay.PowerUps;
+using Branevia.SuperstarSoccer.Gameplay.Tutorial;
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Match;
 using Branevia.SuperstarSoccer.Profile;
@@ -32,6 +34,7 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using GameInputManager = Branevia.SuperstarSoccer.Input.InputManager;
 using Signals = Branevia.SuperstarSoccer.Signals;
 using Formation = Branevia.SuperstarSoccer.AI.Formation.Model.Formation;
 
@@ -747,6 +750,51 @@ namespace Branevia.Tests
 
 			// Outside the examples, the nearest edge's two blend.
 			Near(new Vector3(-5, 0, -2), formations.GetFormation(new Vector3(0, 0, -20), false).CharacterPositions[0]);
+		}
+
+		[Fact]
+		public void DefenderRetreatsTowardItsOwnGoalOnEitherSide()
+		{
+			MakeMatch(180f);
+			GameObject field = new GameObject("Field");
+			field.SetActive(false);
+			FieldArea area = field.AddComponent<FieldArea>();
+			area.BottomLeft = Child(field, "BottomLeft", new Vector3(-20, 0, -10)).transform;
+			area.TopRight = Child(field, "TopRight", new Vector3(20, 0, 10)).transform;
+			typeof(FieldManager).GetField("m_fieldMovementArea", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(field.AddComponent<FieldManager>(), area);
+			field.SetActive(true);
+			MatchController.StartMatch();
+
+			// On the centre line a defender's spot moves back by DefensiveRetreatAtMidField, toward its own goal.
+			foreach (FieldSide side in new[] { FieldSide.Left, FieldSide.Right })
+			{
+				FieldCharacterAgent defender = MakePlayer(CharacterModel.DefensiveKid, side).gameObject.AddComponent<FieldCharacterAgent>();
+				defender.FormationPosition = Vector3.zero;
+				Assert.Equal(side == FieldSide.Left ? -6f : 6f, defender.FormationPosition.x, 3);
+			}
+		}
+
+		[Fact]
+		public void StoppingTrainingClosesTheOpenStepEvenTheFirst()
+		{
+			ProfileFacade.Initialize();
+			GameObject input = new GameObject("InputManager");
+			input.AddComponent<GameInputManager>().CharacterIndicatorPrefab = new GameObject("Indicator").AddComponent<ActiveCharacterIndicator>();
+			EngineLoop.Frame();
+			GameInputManager.AddPlayer(FieldSide.Left, TeamControl.LocalPlayer);
+			m_undo.Add(() => Signals.Match.OnMatchReset.Dispatch());
+			GameObject root = new GameObject("Training");
+			root.SetActive(false);
+			TrainingAssistController training = root.AddComponent<TrainingAssistController>();
+			BaseTrainingAssist step = new GameObject("Movement").AddComponent<BaseTrainingAssist>();
+			training.TrainingAssists = new List<BaseTrainingAssist> { step };
+			List<bool> closed = Record(Signals.Gameplay.OnTutorialStepComplete);
+
+			training.ToggleTrainingAssist();
+			Assert.True(step.gameObject.activeSelf && training.CurrentAssistIndex == 0);
+			training.ToggleTrainingAssist();
+			Assert.False(step.gameObject.activeSelf || root.activeSelf);
+			Assert.Equal(new[] { false }, closed);
 		}
 	}
 }
