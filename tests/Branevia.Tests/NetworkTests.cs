@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Threading;
+using Backend;
 using Branevia.SuperstarSoccer.Config;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
 using Branevia.SuperstarSoccer.Match;
@@ -16,6 +13,7 @@ using Branevia.SuperstarSoccer.Network.Peer.Photon;
 using Branevia.SuperstarSoccer.Network.Peer.UNet;
 using Branevia.SuperstarSoccer.Network.Util;
 using Branevia.SuperstarSoccer.Platform;
+using Branevia.SuperstarSoccer.Platform.v10;
 using Branevia.SuperstarSoccer.Profile;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
@@ -32,12 +30,12 @@ namespace Branevia.Tests
 	/// <summary>
 	/// The game's network: events and player states on the wire, their dispatch, online matchmaking (Photon peer), LAN
 	/// play (UNet peer), the manager's connection flow. The other client is a Photon client or UNet host in this
-	/// process speaking the game's events; the PS backend is an HTTP server on 127.0.0.1.
+	/// process speaking the game's events; the PS backend is the stand-in (stubs/Backend) on 127.0.0.1.
 	/// </summary>
 	public class NetworkTests : IDisposable
 	{
 		// For the whole run, so calls still queued when a test ends are answered too.
-		static readonly Backend s_backend = new Backend();
+		static readonly Server s_backend = new Server("http://127.0.0.1:0/api/v10");
 
 		static Action s_rivalFrame;
 		readonly List<string> m_exceptions = new List<string>();
@@ -48,7 +46,6 @@ namespace Branevia.Tests
 			s_rivalFrame = null;
 			Assert.True(RunUntil(() => ConfigLoader.IsConfigLoaded));
 			ConfigLoader.LoadedConfig.backend.rootEndpoint = s_backend.Root;
-			s_backend.Answer = call => null;
 			Matchmaker.AbortMatchmaking();
 			SceneManager.LoadScene("Test");
 			EngineLoop.Frame();
@@ -56,7 +53,9 @@ namespace Branevia.Tests
 			PlayerPrefs.DeleteAll();
 			ProfileFacade.Initialize();
 			ProfileFacade.Initialize();
-			ProfileFacade.SetPingForMultiplayerRegion("eu", 40);
+			// The regions and their pings, as the boot's region discovery finds and stores them.
+			new GameObject("PhotonRegionDiscovery").AddComponent<PhotonRegionDiscovery>();
+			Assert.True(RunUntil(() => ProfileFacade.GetBestMultiplayerRegions()?.Count == 2));
 			NetworkManager.CurrentRegion = null;
 			// As the menu's flows set it.
 			GameFlowFacade.IsNormalFlow = true;
@@ -99,42 +98,6 @@ namespace Branevia.Tests
 			return true;
 		}
 
-		// The PS backend: answers each call with status ok, a key, and the result Answer gives.
-		sealed class Backend
-		{
-			readonly HttpListener m_listener = new HttpListener();
-			public readonly ConcurrentQueue<string> Calls = new ConcurrentQueue<string>();
-			public readonly string Root;
-			public Func<string, string> Answer;
-
-			public Backend()
-			{
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				Root = "http://127.0.0.1:" + port + "/api/v10";
-				m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-				m_listener.Start();
-				new Thread(Serve) { IsBackground = true }.Start();
-			}
-
-			void Serve()
-			{
-				while (true)
-				{
-					HttpListenerContext context = m_listener.GetContext();
-					// /api/v10/<signature>/<key>/<call>
-					string call = string.Join("/", context.Request.Url.AbsolutePath.Split('/').Skip(5));
-					Calls.Enqueue(call);
-					string result = Answer(call);
-					byte[] body = Encoding.UTF8.GetBytes("{\"status\":\"ok\",\"key\":{\"_id\":\"k1\"}" + (result != null ? ",\"result\":" + result : "") + "}");
-					context.Response.OutputStream.Write(body, 0, body.Length);
-					context.Response.Close();
-				}
-			}
-		}
-
 		// The events the other client received from the game: code and payload.
 		class Rival
 		{
@@ -158,7 +121,7 @@ namespace Branevia.Tests
 			public PhotonRival()
 			{
 				Client.OnEventAction += e => m_received.Add(Tuple.Create(e.Code, e.Parameters[ParameterCode.CustomEventContent] as byte[]));
-				Client.ConnectToRegionMaster("eu");
+				Client.ConnectToRegionMaster(ProfileFacade.GetBestMultiplayerRegions()[0]);
 				s_rivalFrame = Client.Service;
 			}
 
@@ -264,17 +227,31 @@ namespace Branevia.Tests
 			return m_rival;
 		}
 
-		// Online casual matchmaking as the menu starts it: the backend has the game create a room, the rival joins it.
+		// Online casual matchmaking as the menu starts it, the rival being the other player.
 		PhotonRival MatchmakeCasualWithRival()
 		{
-			int rooms = 0;
-			s_backend.Answer = call => call.StartsWith("games/matchmake/") ? "{\"status\":\"create_room\",\"roomId\":\"room-" + Interlocked.Increment(ref rooms) + "\"}" : null;
 			m_rival = new PhotonRival();
 			Matchmaker.Matchmake(Matchmaker.MatchmakingType.OnlineCasual);
-			Assert.True(RunUntil(() => NetworkManager.IsInGame && m_rival.Client.State == ClientState.JoinedLobby));
-			m_rival.Client.OpJoinRoom(NetworkManager.CurrentRoomName);
+			RivalMatchmakes();
 			Assert.True(RunUntil(() => m_rival.Got(EventCodes.UpdatePlayerInfo)));
 			return m_rival;
+		}
+
+		// Once the game waits for a match, the rival asks the backend for one too (over the game's platform caller, the
+		// one of this process): the backend sends it to a room and has the game create that room, which it then joins.
+		string RivalMatchmakes()
+		{
+			Assert.True(RunUntil(() => NetworkManager.ConnectionState == States.InLobby && m_rival.Client.State == ClientState.JoinedLobby));
+			// The game asks on reaching the lobby; a frame lets its call go first.
+			EngineLoop.Frame();
+			MatchmakeResult match = null;
+			PlatformFacade.Games.Matchmake(NetworkManager.CurrentRegion, "rival", 1000, 0, 3000, r => match = r);
+			Assert.True(RunUntil(() => match != null && NetworkManager.IsInGame));
+			Assert.Equal("join_room", match.result.status);
+			Assert.Equal(match.result.roomId, NetworkManager.CurrentRoomName);
+			m_rival.Client.OpJoinRoom(match.result.roomId);
+			Assert.True(RunUntil(() => NetworkManager.ClientsInRoom == 2 && m_rival.Client.State == ClientState.Joined));
+			return match.result.roomId;
 		}
 
 		// The state sync of a fresh manager, with the bounds the match setup gives it: the field a tenth wider, heights 0 to 10.
@@ -386,8 +363,6 @@ namespace Branevia.Tests
 		public void OnlineCasualMatchmakingMeetsTheOtherPlayerInTheRoomTheBackendNames()
 		{
 			PhotonRival rival = MatchmakeCasualWithRival();
-			Assert.Equal("room-1", NetworkManager.CurrentRoomName);
-			Assert.Contains(s_backend.Calls, call => call.StartsWith("games/matchmake/eu/"));
 			UpdatePlayerInfoEvent host = rival.Read<UpdatePlayerInfoEvent>(EventCodes.UpdatePlayerInfo);
 			Assert.Equal((sbyte)FieldSide.Left, host.TeamId);
 			Assert.Equal(ProfileFacade.GetPlayerName(), host.PlayerName);
@@ -433,6 +408,7 @@ namespace Branevia.Tests
 		[Fact]
 		public void ManagerConnectsToTheBestRegionTheCloudAcceptsAndDisconnectsOnce()
 		{
+			ProfileFacade.SetPingForMultiplayerRegion("eu", 40);
 			ProfileFacade.SetPingForMultiplayerRegion("us", 120);
 			ProfileFacade.SetPingForMultiplayerRegion("xx", 10);
 			int disconnects = 0;
@@ -536,19 +512,18 @@ namespace Branevia.Tests
 		public void CasualOpponentOnAnotherClientVersionOrLeavingBeforeTheMatchLoadsIsDroppedAndMatchmakingStartsOver()
 		{
 			PhotonRival rival = MatchmakeCasualWithRival();
+			string first = NetworkManager.CurrentRoomName;
 			rival.Send(EventCodes.UpdatePlayerInfo, new UpdatePlayerInfoEvent { TeamId = (sbyte)FieldSide.Right, GameClientVersion = Matchmaker.GameClientVersion - 1 });
-			Assert.True(RunUntil(() => NetworkManager.IsInGame && NetworkManager.CurrentRoomName == "room-2"));
+			Assert.True(RunUntil(() => rival.Client.CurrentRoom.PlayerCount == 1));
 			Assert.False(Matchmaker.MatchIsReady);
-			Assert.Equal(1, rival.Client.CurrentRoom.PlayerCount);
 
 			rival.Client.OpLeaveRoom();
-			Assert.True(RunUntil(() => rival.Client.State == ClientState.JoinedLobby));
-			rival.Client.OpJoinRoom("room-2");
-			Assert.True(RunUntil(() => NetworkManager.ClientsInRoom == 2 && rival.Client.State == ClientState.Joined));
+			string second = RivalMatchmakes();
+			Assert.NotEqual(first, second);
 			rival.Send(EventCodes.UpdatePlayerInfo, new UpdatePlayerInfoEvent { TeamId = (sbyte)FieldSide.Right, GameClientVersion = Matchmaker.GameClientVersion });
 			Assert.True(RunUntil(() => Matchmaker.MatchIsReady));
 			rival.Client.OpLeaveRoom();
-			Assert.True(RunUntil(() => NetworkManager.IsInGame && NetworkManager.CurrentRoomName == "room-3"));
+			Assert.NotEqual(second, RivalMatchmakes());
 			Assert.False(Matchmaker.MatchIsReady);
 		}
 

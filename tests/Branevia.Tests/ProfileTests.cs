@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading;
-using System.Web;
+using Backend;
+using Branevia.SuperstarSoccer.AttachableItems;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Config;
 using Branevia.SuperstarSoccer.GameFlow.Facade;
@@ -30,7 +29,6 @@ using UnityEngine.SocialPlatforms;
 using Xunit;
 using Object = UnityEngine.Object;
 using ProfileSignals = Branevia.SuperstarSoccer.Signals.Profile;
-using Unlock = Branevia.SuperstarSoccer.Profile.Model.ProgressionData.LevelUnlockType;
 
 namespace Branevia.Tests
 {
@@ -40,34 +38,18 @@ namespace Branevia.Tests
 	{
 		const string ProfileKey = "__@SS2016!profile";
 		const string SettingsKey = "__@SS2016!settings";
-		// The secret the backend shares with PlatformCaller.
-		const string CallSecret = "CALL_SIGNING_SECRET";
 
 		readonly ProgressionData m_progression = ProgressionData.Instance;
 		readonly string m_progressionAsset;
 
-		// Each test starts from an empty scene and a new profile, with progression data as the asset's inspector would set it.
+		// Each test starts from an empty scene, a new profile and the shipped progression data, with the match statistics
+		// (none counted) that the end-match prizes read.
 		public ProfileTests()
 		{
 			SceneManager.LoadScene("Test");
 			EngineLoop.Frame();
+			new GameObject("Match").AddComponent<MatchStats>();
 			m_progressionAsset = JsonUtility.ToJson(m_progression);
-			JsonUtility.FromJsonOverwrite("""
-				{
-					"MatchWinReward": { "Xp": 40, "Coins": 30 }, "MatchLoseReward": { "Xp": 10, "Coins": 5 },
-					"MatchTieReward": { "Xp": 20, "Coins": 12 }, "MatchWinByDisconnectReward": { "Xp": 25, "Coins": 20 },
-					"MatchLoseByDisconnectReward": { "Xp": 6, "Coins": 3 }, "LocalGameReward": { "Xp": 15, "Coins": 8 },
-					"EndMatchPrizes": [], "XPForNextPlayerLevel": [100, 200, 300], "XPForNextCaptainLevel": [50, 100, 150]
-				}
-				""", m_progression);
-			m_progression.PlayerUnlocks = new List<ProgressionData.UnlockData> { Unlocked(1, Unlock.SmallCoinsPack), Unlocked(2, Unlock.BigCoinsPack) };
-			m_progression.CaptainUnlocks = new List<ProgressionData.UnlockData> { Unlocked(1, Unlock.MediumCoinsPack) };
-			m_progression.Stadiums = new List<ProgressionData.StadiumData> { new ProgressionData.StadiumData { Stadium = StadiumModel.CNStadium, UnlockPrice = 500 } };
-			m_progression.Captains = new List<ProgressionData.CaptainData>
-			{
-				new ProgressionData.CaptainData { Captain = CharacterModel.Finn, UnlockPrice = 200 },
-				new ProgressionData.CaptainData { Captain = CharacterModel.Mordecai, UnlockPrice = 5000 }
-			};
 			// The game keeps one default profile and default settings per process; tests before this one may have changed them.
 			foreach (string cache in new[] { "m_cachedDefaultProfile", "m_cachedDefaultSettings" })
 				typeof(SuperstarSoccerProfile).GetField(cache, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
@@ -82,8 +64,6 @@ namespace Branevia.Tests
 			JsonUtility.FromJsonOverwrite(m_progressionAsset, m_progression);
 			PlayerPrefs.DeleteAll();
 		}
-
-		static ProgressionData.UnlockData Unlocked(int level, Unlock unlock) { return new ProgressionData.UnlockData { Level = level, Unlock = unlock }; }
 
 		static string SavedProfile { get { return PlayerPrefs.GetString(ProfileKey); } }
 
@@ -207,15 +187,17 @@ namespace Branevia.Tests
 			int levelXp, nextLevelXp;
 			Assert.Equal(1, ProfileFacade.GetPlayerLevel(out levelXp, out nextLevelXp));
 			Assert.Equal(10, levelXp);
-			Assert.Equal(200, nextLevelXp);
+			Assert.Equal(150, nextLevelXp);
 			Assert.Equal(72 + 38, ProfileFacade.GetTotalCoins());
 
-			// Past the last level the player stays at the cap with a full bar.
-			ProfileFacade.AddXP(CharacterModel.Jake, 1000);
-			Assert.Equal(2, ProfileFacade.GetPlayerLevel(out levelXp, out nextLevelXp));
-			Assert.Equal(200, levelXp);
-			Assert.Equal(200, nextLevelXp);
-			Assert.Equal(72 + 38 + 150, ProfileFacade.GetTotalCoins());
+			// Past the last level the player and the captain stay at the cap with a full bar; each pays the pack of the
+			// level reached.
+			ProfileFacade.AddXP(CharacterModel.Jake, 100000);
+			Assert.Equal(30, ProfileFacade.GetPlayerLevel(out levelXp, out nextLevelXp));
+			Assert.Equal(1550, levelXp);
+			Assert.Equal(1550, nextLevelXp);
+			Assert.Equal(10, ProfileFacade.GetCaptainLevel(CharacterModel.Jake));
+			Assert.Equal(72 + 38 + 150 + 150, ProfileFacade.GetTotalCoins());
 
 			// The opponent's captain in a local match gains the XP too.
 			ProfileFacade.AddXP(CharacterModel.Steven, 10, CharacterModel.Gumball);
@@ -224,22 +206,50 @@ namespace Branevia.Tests
 		}
 
 		[Fact]
-		public void CaptainsAndStadiumsAreBoughtWithCoinsOnce()
+		public void CaptainsStadiumsAndItemsAreBoughtWithCoins()
 		{
 			Assert.True(ProfileFacade.HasCaptain(CharacterModel.Jake));
 			Assert.False(ProfileFacade.CanUnlockCaptain(CharacterModel.Finn));
 			Assert.False(ProfileFacade.UnlockCaptain(CharacterModel.Finn));
-			ProfileFacade.AddCoins(600);
+			ProfileFacade.AddCoins(2000);
 			Assert.True(ProfileFacade.UnlockCaptain(CharacterModel.Finn));
 			Assert.False(ProfileFacade.UnlockCaptain(CharacterModel.Finn));
 			Assert.False(ProfileFacade.UnlockCaptain(CharacterModel.Mordecai));
-			Assert.Equal(400, ProfileFacade.GetTotalCoins());
+			Assert.Equal(500, ProfileFacade.GetTotalCoins());
 
 			Assert.False(ProfileFacade.UnlockStadium(StadiumModel.CNStadium));
-			ProfileFacade.AddCoins(100);
+			ProfileFacade.AddCoins(2000);
 			Assert.True(ProfileFacade.UnlockStadium(StadiumModel.CNStadium));
 			Assert.False(ProfileFacade.UnlockStadium(StadiumModel.CNStadium));
 			Assert.Equal(0, ProfileFacade.GetTotalCoins());
+
+			// Items: a prerequisite item or player level must be had first; only items had are equipped, one a slot.
+			ProfileFacade.AddCoins(1000);
+			Assert.False(ProfileFacade.CanUnlockAttachableItem("head_top_hat"));
+			Assert.False(ProfileFacade.CanUnlockAttachableItem("head_viking_helmet"));
+			Assert.True(ProfileFacade.UnlockAttachableItem(AttachableItemData.GetItem("head_cap")));
+			Assert.True(ProfileFacade.CanUnlockAttachableItem("head_top_hat"));
+			Assert.True(ProfileFacade.UnlockAttachableItem(AttachableItemData.GetItem("head_party_hat")));
+			Assert.True(ProfileFacade.HasRentedItem("head_party_hat"));
+			Assert.Equal(850, ProfileFacade.GetTotalCoins());
+			ProfileFacade.EquipAttachableItem(CharacterModel.Jake, "head_cap");
+			ProfileFacade.EquipAttachableItem(CharacterModel.Jake, "face_sunglasses");
+			ProfileFacade.EquipAttachableItem(CharacterModel.Jake, "head_party_hat");
+			List<string> equipped = new List<string>();
+			ProfileFacade.GetEquippedAttachableItems(CharacterModel.Jake, equipped);
+			Assert.Equal(new[] { "head_party_hat" }, equipped);
+		}
+
+		[Fact]
+		public void FirstCupWinGivesTheStadiumAsAPrizeBesideTheCoins()
+		{
+			m_progression.PlayerUnlocks.Clear();
+			m_progression.CaptainUnlocks.Clear();
+			ProfileFacade.AddCoins(2000);
+			ProfileFacade.ProcessChampionshipFinished(1, CharacterModel.Jake);
+			Assert.True(ProfileFacade.HasStadium(m_progression.ChampionshipFirstWinUnlockableStadium));
+			Assert.Equal(2000 + m_progression.ChampionshipFirstPlaceCoins + m_progression.ChampionshipFirstWinEverCoins + m_progression.ChampionshipFirstCaptainWinCoins,
+				ProfileFacade.GetTotalCoins());
 		}
 
 		[Fact]
@@ -258,15 +268,15 @@ namespace Branevia.Tests
 				Assert.Equal(xp, ProfileFacade.GetCaptainXP(CharacterModel.Jake));
 				Assert.Contains("\"Coins\":" + coins + ",", SavedProfile);
 			};
-			played(true, 1f, 3, 1, false, 40, 30);
+			played(true, 1f, 3, 1, false, 50, 40);
 			// Half a match pays half, rounded up.
-			played(false, 0.5f, 1, 2, false, 5, 3);
+			played(false, 0.5f, 1, 2, false, 10, 5);
 			// Won with no more goals: the opponent left; lost while ahead: the player left.
-			played(true, 1f, 1, 1, false, 25, 20);
-			played(false, 1f, 2, 1, false, 6, 3);
+			played(true, 1f, 1, 1, false, 40, 30);
+			played(false, 1f, 2, 1, false, 5, 2);
 			Assert.Equal(0, ProfileFacade.GetCaptainXP(CharacterModel.Steven));
-			played(false, 1f, 0, 2, true, 15, 8);
-			Assert.Equal(15, ProfileFacade.GetCaptainXP(CharacterModel.Steven));
+			played(false, 1f, 0, 2, true, 25, 15);
+			Assert.Equal(25, ProfileFacade.GetCaptainXP(CharacterModel.Steven));
 		}
 
 		[Fact]
@@ -303,178 +313,112 @@ namespace Branevia.Tests
 			}
 		}
 
-		// A backend on the loopback that records each call. The answer to a call path and its try is a JSON result,
-		// "!<error>" for an error answer, or null for a server failure (HTTP 503).
+		// The backend stand-in (stubs/Backend) on a free loopback port, pointed at by the loaded config while a test runs.
 		sealed class Backend : IDisposable
 		{
-			public sealed class Call
-			{
-				public string Method, Hash, Key, Path, Data, GivenKey;
-			}
+			public readonly Server Server = new Server("http://127.0.0.1:0/api/v10");
+			readonly string m_gameRoot;
 
-			readonly HttpListener m_listener = new HttpListener();
-			readonly List<Call> m_calls = new List<Call>();
-			readonly Func<string, int, string> m_answer;
-			readonly ClientConfig m_config;
-			readonly string m_gameEndpoint;
-
-			public Backend(Func<string, int, string> answer)
+			public Backend()
 			{
-				m_answer = answer;
-				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-				probe.Start();
-				int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-				probe.Stop();
-				m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-				m_listener.Start();
-				Serve();
 				// The caller starts over with no key, and reads the server address from the client config.
 				foreach (PlatformCaller caller in Object.FindObjectsOfType<PlatformCaller>())
 					Object.DestroyImmediate(caller.gameObject);
 				RunUntil(() => ConfigLoader.LoadedConfig != null);
-				m_config = ConfigLoader.LoadedConfig;
-				m_gameEndpoint = m_config.backend.rootEndpoint;
-				m_config.backend.rootEndpoint = "http://127.0.0.1:" + port + "/api/v10";
-			}
-
-			public Call[] Calls { get { lock (m_calls) return m_calls.ToArray(); } }
-
-			async void Serve()
-			{
-				while (m_listener.IsListening)
-				{
-					HttpListenerContext context;
-					try
-					{
-						context = await m_listener.GetContextAsync();
-					}
-					catch (Exception)
-					{
-						return;
-					}
-					string[] parts = context.Request.RawUrl.Substring("/api/v10/".Length).Split('/', 3);
-					string form = new StreamReader(context.Request.InputStream).ReadToEnd();
-					Call call = new Call { Method = context.Request.HttpMethod, Hash = parts[0], Key = parts[1], Path = parts[2], Data = HttpUtility.ParseQueryString(form)["data"] };
-					int tries;
-					lock (m_calls)
-					{
-						m_calls.Add(call);
-						tries = m_calls.Count(c => c.Path == call.Path);
-					}
-					string answer = m_answer(call.Path, tries);
-					if (answer != null)
-					{
-						call.GivenKey = "k" + m_calls.Count;
-						answer = "{" + (answer.StartsWith("!") ? "\"status\":\"error\",\"error\":\"" + answer.Substring(1) + "\"" : "\"status\":\"ok\",\"result\":" + answer)
-							+ ",\"key\":{\"_id\":\"" + call.GivenKey + "\",\"expirationDate\":\"2030-01-01T00:00:00Z\"}}";
-					}
-					byte[] bytes = Encoding.UTF8.GetBytes(answer ?? "unavailable");
-					context.Response.StatusCode = answer != null ? 200 : 503;
-					context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-					context.Response.Close();
-				}
-			}
-
-			// Every call is signed with the shared secret and the key of the last answer.
-			public void CheckSignatures()
-			{
-				string key = "empty";
-				foreach (Call call in Calls)
-				{
-					Assert.Equal(key, call.Key);
-					string signed = Uri.UnescapeDataString(call.Path) + "?" + CallSecret + "?" + call.Key;
-					Assert.Equal(Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(signed))).ToLowerInvariant(), call.Hash);
-					key = call.GivenKey ?? key;
-				}
+				m_gameRoot = ConfigLoader.LoadedConfig.backend.rootEndpoint;
+				ConfigLoader.LoadedConfig.backend.rootEndpoint = Server.Root;
 			}
 
 			public void Dispose()
 			{
-				m_config.backend.rootEndpoint = m_gameEndpoint;
-				m_listener.Close();
+				ConfigLoader.LoadedConfig.backend.rootEndpoint = m_gameRoot;
+				Server.Dispose();
 			}
 		}
 
-		static string User(int rating)
-		{
-			return $$"""{"_id":"u42","username":"Brave Tiger","rating":{{rating}},"ranking":7,"clubs":[{"week":"w1","club":1},{"week":"w2","club":3}]}""";
-		}
-
-		const string ClubWeeks = """
-			{ "previous": { "_id": "w1", "season": 3, "filteredScores": [1, 5, 2], "endTime": "2024-04-29T00:00:00Z" },
-			  "current": { "_id": "w2", "season": 4, "filteredScores": [0, 0, 0], "endTime": "2030-05-06T00:00:00Z" } }
-			""";
-
 		[Fact]
-		public void PlatformSyncCreatesTheAccountAndSendsTheRatingOverSignedCalls()
+		public void PlatformSyncCreatesTheAccountAndSendsTheRatingAndClubOverSignedCalls()
 		{
 			GameObject sync = new GameObject("ProfilePlatformSync");
-			using (Backend server = new Backend((path, tries) => path switch
-			{
-				"serverTime" => "\"2024-05-01T12:00:00Z\"",
-				"clubs/weeks/previousAndCurrent" => ClubWeeks,
-				"users/u42/setRating/1000" => User(1010),
-				"games/new" => """{"_id":"g7","region":"eu"}""",
-				"games/matchmake/eu/u42/1010/935/1085" => """{"status":"join_room","roomId":"r9"}""",
-				_ => User(1234)
-			}))
+			using (new Backend())
 			{
 				sync.AddComponent<ProfilePlatformSync>();
 				RunUntil(() => ProfilePlatformSync.ConnectionStatus == ConnectionStatus.Online);
-				Assert.Equal("w2", ProfilePlatformSync.CurrentWeekClubInfo._id);
-				Assert.Equal(2024, ProfilePlatformSync.ServerTime.Year);
+				WeekInfo week = ProfilePlatformSync.CurrentWeekClubInfo;
+				Assert.InRange(ProfilePlatformSync.ServerTime, week.startTime, week.endTime);
 
 				bool? created = null;
 				ProfilePlatformSync.SetPlayerName("Brave Tiger", ok => created = ok);
 				RunUntil(() => created != null && !ProfileFacade.IsPendingRatingSend());
-				Object.DestroyImmediate(sync);
 				Assert.True(created);
-				Assert.Equal("u42", ProfileFacade.GetPlayerAccountID());
 				Assert.Equal("Brave Tiger", ProfileFacade.GetPlayerName(false));
-				Assert.Equal(3, ProfileFacade.GetPlayerClubID());
-				// The server's rating is taken only once the local one, unsent at first, has been sent.
-				Assert.Equal(1010, ProfileFacade.GetPlayerRankedRating());
-				Assert.Contains("\"PlayerAccountID\":\"u42\"", SavedProfile);
+				Assert.Contains("\"PlayerAccountID\":\"" + ProfileFacade.GetPlayerAccountID() + "\"", SavedProfile);
 
-				// An online game is posted with its data as JSON, then matchmaking asked for, as the matchmaker does.
-				AddGameResult added = null;
-				MatchmakeResult matched = null;
-				PlatformFacade.Games.AddGame("eu", ProfileFacade.GetPlayerAccountID(), ProfileFacade.GetPlayerName(false), "Tiger", r => added = r);
-				double rating = ProfileFacade.GetPlayerRankedRating();
-				PlatformFacade.Games.Matchmake("eu", ProfileFacade.GetPlayerAccountID(), rating, rating - 75, rating + 75, r => matched = r);
-				RunUntil(() => added != null && matched != null);
-				Assert.Equal("g7", added.result._id);
-				Assert.Equal("r9", matched.result.roomId);
-				Assert.Equal(new[] { "GET serverTime", "GET clubs/weeks/previousAndCurrent", "GET users/add/Brave%20Tiger", "GET users/u42", "GET users/u42/setRating/1000",
-					"POST games/new", "GET games/matchmake/eu/u42/1010/935/1085" }, server.Calls.Select(c => c.Method + " " + c.Path));
-				Assert.Equal("""{"region":"eu","playerId":"u42","playerName":"Brave Tiger","playerSocialName":"Tiger"}""", server.Calls[5].Data);
-				server.CheckSignatures();
+				// A club joined is sent for the week, and a victory counts for it.
+				ProfileFacade.ChangeClub(2);
+				RunUntil(() => !ProfileFacade.IsPendingClubSend());
+				bool? counted = null;
+				ProfilePlatformSync.ProcessVictory(ok => counted = ok);
+				List<UserInfo> found = null;
+				WeekInfo scored = null;
+				PlatformFacade.Users.GetUserByUsername("brave tiger", r => found = r.result);
+				PlatformFacade.Clubs.GetWeekById(week._id, r => scored = r.result);
+				RunUntil(() => scored != null);
+				Object.DestroyImmediate(sync);
+				Assert.True(counted);
+				Assert.Equal(new double[] { 0, 0, 1, 0 }, scored.filteredScores);
+				UserInfo user = Assert.Single(found);
+				Assert.Equal(ProfileFacade.GetPlayerAccountID(), user._id);
+				Assert.Equal(2, user.clubs.Last().club);
+				// The local rating, unsent at first, was sent and kept over the new account's (1500 on the stand-in).
+				Assert.Equal(1000, user.rating);
+				Assert.Equal(1000, ProfileFacade.GetPlayerRankedRating());
 			}
 		}
 
 		[Fact]
 		public void PlatformCallsRetryServerFailuresAndStaleKeysAndReportErrors()
 		{
-			using (Backend server = new Backend((path, tries) => path == "users/a1" && tries == 1 ? null
-				: path == "users/b2" && tries == 1 ? "!invalid_key" : path == "users/c3" ? "!invalid_user" : User(1000)))
+			using (Backend server = new Backend())
+			using (HttpListener failing = new HttpListener())
 			{
+				AddUserResult added = null, again = null;
+				PlatformFacade.Users.AddUser("Brave Tiger", r => added = r);
+				PlatformFacade.Users.AddUser("Brave Tiger", r => again = r);
+				RunUntil(() => again != null);
+				// A taken name is refused.
+				Assert.False(again.Success);
+
+				// A server that fails the call (HTTP 503), which the stand-in never does: the caller goes offline and tries
+				// again a second later, here at the stand-in.
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				string failingRoot = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+				probe.Stop();
+				failing.Prefixes.Add(failingRoot);
+				failing.Start();
+				failing.GetContextAsync().ContinueWith(call => { call.Result.Response.StatusCode = 503; call.Result.Response.Close(); });
+				ConfigLoader.LoadedConfig.backend.rootEndpoint = failingRoot + "api/v10";
 				GetUserByIdResult answer = null;
 				PlatformCaller.LastCallStatus = ConnectionStatus.Unknown;
-				PlatformFacade.Users.GetUserById("a1", r => answer = r);
+				PlatformFacade.Users.GetUserById(added.result._id, r => answer = r);
 				RunUntil(() => PlatformCaller.LastCallStatus == ConnectionStatus.Offline);
 				float failedAt = Time.time;
+				ConfigLoader.LoadedConfig.backend.rootEndpoint = server.Server.Root;
 				RunUntil(() => answer != null);
 				Assert.True(Time.time - failedAt >= 1f - Time.frameStep);
 				Assert.Equal("Brave Tiger", answer.result.username);
 				Assert.Equal(ConnectionStatus.Online, PlatformCaller.LastCallStatus);
 
-				// A stale key is answered with a new one and the call is made again with it; the caller hears only the result.
+				// Another client's call takes a new key; the game's next call, with the stale key, is answered invalid_key
+				// and a new key, and made again with it. The caller hears only the result.
+				using (HttpClient other = new HttpClient())
+					Assert.Contains("\"invalid_key\"", other.GetStringAsync(server.Server.Root + "/0/empty/serverTime").Result);
 				List<GetUserByIdResult> answers = new List<GetUserByIdResult>();
-				PlatformFacade.Users.GetUserById("b2", answers.Add);
+				PlatformFacade.Users.GetUserById(added.result._id, answers.Add);
 				RunUntil(() => answers.Count > 0);
 				EngineLoop.Run(5);
 				Assert.True(Assert.Single(answers).Success);
-				Assert.Equal(2, server.Calls.Count(c => c.Path == "users/b2"));
 
 				answer = null;
 				PlatformFacade.Users.GetUserById("c3", r => answer = r);
@@ -489,7 +433,6 @@ namespace Branevia.Tests
 				Assert.Null(PlatformFacade.Users.GetUserById("d10", answers.Add));
 				Assert.Equal("call_queue_full", Assert.Single(answers).error);
 				RunUntil(() => answers.Count == 11);
-				server.CheckSignatures();
 			}
 		}
 
