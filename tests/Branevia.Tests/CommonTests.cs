@@ -213,6 +213,7 @@ namespace Branevia.Tests
 			TextLocalize label = AddLabel("player_name_generic");
 			Text text = label.GetComponent<Text>();
 			Assert.Equal("Joueur", text.text);
+			Assert.Equal("Trophée d'or de Finn", LocalizationFacade.GetChampionshipTrophyText(CharacterModel.Finn, 1));
 			Assert.True(TextLocalization.SelectLanguage("ENGLISH"));
 			Assert.Equal("Player", text.text);
 			label.ForceUpperCase = true;
@@ -316,12 +317,12 @@ namespace Branevia.Tests
 			EngineLoop.Run(40);
 			Assert.Empty(Playing(group));
 
-			// A force-stop trigger fades out the chant.
+			// A force-stop trigger fades out the chant in 0.5 s, even when its loop time runs out during the fade.
 			CrowdChantSystem.PlayChant(CharacterModel.Finn, SceneTrigger.None, 0f, 0f, 0.5f);
-			EngineLoop.Run(60);
+			EngineLoop.Run(100);
 			Assert.True(Assert.Single(Playing(group)).loop);
 			Branevia.SuperstarSoccer.Signals.Environment.OnSceneTrigger.Dispatch(SceneTrigger.MatchEnd, new SceneTriggerData());
-			EngineLoop.Run(40);
+			EngineLoop.Run(34);
 			Assert.Empty(Playing(group));
 		}
 
