@@ -79,7 +79,7 @@ namespace Behave.Assets
                     foreach (Component component in m_Components)
                     {
                         // Dirty check only for top-level components (connected via base connection)
-                        if (component.Input != null)
+                        if ((component.Input != null) && (component.Input.From != null))
                         {
                             continue;
                         }
@@ -100,7 +100,7 @@ namespace Behave.Assets
                     foreach (Component component in m_Components)
                     {
                         // Clear dirty flags for top-level components (connected via base connection)
-                        if (component.Input != null)
+                        if ((component.Input != null) && (component.Input.From != null))
                         {
                             continue;
                         }
