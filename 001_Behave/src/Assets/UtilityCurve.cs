@@ -165,7 +165,20 @@ namespace Behave.Assets
         }
         public override bool References(Record record)
         {
-            return ((m_Driver != null) && ((m_Driver == record) || m_Driver.References(record)));
+            return ReferencesVisited(record, new HashSet<Record>());
+        }
+        private bool ReferencesVisited(Record record, HashSet<Record> visited)
+        {
+            if ((m_Driver == null) || !visited.Add(this))
+            {
+                return false;
+            }
+            if (m_Driver == record)
+            {
+                return true;
+            }
+            UtilityCurve curve = m_Driver as UtilityCurve;
+            return (curve != null) ? curve.ReferencesVisited(record, visited) : m_Driver.References(record);
         }
         public override void CollectDependencies(HashSet<Record> dependencies)
         {
