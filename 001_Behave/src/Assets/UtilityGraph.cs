@@ -293,6 +293,7 @@ namespace Behave.Assets {
 			{
 				m_Children.Insert(where - 1, child);
 			}
+			IsDirty = true;
 			return true;
 		}
 		/// <summary>
@@ -315,6 +316,7 @@ namespace Behave.Assets {
 			{
 				m_Children.Insert(where + 1, child);
 			}
+			IsDirty = true;
 			return true;
 		}
 		
@@ -342,7 +344,7 @@ namespace Behave.Assets {
 		public override System.Collections.ObjectModel.ReadOnlyCollection<GraphNode> Children { get { return m_Children.AsReadOnly(); } }
 		public GateType Type { get { return m_Type; } set { if (value == m_Type) { return; } m_Type = value; IsDirty = true; } }
 		/// <summary>
-		/// Negative values are ignored. Setting precision never marks the node dirty.
+		/// Negative values are ignored.
 		/// </summary>
 		public int Precision { 
 			get {
@@ -353,6 +355,7 @@ namespace Behave.Assets {
 					return;
 				}
 				m_Precision = value;
+				IsDirty = true;
 			}
 		}
 		
@@ -414,6 +417,7 @@ namespace Behave.Assets {
 			{
 				m_Children.Insert(where - 1, child);
 			}
+			IsDirty = true;
 			return true;
 		}
 		public override bool MoveForward(GraphNode child)
@@ -432,6 +436,7 @@ namespace Behave.Assets {
 			{
 				m_Children.Insert(where + 1, child);
 			}
+			IsDirty = true;
 			return true;
 		}
 		
@@ -487,10 +492,11 @@ namespace Behave.Assets {
 		{
 		}
 		/// <summary>
-		/// The copy keeps the target null; only the node's position is copied.
+		/// The copy keeps the same target as the original.
 		/// </summary>
 		public RecordNode(RecordNode original, CombineNode parent, UtilityGraph owner) : base(original, parent, owner)
 		{
+			m_Target = original.m_Target;
 		}
 		public override bool RemoveReferences(Record record)
 		{
@@ -604,7 +610,7 @@ namespace Behave.Assets {
 			m_Root.CollectDependencies(dependencies);
 		}
 		/// <summary>
-		/// Removing the root skips Root's setter, so the graph is not marked dirty.
+		/// Removing the root goes through Root's setter, so the graph is marked dirty.
 		/// </summary>
 		public void Remove(GraphNode node) {
 			if (m_SelectedNode == node) {
@@ -614,7 +620,7 @@ namespace Behave.Assets {
 				m_Root.Remove(node);
 			}
 			if (m_Root == node) {
-				m_Root = null;
+				Root = null;
 			}
 		}
 
