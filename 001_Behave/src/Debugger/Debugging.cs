@@ -330,6 +330,7 @@ namespace Behave.Debugger
                 s_Broadcaster.Dispose();
             if (s_Host != null && s_Host.IsBound)
                 s_Host.Close();
+            s_Host = null;
         }
 
         #endregion
