@@ -297,11 +297,14 @@ namespace Behave.Debugger
 			else if (updateOverrideMessage != null)
 			{
 				var treeID = updateOverrideMessage.TreeID;
-				// With no matching name, ovr is null and the assignment below throws.
+				// With no matching name, ovr is null and the update is dropped.
 				var ovr    = this.GetOverrides(updateOverrideMessage.TreeID).Where(current => current.Name == updateOverrideMessage.Name).FirstOrDefault();
 
-				ovr.Enabled = updateOverrideMessage.Enabled;
-				ovr.Value   = (BehaveResult)updateOverrideMessage.Value;
+				if (ovr != null)
+				{
+					ovr.Enabled = updateOverrideMessage.Enabled;
+					ovr.Value   = (BehaveResult)updateOverrideMessage.Value;
+				}
 			}
 			else if (addBreakPointMessage != null)
 			{
@@ -318,9 +321,10 @@ namespace Behave.Debugger
 			}
 			else if (updateBreakPointMessage != null)
 			{
-				// A missing breakpoint makes bp null, so setting Enabled throws.
+				// A missing breakpoint makes bp null, and the update is dropped.
 				var bp = this.GetBreakPoint(updateBreakPointMessage.TreeID, updateBreakPointMessage.ComponentID);
-				bp.Enabled = updateBreakPointMessage.Enabled;
+				if (bp != null)
+					bp.Enabled = updateBreakPointMessage.Enabled;
 			}
 			else if (pingMessage != null)
 			{
