@@ -5,12 +5,12 @@ namespace Behave.Runtime
 	public static class ICollectionExtensions
 	{
 		/// <summary>
-		/// Any value from Get that is zero or above counts as true, and only negative values are
+		/// Any value from Get that is above zero counts as true, and zero or negative values are
 		/// false.
 		/// </summary>
 		public static Boolean GetAsBool(this ICollection collection, Int32 id)
 		{
-			return collection.Get(id) >= 0;
+			return collection.Get(id) > 0;
 		}
 		public static Int32 GetAsInt(this ICollection collection, Int32 id)
 		{
