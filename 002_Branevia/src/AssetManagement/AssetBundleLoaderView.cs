@@ -44,9 +44,12 @@ namespace Branevia.AssetManagement
                     Debug.LogError(string.Format("[AssetBundleLoaderView] Error loading bundle {0} with priority {1}: increasing priority is not permitted.", lowerCaseBundleName, p_priority, status.Priority));
                     return null;
                 }
-                else
+                else if (!status.DownloadStarted)
                 {
-                    status = status.GetWithNewPriority(p_priority);
+                    AssetBundleLoadStatus replaced = status;
+                    status = replaced.GetWithNewPriority(p_priority);
+                    // The replaced status leaves the queue, so its listeners move to the new one.
+                    status.OnBundleReady = replaced.OnBundleReady;
                     requeue = true;
                 }
             }
@@ -151,8 +154,8 @@ namespace Branevia.AssetManagement
 
         private void Update()
         {
-            //Remove downloading bundles from the queue
-            while (m_bundlesToLoad.Count > 0 && m_bundlesToLoad.GetMin().DownloadStarted)
+            //Remove downloading or replaced bundles from the queue
+            while (m_bundlesToLoad.Count > 0 && (m_bundlesToLoad.GetMin().DownloadStarted || m_bundleStatusByName[m_bundlesToLoad.GetMin().BundleName] != m_bundlesToLoad.GetMin()))
             {
                 m_bundlesToLoad.ExtractDominating();
             }
