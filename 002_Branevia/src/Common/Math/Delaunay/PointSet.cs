@@ -119,15 +119,14 @@ namespace Branevia.Common.Math.Delaunay
         }
 
         /// <summary>
-        /// Order-sensitive hash: two equal sets only hash alike once both have been sorted by a
-        /// comparison.
+        /// Order-independent hash: equal sets hash alike whatever the order of their points.
         /// </summary>
         public override int GetHashCode()
         {
             int hash = 0;
             for (int i = 0; i < this.Points.Length; i++)
             {
-                hash = 13 * hash + this.Points[i].GetHashCode();
+                hash = unchecked(hash + this.Points[i].GetHashCode());
             }
             return hash;
         }
