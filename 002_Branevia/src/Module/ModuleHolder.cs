@@ -51,10 +51,10 @@ namespace Branevia.Module
                 return;
             }
 
-            for (int i = 0; i < this.m_modules.Count; i++)
+            for (int i = this.m_modules.Count - 1; i >= 0; i--)
             {
-                // Each module's destroy signal calls RemoveModule, which removes from m_modules as
-                // the loop advances.
+                // Each module's destroy signal calls RemoveModule, which removes from m_modules, so
+                // the loop runs backwards.
                 this.m_modules[i].Destroy();
             }
 
@@ -115,8 +115,9 @@ namespace Branevia.Module
 
             if (p_module is T)
             {
-                // Only m_modules is updated; m_updatableModules keeps the entry.
+                // Both m_modules and m_updatableModules drop the entry.
                 this.m_modules.Remove((T)p_module);
+                this.m_updatableModules.Remove(p_module as IUpdatable);
             }
         }
         #endregion
