@@ -26,10 +26,9 @@ namespace Branevia.Module.Utilities
 			{
 				var collider = p_targets[i];
 
-				// The offset is not normalized, so the dot also scales with distance: at
-				// p_cosAngle 0.5, a target 1 unit straight ahead gives 1 and passes, but at 45
-				// degrees and 0.6 units away it gives about 0.42 and is skipped.
-				if (Vector3.Dot(forward, (collider.transform.position - position)) < p_cosAngle)
+				// The offset is normalized, so the dot is the cosine of the angle to forward
+				// and does not depend on distance.
+				if (Vector3.Dot(forward, (collider.transform.position - position).normalized) < p_cosAngle)
 					continue;
 
 				var diff = position - collider.transform.position;
