@@ -13,13 +13,13 @@ public class SetMultipleRemoteAnimatorParameter : MonoBehaviour
 
     public List<AnimatorEntry> SendTriggers;
     /// <summary>
-    /// The stored flag is flipped, then the animator gets its pre-flip value. Starting from false,
+    /// The stored flag is flipped, then the animator gets its new value. Starting from false,
     /// the first call sets true. The index must be within SendTriggers.
     /// </summary>
     public void SetMultipleParameters(int pTargetAnimatorIndex)
     {
         AnimatorEntry entry = SendTriggers[pTargetAnimatorIndex];
         entry.ToggleParameter = !entry.ToggleParameter;
-        entry.TargetAnimator.SetBool(entry.Parameter, !entry.ToggleParameter);
+        entry.TargetAnimator.SetBool(entry.Parameter, entry.ToggleParameter);
     }
 }
