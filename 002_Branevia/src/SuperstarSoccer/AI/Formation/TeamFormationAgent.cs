@@ -40,7 +40,11 @@ namespace Branevia.SuperstarSoccer.AI.Formation
             {
                 // Team == FieldSide.Right is passed to GetFormation so the layout can be mirrored
                 // for the right side.
-                UpdateCharacters(formationSet.GetFormation(Gameplay.Ball.Instance.transform.position, Team == FieldSide.Right, null));
+                Model.Formation formation = formationSet.GetFormation(Gameplay.Ball.Instance.transform.position, Team == FieldSide.Right, null);
+                if (formation != null)
+                {
+                    UpdateCharacters(formation);
+                }
             }
         }
 
