@@ -140,7 +140,7 @@ namespace Branevia.SuperstarSoccer.AI
 		{
             // Only the side that owns the decision rolls and broadcasts it. Other peers get the
             // value through SetNextRoll, so all peers judge the same shot with the same number.
-            if (Actor.IsLocalFieldPlayerOrEnemyGK || MatchController.GameIsNetworked)
+            if (Actor.IsLocalFieldPlayerOrEnemyGK || !MatchController.GameIsNetworked)
             {
                 SetNextRoll(Random.Range(0f, 1.0f));
                 Signals.Gameplay.OnGKChanceRoll.Dispatch(Actor.Team, _currentChanceRoll);
@@ -792,15 +792,13 @@ namespace Branevia.SuperstarSoccer.AI
 						}
 						break;
 					case CharacterAction.DefenseRecovery:     // GK is recovering from lerp defense
-						// DefenseUpdate runs once, on the frame the timer crosses zero. Any
-						// interception it executes sets the next action.
-						if (_defenseRecoveryTimer > 0.0f)
+						// When the timer reaches zero, the keeper leaves recovery and DefenseUpdate
+						// runs. Any interception it executes sets the next action.
+						_defenseRecoveryTimer -= Time.deltaTime;
+						if (_defenseRecoveryTimer <= 0.0f)
 						{
-							_defenseRecoveryTimer -= Time.deltaTime;
-							if (_defenseRecoveryTimer <= 0.0f)
-							{
-								DefenseUpdate();
-							}
+							Actor.CurrentAction = CharacterAction.None;
+							DefenseUpdate();
 						}
 						break;
 				}
