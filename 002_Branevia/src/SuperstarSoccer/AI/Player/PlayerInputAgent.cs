@@ -176,10 +176,11 @@ namespace Branevia.SuperstarSoccer.AI.Player
                 tackleData.StartTime = Time.timeSinceLevelLoad + p_actor.DataProvider.GetStat(CharacterStat.TacklingStartupTime);
                 tackleData.EndTime = tackleData.StartTime + p_actor.DataProvider.GetStat(CharacterStat.TacklingActiveTime);
 
-                // The dictionary is overwritten on a repeat tackle, but the list gets another
-                // entry, so the same actor can be scanned twice until HandleTackleEnd removes one.
+                // The dictionary is overwritten on a repeat tackle, and the list keeps a single
+                // entry per actor until HandleTackleEnd removes it.
                 m_activeTackles[p_actor] = tackleData;
-                m_activeTackleCharacters.Add(p_actor);
+                if (!m_activeTackleCharacters.Contains(p_actor))
+                    m_activeTackleCharacters.Add(p_actor);
             }
         }
 
