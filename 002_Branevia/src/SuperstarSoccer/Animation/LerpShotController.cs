@@ -165,6 +165,7 @@ namespace Branevia.SuperstarSoccer.Animation
             m_isHighBallStrike = p_isHighBall;
             m_animationStarted = false;
             m_lerpTime = p_timeToHit;
+            m_timeToImpact = p_timeToHit;
             // A simulated lerp starts the head-strike animation and then ends without moving the
             // actor or striking.
             m_simulatingLerp = true;
@@ -199,9 +200,9 @@ namespace Branevia.SuperstarSoccer.Animation
         private void HighBallLerpUpdate()
         {
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(m_shootDirection), Time.deltaTime * HighBallRotationLerpSpeed);
-            // The factor is elapsed seconds, not a fraction, so the move finishes one second in or
-            // is cut short by impact, whichever comes first. Vector3.Lerp clamps it at 1.
-            transform.position = Vector3.Lerp(m_startCharPosition, m_finalCharPosition, m_lerpTime - m_timeToImpact);
+            // The factor is the elapsed fraction of the lerp time, so the move finishes at impact.
+            // Vector3.Lerp clamps it at 1.
+            transform.position = Vector3.Lerp(m_startCharPosition, m_finalCharPosition, m_lerpTime > 0 ? (m_lerpTime - m_timeToImpact) / m_lerpTime : 1f);
 
             if (m_timeToImpact <= 0)
             {
