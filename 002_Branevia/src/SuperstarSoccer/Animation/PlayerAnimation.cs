@@ -323,6 +323,7 @@ namespace Branevia.SuperstarSoccer.Animation
             {
                 //player
                 ResetTrigger(PrepareTrigger);
+                ResetTrigger(PrepareHighTrigger);
                 ResetTrigger(KickTrigger);
                 ResetTrigger(StunTrigger);
                 ResetTrigger(SuccessTrigger);
