@@ -20,7 +20,7 @@ namespace Branevia.SuperstarSoccer.Animation
         private Animator m_animator;
 
         private Vector3 m_lastRootPosition;
-        private Quaternion m_lastRootRotation;
+        private Quaternion m_lastRootRotation = Quaternion.identity;
 
         
         private void Awake()
