@@ -442,7 +442,7 @@ namespace Branevia.SuperstarSoccer.Characters {
 
                 // Materials are refreshed only on frames where special move, powerup or star ball
                 // state changes.
-                if (m_specialWasActive != Actor.IsSpecialMoveActive || m_powerupWasActive != Actor.IsPowerupActive || m_starBallWasActive != Actor.IsStarBallActive) {
+                if (m_highlightSetter != null && (m_specialWasActive != Actor.IsSpecialMoveActive || m_powerupWasActive != Actor.IsPowerupActive || m_starBallWasActive != Actor.IsStarBallActive)) {
                     for (int i = 0; i < m_activeRenderers.Count; ++i) {
                         Material[] mats = m_activeRenderers[i].sharedMaterials;
                         for (int j = 0; j < mats.Length; ++j) {
