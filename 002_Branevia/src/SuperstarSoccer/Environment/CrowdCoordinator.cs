@@ -34,6 +34,7 @@ namespace Branevia.SuperstarSoccer.Environment
             if (Application.isPlaying)
             {
                 SetInfiniteLifetime();
+                m_particleSystem.SetParticles(m_cachedParticles, m_particleCount);
                 enabled = false;
             }
         }
