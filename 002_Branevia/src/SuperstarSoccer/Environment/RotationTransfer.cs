@@ -25,8 +25,9 @@ namespace Branevia.SuperstarSoccer.Environment
 
         private void TransferRotation()
         {
-            Quaternion deltaRotation = transform.rotation;
-            transform.rotation = Quaternion.identity; // Reset rotation before going to to the parent.
+            Quaternion parentRotation = transform.parent != null ? transform.parent.rotation : Quaternion.identity;
+            Quaternion deltaRotation = transform.rotation * Quaternion.Inverse(parentRotation);
+            transform.localRotation = Quaternion.identity; // Reset rotation before going to to the parent.
             // The new change is applied on top of the total so far; for example, two 10-degree
             // turns give Target a 20-degree rotation.
             m_currentRotation = deltaRotation * m_currentRotation;
