@@ -267,6 +267,7 @@ namespace Branevia.SuperstarSoccer.Gameplay {
 
     void HandleGoalScored (FieldSide p_team, CharacterActor p_character) {
       SetOwner (null, false, true);
+      ResetInterception ();
     }
 
     Vector3 m_currentInterpolationOffset = Vector3.zero;
@@ -439,6 +440,7 @@ namespace Branevia.SuperstarSoccer.Gameplay {
     #region State methods
     public void Reset () {
       // Stopping coroutines first prevents a pass flight from running against the reset state.
+      FinishPass ();
       StopAllCoroutines();
 
       SetOwner (null, false, false);
@@ -691,6 +693,7 @@ namespace Branevia.SuperstarSoccer.Gameplay {
       SetOwner (null, false);
 
       // Give the initial velocity and spin
+      m_rigidBody.velocity = Vector3.zero;
       m_rigidBody.AddForce (p_velocity, ForceMode.VelocityChange);
 
       Debug.DrawLine (transform.position, transform.position + p_velocity, Color.magenta, 1.0f);
