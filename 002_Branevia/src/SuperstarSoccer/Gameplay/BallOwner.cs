@@ -400,6 +400,9 @@ namespace Branevia.SuperstarSoccer.Gameplay
 			Actor.PlayerAnimation.HandlePassBall();
 
 			if (!HasBall) {
+				if (!p_networkForcePass) {
+					return;
+				}
 				// The ball is taken over without force or checks so the pass can still happen, for
 				// example when a remote pass arrives before ownership does.
 				Ball.Instance.SetOwner(this, false, false);
