@@ -87,7 +87,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 			get
 			{		
 				Transform _target;
-				if (m_celebrationCameraActive)
+				if (m_celebrationCameraActive && Branevia.SuperstarSoccer.Match.MatchController.GoalCelebrationTarget != null)
 				{
 					_target = Branevia.SuperstarSoccer.Match.MatchController.GoalCelebrationTarget.transform;
 				}
@@ -589,6 +589,21 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 		/// </summary>
 		void Update() 
 		{
+			if (!Application.isPlaying)
+			{
+				if (DoPreview && PreviewBall != null && PreviewDelaunaySet != null)
+				{
+					StartPreview();
+					UpdateCamera(PreviewBall.position, 0f, PreviewDelaunaySet);
+					TargetCamerasRoot.position = m_targetPosition;
+				}
+				else
+				{
+					EndPreview();
+				}
+				return;
+			}
+
 			RuntimeUpdate();
 		}
 	}
