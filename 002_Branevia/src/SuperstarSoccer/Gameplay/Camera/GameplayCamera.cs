@@ -12,6 +12,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 		private UnityEngine.AudioListener m_audioListener;
 		
 		private bool m_cameraIsEnabled;
+		private bool m_stateApplied;
 
 		#region requests made to this class
 
@@ -33,9 +34,10 @@ namespace Branevia.SuperstarSoccer.Gameplay.Camera
 			// Any enabled cutscene camera disables the gameplay camera and its audio listener;
 			// LateUpdate sees counts updated in this frame's Updates.
 			var enable = CutsceneCamera.ActiveCamerasCount == 0;
-			// Signals dispatch only on a change, not every frame.
-			if (enable != m_cameraIsEnabled)
+			// Signals dispatch on the first frame and then only on a change, not every frame.
+			if (!m_stateApplied || enable != m_cameraIsEnabled)
 			{
+				m_stateApplied = true;
 				m_cameraIsEnabled = enable;
 				if (enable)
 				{
