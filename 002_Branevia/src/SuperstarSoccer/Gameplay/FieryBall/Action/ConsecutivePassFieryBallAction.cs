@@ -142,6 +142,8 @@ namespace Branevia.SuperstarSoccer.Gameplay.FieryBall.Action
         {
             if (p_owner != null)
             {
+                if (p_owner.Team != m_lastTeam)
+                    m_passCount = 0;
                 m_lastTeam = p_owner.Team;
             }
         }
