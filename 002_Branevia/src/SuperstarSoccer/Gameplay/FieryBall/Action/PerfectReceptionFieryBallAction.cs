@@ -21,6 +21,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.FieryBall.Action
             public bool AlreadyPressed;
             public bool IsHeadStrike;
             public FieldSide Team;
+            public bool ComboExpired;
 
             public ReceptionData(FieldSide p_team)
             {
@@ -55,6 +56,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.FieryBall.Action
                     if (timeSinceReception > p_timeWindow)
                     {
                         Reset();
+                        ComboExpired = true;
                         Signals.Gameplay.OnFieryLevelCombo.Dispatch(StarBallEventType.QuickMoves, 0);
                     }
                 }
@@ -100,6 +102,12 @@ namespace Branevia.SuperstarSoccer.Gameplay.FieryBall.Action
         {
             LeftTeamReceptionData.UpdateWindow(PerfectReceptionTimeWindow);
             RightTeamReceptionData.UpdateWindow(PerfectReceptionTimeWindow);
+
+            if (LeftTeamReceptionData.ComboExpired || RightTeamReceptionData.ComboExpired)
+            {
+                m_currentReceptionCount = 0;
+                LeftTeamReceptionData.ComboExpired = RightTeamReceptionData.ComboExpired = false;
+            }
         }
 
         /// <summary>
