@@ -50,9 +50,8 @@ namespace Branevia.SuperstarSoccer.Gameplay.Hazards.Clarence
             if (!IsRunning)
                 return;
 
-            // Always passes true, so the network event is sent even when the caller asked for
-            // none.
-            base.Despawn(true);
+            // Passes the caller's choice on, so the network event is only sent when asked for.
+            base.Despawn(p_sendNetworkEvent);
 
             StartCoroutine(OnDespawnCR());
         }
@@ -77,7 +76,10 @@ namespace Branevia.SuperstarSoccer.Gameplay.Hazards.Clarence
             {
                 PushTrigger childTrigger = GetComponentInChildren<PushTrigger>();
                 if (childTrigger != null)
+                {
                     BumperParent = childTrigger.transform;
+                    m_pushTrigger = childTrigger;
+                }
 
                 if (BumperParent == null)
                 {
@@ -89,9 +91,10 @@ namespace Branevia.SuperstarSoccer.Gameplay.Hazards.Clarence
                 }
             }
 
-            // A new PushTrigger is added on every Awake, and its settings come from
+            // A new PushTrigger is added when no existing one was found, and its settings come from
             // LoadBumperBalance.
-            m_pushTrigger = BumperParent.gameObject.AddComponent<PushTrigger>();
+            if (m_pushTrigger == null)
+                m_pushTrigger = BumperParent.gameObject.AddComponent<PushTrigger>();
             m_pushTrigger.OnPushStart.AddListener( OnPlayerPushed );
 
             if (BumpParticle != null)
