@@ -15,10 +15,13 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
 		public ParticleInstance TackleSuccessParticles = null;
 		public ParticleInstance DribbleSuccessParticles = null;
 
+		private bool m_started = false;
+
 		void Start()
 		{
-			// Listeners are added only when the matching particle is assigned; because this
-			// happens in Start, a component disabled and enabled again gets no listeners back.
+			// Listeners are added only when the matching particle is assigned; this happens in
+			// Start and again in OnEnable whenever the component is enabled after Start.
+			m_started = true;
 			if (TackleSuccessParticles != null)
 			{
 				OnTackleSuccess.AddListener (HandleTackleSuccess);
@@ -27,6 +30,14 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
 			if (DribbleSuccessParticles != null)
 			{
 				OnDribbleSuccess.AddListener (HandleDribbleSuccess);
+			}
+		}
+
+		void OnEnable()
+		{
+			if (m_started)
+			{
+				Start ();
 			}
 		}
 
