@@ -100,9 +100,9 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
             if (HasLoopedAnimation)
             {
                 float animationClipLength = introFinisher + recoveryStartFinisher;
-                // When the clips already exceed ActiveDuration, the speed stays 1 and the loop
-                // duration comes out negative.
-                if (animationClipLength > ActiveDuration)
+                // When the clips are shorter than ActiveDuration, the speed stays 1 and the loop
+                // fills the remaining time.
+                if (animationClipLength < ActiveDuration)
                 {
                     _loopDuration = ActiveDuration - animationClipLength;
                     _activeAnimationSpeed = 1.0f;
@@ -110,9 +110,9 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.Basic
                 else
                 {
                     _loopDuration = 0;
-                    // Otherwise the clips are slowed to fill the active time. Example: 0.4 s of
-                    // clips over ActiveDuration 0.8 gives speed 0.5.
-                    _activeAnimationSpeed = animationClipLength / ActiveDuration;
+                    // Otherwise the clips are sped up to fit the active time. Example: 0.8 s of
+                    // clips over ActiveDuration 0.4 gives speed 2.
+                    _activeAnimationSpeed = ActiveDuration != 0 ? animationClipLength / ActiveDuration : 1.0f;
                 }
             }
             else
