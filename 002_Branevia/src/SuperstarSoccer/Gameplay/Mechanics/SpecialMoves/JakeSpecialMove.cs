@@ -72,7 +72,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves
                 Actor.PlayerAnimation.SpecialMoveFactor = Mathf.InverseLerp(1.0f, ActiveScale, currentScale.y);
                 yield return null;
             }
-            Actor.ModelInfo.Root.localScale = Vector3.one;
+            m_colliders.localScale = Actor.ModelInfo.Root.localScale = Vector3.one;
             Actor.PlayerAnimation.SpecialMoveFactor = 0.0f;
             // The goal is only allowed again once the actor is back at normal size.
             Actor.CanEnterGoal = true;
