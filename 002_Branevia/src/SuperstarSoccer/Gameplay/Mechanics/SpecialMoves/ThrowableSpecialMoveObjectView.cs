@@ -32,6 +32,11 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics.SpecialMoves
 
         private void OnDisable()
         {
+            if (m_running && !m_hasSplashed && m_projectile != null)
+            {
+                m_projectile.SetActive(false);
+                ObjectPool.Recycle(m_projectile);
+            }
             m_running = false;
             m_hasSplashed = false;
             if (m_particle != null)
