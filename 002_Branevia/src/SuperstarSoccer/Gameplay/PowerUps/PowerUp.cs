@@ -77,6 +77,9 @@ namespace Branevia.SuperstarSoccer.Gameplay.PowerUps
 				Actor.RegularDataProvider.AddPowerUp(m_dataProvider);
 				Actor.SpecialDataProvider.AddPowerUp(m_dataProvider);
 			}
+
+			Particle.Play();
+			Label.SetActive(true);
 		}
 
 		void Update()
