@@ -954,7 +954,10 @@ namespace Branevia.SuperstarSoccer.Input
             {
                 DebugInput("-TrySpecial");
                 if( ! WillExecuteNow(GameplayInput.SpecialMoveEnd) )
+                {
+                    m_isHoldingSpecial = false;
                     return;
+                }
 
                 // The input is only consumed when the team's special bar is full; otherwise
                 // nothing happens and the hold state is cleared below.
@@ -1483,7 +1486,7 @@ namespace Branevia.SuperstarSoccer.Input
 
             float distance = (Ball.Instance.transform.position - CurrentTarget.transform.position).magnitude;
             // A stunned character is swapped out even when it is close to the ball.
-            if (distance > AutoSwitchDistance || CurrentTarget.IsStunned)
+            if ((distance > AutoSwitchDistance || CurrentTarget.IsStunned) && _autoSwitchCooldownTimer <= 0)
             {
                 CharacterActor newTarget = GetClosestCharacterToBall(false);
                 if (newTarget != null && newTarget != CurrentTarget)
