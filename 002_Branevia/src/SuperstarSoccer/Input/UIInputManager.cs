@@ -35,10 +35,11 @@ namespace Branevia.SuperstarSoccer.Input {
 		}
 
 		private void OnDisable() {
-			// m_usedDevices is never cleared, so after a disable/enable cycle the previously
-			// claimed devices stay taken.
+			// m_usedDevices is cleared, so after a disable/enable cycle the previously
+			// claimed devices can be taken again.
 			m_modules[0].CleanUp();
 			m_modules[1].CleanUp();
+			m_usedDevices.Clear();
 		}
 
 		private InputModule CreatePlayerInputModule(int p_playerID) {
