@@ -12,7 +12,7 @@ namespace Branevia.SuperstarSoccer.Match
     public static class TimescaleManager
     {
         private static Coroutine _timeScaleLerpCR;
-        private static float _targetTimeScale;
+        private static float _targetTimeScale = 1;
         private static float _duration;
 
         public static bool GameIsPaused
@@ -42,7 +42,7 @@ namespace Branevia.SuperstarSoccer.Match
         public static void Unpause()
         {
             GameIsPaused = false;
-            if (Time.timeScale != 1 && !MatchController.GameIsNetworked)
+            if ((Time.timeScale != 1 || _targetTimeScale != 1) && !MatchController.GameIsNetworked)
             {
                 LerpTimeScaleTo(1);
                 AudioListener.pause = false;
@@ -78,9 +78,8 @@ namespace Branevia.SuperstarSoccer.Match
                 else
                 {
                     // The rate is the full 0-to-1 range over _duration. For example, going from 1
-                    // to 0 with a duration of 0.5 takes half a second, but Time.deltaTime shrinks
-                    // as the scale falls, so in real time it takes longer.
-                    Time.timeScale = Mathf.MoveTowards(Time.timeScale, _targetTimeScale, Time.deltaTime / _duration);
+                    // to 0 with a duration of 0.5 takes half a second of real time.
+                    Time.timeScale = Mathf.MoveTowards(Time.timeScale, _targetTimeScale, Time.unscaledDeltaTime / _duration);
                 }
                 yield return null;
             }
