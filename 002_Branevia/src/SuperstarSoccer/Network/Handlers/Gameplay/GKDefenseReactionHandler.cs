@@ -66,6 +66,11 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 
         private void HandleGKDefenseReactionEvent(GKReactionEvent p_data) {
             FieldSide gkTeam = (FieldSide) p_data.Team;
+            // Unlike the chance roll, this path does not check the match state before use.
+            CharacterActor lGoalkeeper = CharacterManager.GetGoalKeeper(gkTeam);
+            if(lGoalkeeper == null) {
+                return;
+            }
             GoalKeeperAgent.InterceptionData lInterceptionData = new GoalKeeperAgent.InterceptionData();
             lInterceptionData.InterceptSample.Position = p_data.InterceptPosition.AsUnityVector3;
             // The received intercept time is scaled by the ball's extrapolation factor; with a
@@ -74,9 +79,6 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
             lInterceptionData.Type = (GoalKeeperAgent.InterceptionType) p_data.InterceptionType;
             lInterceptionData.Reaction = (GoalKeeperAgent.DefenseReactionType) p_data.Reaction;
             lInterceptionData.PalmReboundVector = p_data.PalmReboundVector.AsUnityVector3;
-            // Unlike the chance roll, this path checks neither the match state nor the goalkeeper
-            // lookup for null before use.
-            CharacterActor lGoalkeeper = CharacterManager.GetGoalKeeper(gkTeam);
             GoalKeeperAgent lAgent = lGoalkeeper.CharacterAgent as GoalKeeperAgent;
             lAgent.ExecuteRemoteInterception(lInterceptionData);
         }
