@@ -128,8 +128,11 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 			if (!m_instance.m_lastTackleId.TryGetValue(p_attacker, out value)) {
 				return false;
 			}
-			TackleDataEntry tackleDataEntry = m_instance.m_tackleData[value];
-			float p_remainingDuration = NetworkManager.MatchTimestamp - tackleDataEntry.Timestamp;
+			TackleDataEntry tackleDataEntry;
+			if (!m_instance.m_tackleData.TryGetValue(value, out tackleDataEntry)) {
+				return false;
+			}
+			float p_remainingDuration = 0.001f * (tackleDataEntry.Timestamp - NetworkManager.MatchTimestamp) + tackleDataEntry.Duration;
 			return ShouldRollbackTackle(p_remainingDuration, p_target, tackleDataEntry.StartPosition, tackleDataEntry.Direction);
 		}
 
