@@ -216,14 +216,14 @@ namespace Branevia.SuperstarSoccer.Network
 
             m_friendsToAdd.Clear();
             m_friendsToRemove.Clear();
+            m_friendsToRemove.AddRange(m_onlineFriends);
 
             for (int i = 0; i < SocialManager.FriendsList.Length; i++)
             {
                 var friend = SocialManager.FriendsList[i];
 
-                // Each refresh toggles membership: a friend not yet in m_onlineFriends is queued
-                // to add, while one already present is queued to remove and dropped, so a friend
-                // listed on two refreshes in a row alternates between the two lists.
+                // A friend not yet in m_onlineFriends is queued to add, while one already present
+                // stays; friends in m_onlineFriends no longer listed are queued to remove and dropped.
                 bool isCurrentlyFriend = m_onlineFriends.Contains(friend.id);
                 if (!isCurrentlyFriend)
                 {
@@ -232,9 +232,12 @@ namespace Branevia.SuperstarSoccer.Network
                 }
                 else if (isCurrentlyFriend)
                 {
-                    m_friendsToRemove.Add(friend.id);
-                    m_onlineFriends.Remove(friend.id);
+                    m_friendsToRemove.Remove(friend.id);
                 }
+            }
+            for (int i = 0; i < m_friendsToRemove.Count; i++)
+            {
+                m_onlineFriends.Remove(m_friendsToRemove[i]);
             }
 
             // The first call replaces the whole friend list on the backend; later calls only send
