@@ -38,7 +38,10 @@ namespace Branevia.SuperstarSoccer.Network
         {
             int id = p_player.CharacterId.Value;
             m_instance.AllocateCharacter(id);
-            m_instance.m_charactersById[id] = null;
+            if (m_instance.m_charactersById[id] == p_player)
+            {
+                m_instance.m_charactersById[id] = null;
+            }
         }
 
         public static NetworkCharacter GetCharacter(int p_id)
