@@ -383,9 +383,12 @@ namespace Branevia.SuperstarSoccer.Network
         /// </summary>
         public static Coroutine CreateOrJoinRoomBasedOnRating(double p_rating)
         {
-            // Unlike CreateRoom and JoinRoom, this resets only local team selection and the start
-            // time; the ready and end counters and remote selection stay as they are.
+            // Like CreateRoom and JoinRoom, this resets the ready and end counters, team
+            // selection and the start time.
+            ClientsMatchEnded = 0;
+            ClientsReady = 1;
             LocalTeamWasSelected = false;
+            RemoteTeamWasSelected = false;
             m_matchStartTimeIsSet = false;
             return Peer.CreateOrJoinRoomBasedOnRating(p_rating);
         }
