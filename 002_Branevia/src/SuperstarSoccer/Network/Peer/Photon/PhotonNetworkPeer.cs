@@ -77,6 +77,7 @@ namespace Branevia.SuperstarSoccer.Network.Peer.Photon {
 
 		private bool m_joinRegionReturned;
 		private bool m_joinRegionSuccess;
+		private bool m_disconnectRequested;
 
 		/// <summary>
 		/// Only valid once Client exists and has a local player; before Initialize has run this
@@ -157,6 +158,14 @@ namespace Branevia.SuperstarSoccer.Network.Peer.Photon {
 				// response arrives. It must be reset before connecting, or a stale true would skip
 				// the wait.
 				while (!m_joinRegionReturned) {
+					if (Client.State == ClientState.Disconnected) {
+						// A Disconnect asked for while connecting ends the attempt; the region is not to blame.
+						if (m_disconnectRequested) {
+							yield break;
+						}
+						m_joinRegionSuccess = false;
+						break;
+					}
 					yield return null;
 				}
 
@@ -191,6 +200,7 @@ namespace Branevia.SuperstarSoccer.Network.Peer.Photon {
 		/// </summary>
 		public override void Disconnect() {
 			if (NetworkManager.IsConnected) {
+				m_disconnectRequested = true;
 				Client.Disconnect();
 				Client.loadBalancingPeer.StopThread();
 			}
