@@ -204,12 +204,14 @@ namespace Branevia.SuperstarSoccer.Network.Peer.UNet {
                 m_clientsInRoom = 1;
               }
 
-              // Only a client in a started game tears down its socket to rejoin; the host keeps
-              // listening for a new connection.
-              if ( !IsMasterClient && m_gameStarted ) {
+              // A client tears down its socket, to rejoin a started game or return to the lobby;
+              // the host keeps listening for a new connection.
+              if ( !IsMasterClient ) {
                 DisconnectGameplaySocket();
 
-                NetworkManager.ConnectionState = NetworkManager.ConnectionStates.Reconnecting;
+                NetworkManager.ConnectionState = m_gameStarted
+                  ? NetworkManager.ConnectionStates.Reconnecting
+                  : NetworkManager.ConnectionStates.InLobby;
               }
 
               break;
