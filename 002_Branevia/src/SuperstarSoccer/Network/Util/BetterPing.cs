@@ -77,7 +77,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
             {
                 for (int i = 0; i < m_pings.Count; ++i)
                 {
-                    if (m_pings[i].isDone)
+                    if (m_pings[i].isDone && m_pings[i].time >= 0)
                     {
                         isDone = true;
                         success = true;
