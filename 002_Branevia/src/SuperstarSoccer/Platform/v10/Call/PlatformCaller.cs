@@ -230,14 +230,18 @@ namespace Branevia.SuperstarSoccer.Platform.v10.Call
                         }
 
                         Log("call result:");
-                        Log(resultJson.Replace("{", "{{").Replace("}", "}}"));
+                        if (resultJson != null)
+                            Log(resultJson.Replace("{", "{{").Replace("}", "}}"));
 
                         BaseResult result = null;
 
-                        try {
-                            result = JsonMapper.ToObject<BaseResult>(resultJson);
-                        } catch (JsonException je) {
-                            UnityEngine.Debug.Log(je.ToString());
+                        if (resultJson != null)
+                        {
+                            try {
+                                result = JsonMapper.ToObject<BaseResult>(resultJson);
+                            } catch (JsonException je) {
+                                UnityEngine.Debug.Log(je.ToString());
+                            }
                         }
 
                         if (result != null)
