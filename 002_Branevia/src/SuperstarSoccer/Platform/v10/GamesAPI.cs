@@ -148,8 +148,8 @@ namespace Branevia.SuperstarSoccer.Platform.v10
 		}
 
         /// <summary>
-        /// The ratings are formatted with the current culture, so a comma decimal separator can
-        /// appear in the path. Only the user id is checked; an empty region leaves an empty path
+        /// The ratings are formatted with the invariant culture, so a dot decimal separator is
+        /// used in the path. Only the user id is checked; an empty region leaves an empty path
         /// segment.
         /// </summary>
         public PlatformCaller.CallInstance Matchmake(string p_region, string p_userId, double p_rating, double p_minRange, double p_maxRange, Action<MatchmakeResult> p_callback)
@@ -157,7 +157,7 @@ namespace Branevia.SuperstarSoccer.Platform.v10
 			if (string.IsNullOrEmpty(p_userId))
 				throw new ArgumentException("Invalid user id.");
 
-            return PlatformCaller.Call<MatchmakeResult>(string.Format("games/matchmake/{0}/{1}/{2}/{3}/{4}", p_region, p_userId, p_rating, p_minRange, p_maxRange), p_callback);
+            return PlatformCaller.Call<MatchmakeResult>(string.Format(System.Globalization.CultureInfo.InvariantCulture, "games/matchmake/{0}/{1}/{2}/{3}/{4}", p_region, p_userId, p_rating, p_minRange, p_maxRange), p_callback);
         }
 
         /// <summary>
