@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using Branevia.SuperstarSoccer.Platform.v10.Call;
 
 namespace Branevia.SuperstarSoccer.Platform.v10
@@ -95,8 +96,8 @@ namespace Branevia.SuperstarSoccer.Platform.v10
 			if (string.IsNullOrEmpty(p_userId))
 				throw new ArgumentException("Invalid user id.");
 
-			// ToString uses the current culture, so 1.5 may be sent as "1,5" on some devices.
-			return PlatformCaller.Call<SetRatingResult>("users/" + p_userId + "/setRating/" + p_rating.ToString(), p_callback);
+			// ToString uses the invariant culture, so 1.5 is always sent as "1.5".
+			return PlatformCaller.Call<SetRatingResult>("users/" + p_userId + "/setRating/" + p_rating.ToString(CultureInfo.InvariantCulture), p_callback);
 		}
 
 		/// <summary>
