@@ -50,8 +50,8 @@ namespace Branevia.SuperstarSoccer.Profile.Persistence
 				m_debug.Log("persistence != null");
 				m_debug.Log("persistence.OnProfileLoaded:{0}", persistence.OnProfileLoaded);
 
-				// Callbacks pile up on this event and are never removed, so one native load answer
-				// invokes every caller registered so far.
+				// Callbacks collect on this event until the next native load answer, which invokes
+				// every caller registered so far and then clears them.
 				m_onSerializedDataLoad += p_onSerializedDataLoad;
 
 				// AddOnce subscribes the handler for a single notification, so every load
@@ -72,17 +72,19 @@ namespace Branevia.SuperstarSoccer.Profile.Persistence
 		{
 			m_debug.Log("OnProfileLoaded. Contents:\n@{0}@", p_profile);
 
-			if (m_onSerializedDataLoad != null)
+			var onSerializedDataLoad = m_onSerializedDataLoad;
+			m_onSerializedDataLoad = null;
+			if (onSerializedDataLoad != null)
 			{
 				// An empty string is treated like no stored profile.
 				if (string.IsNullOrEmpty(p_profile))
 				{
-					m_onSerializedDataLoad(null, null);
+					onSerializedDataLoad(null, null);
 				}
 				else
 				{
 					// Settings are always reported as null.
-					m_onSerializedDataLoad(p_profile, null);
+					onSerializedDataLoad(p_profile, null);
 				}
 			}
 		}
