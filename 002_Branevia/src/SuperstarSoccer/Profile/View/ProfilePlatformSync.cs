@@ -90,7 +90,11 @@ namespace Branevia.SuperstarSoccer.Profile.View
 			}
 
 			if(Match.MatchController.IsLocalMultiplayer)
+			{
+				if(p_resultCallback != null)
+					p_resultCallback.Invoke(false);
 				return;
+			}
 
 			PlatformFacade.Clubs.AddVictory(ProfileFacade.GetPlayerAccountID(), CurrentWeekClubInfo._id, (AddVictoryResult result) =>
 				{
