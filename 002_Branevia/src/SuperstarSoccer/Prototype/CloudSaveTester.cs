@@ -72,7 +72,9 @@ namespace Branevia.SuperstarSoccer.Prototype
                             });
 
                             // Set before the save completes, so the buttons work right away, and
-                            // m_profile can still be null at that point.
+                            // m_profile already holds the default profile at that point.
+                            m_profile = profile;
+                            m_settings = settings;
                             m_initialized = true;
                         }
                         else
