@@ -13,6 +13,8 @@ namespace Branevia.SuperstarSoccer.Sound
 
 		private Coroutine m_snapshotCoroutine;
 
+		private int m_enableVersion;
+
 		private void OnEnable()
 		{
 			if (m_snapshotCoroutine != null)
@@ -21,14 +23,19 @@ namespace Branevia.SuperstarSoccer.Sound
 			}
 
 			// Start is deferred through InvokeLater rather than run in OnEnable, and the pending
-			// call is stored so that a disable before it fires can cancel it.
+			// call checks the enable version so that a disable before it fires cancels it.
+			int version = ++m_enableVersion;
 			m_snapshotCoroutine = CoroutineTools.InvokeLater(null, delegate() {
-				AudioMixerSnapshotManager.StartSnapshot(TargetSnapshot);
+				if (version == m_enableVersion)
+				{
+					AudioMixerSnapshotManager.StartSnapshot(TargetSnapshot);
+				}
 			});
 		}
 
 		private void OnDisable()
 		{
+			m_enableVersion++;
 			if (m_snapshotCoroutine != null)
 			{
 				StopCoroutine(m_snapshotCoroutine);

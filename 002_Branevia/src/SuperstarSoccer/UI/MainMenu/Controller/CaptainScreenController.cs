@@ -142,7 +142,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
             bool hasCaptain = ProfileFacade.HasCaptain(m_teamData.TeamFormation.Captain);
             if (hasCaptain)
             {
-                m_visualButtonCR = CoroutineTools.InvokeLater(VisualsShowButtonDelay, ShowVisualsButton);
+                m_visualButtonCR = CoroutineTools.InvokeLater(this, VisualsShowButtonDelay, ShowVisualsButton);
             }
             else
             {
