@@ -385,6 +385,7 @@ namespace Branevia.SuperstarSoccer.Sound
             {
                 return;
             }
+            p_soundData.LastTimePlayed = Time.time;
 
             if (m_playingSounds.Count == 0)
             {
