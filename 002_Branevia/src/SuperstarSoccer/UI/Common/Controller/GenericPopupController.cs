@@ -23,7 +23,7 @@ namespace Branevia.SuperstarSoccer.UI.Common.Controller
 			/// Answer indexes passed to callbacks are positions in the option list: 0 for the first
 			/// button, 1 for the second.
 			/// </summary>
-			public const int Yes = 0, No = 0, Ok = 0;
+			public const int Yes = 0, No = 1, Ok = 0;
 		}
 
 		public enum DialogTypes {
@@ -126,8 +126,8 @@ namespace Branevia.SuperstarSoccer.UI.Common.Controller
 			for (int i = 0; i < m_instance.DialogTemplates.Count; i++) {
 				DialogTemplateData data = m_instance.DialogTemplates[i];
 				if(data.DialogType==p_dialogType) {
-					m_backButtonActivatesSecondOption = data.BackButtonActivatesSecondOption;
 					CallDialog(p_callback, data.TitleKey, data.MessageKey, data.OptionsKeys, p_showLoadingWheel, p_formatParams);
+					m_backButtonActivatesSecondOption = data.BackButtonActivatesSecondOption;
 					break;
 				}
 			}
@@ -187,6 +187,7 @@ namespace Branevia.SuperstarSoccer.UI.Common.Controller
 			// The callback is replaced on every call, so only the latest dialog's callback is ever
 			// answered.
 			m_callback = p_callback;
+			m_backButtonActivatesSecondOption = false;
 			m_animator.SetBool("Show", true);
 			IsVisible = true;
 		}
@@ -212,16 +213,17 @@ namespace Branevia.SuperstarSoccer.UI.Common.Controller
 			m_animator.SetBool("Show", false);
 			// IsVisible stays true until the next frame, so the same back key press is not also
 			// handled by AndroidBackButtonComponent this frame.
-			CoroutineTools.InvokeNextFrame(()=>IsVisible=false);
+			CoroutineTools.InvokeNextFrame(()=>{ if(!m_animator.GetBool("Show")) IsVisible=false; });
 		}
 
 		/// <summary>
-		/// The callback runs before Hide is called.
+		/// The callback runs after Hide is called.
 		/// </summary>
 		public void TriggerAnswer(int p_option){
-			if(m_callback!=null)
-				m_callback.Invoke(p_option);
+			Action<int> callback = m_callback;
 			Hide();
+			if(callback!=null)
+				callback.Invoke(p_option);
 		}
 		
 		[ContextMenu("Execute test")]
