@@ -39,7 +39,7 @@ namespace Branevia.SuperstarSoccer.UI.Component
 		public void UpdateAction(Input.UIAction p_newAction) {
 			RemoveFromQueue();
 			Action = p_newAction;
-			AddToQueue();
+			if(isActiveAndEnabled) AddToQueue();
 		}
 
 		private void AddToQueue() {
