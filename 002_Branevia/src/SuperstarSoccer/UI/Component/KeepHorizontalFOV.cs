@@ -26,9 +26,9 @@ namespace Branevia.SuperstarSoccer.UI.Component
 				float 
 					aspect = m_camera.aspect,
 					mul = aspect/ReferenceAspectRatio,
-					targetTanFOV = Mathf.Tan(m_originalFov * Mathf.Deg2Rad),
+					targetTanFOV = Mathf.Tan(m_originalFov * 0.5f * Mathf.Deg2Rad),
 					matchTanFov = targetTanFOV / mul,
-					matchFOV = Mathf.Atan (matchTanFov) * Mathf.Rad2Deg;
+					matchFOV = Mathf.Atan (matchTanFov) * 2f * Mathf.Rad2Deg;
 				m_camera.fieldOfView = matchFOV;
 			}
 		}
