@@ -98,6 +98,11 @@ namespace Branevia.SuperstarSoccer.UI.Component
 				}
 				
 				var textFoundForCurrentLanguage = false;
+				text.font = m_originalFont;
+				text.fontSize = m_originalSize;
+				transform.localPosition = m_originalPosition;
+				if(textLocalize != null)
+					textLocalize.ForceUpperCase = m_originalForceUpper;
 				for(var languageEntryIndex = 0; languageEntryIndex < LanguageFontReplacements.Count; languageEntryIndex++)
 				{
 					var languageEntry = LanguageFontReplacements[languageEntryIndex];
