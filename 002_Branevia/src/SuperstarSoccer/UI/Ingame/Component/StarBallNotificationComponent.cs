@@ -63,6 +63,7 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.Component
                 m_lastComboType = p_eventType;
                 m_lastComboStars = p_comboLevel;
                 Show( p_eventType, p_comboLevel );
+                m_remainingTimeToHide = TimeToHide;
             }
             else
             {
@@ -91,8 +92,7 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.Component
             }
             // Cleared so a later increase of the same type does not reuse old stars.
             m_lastComboType = StarBallEventType.None;
-            // Only increases start the hide timer; a combo notice keeps whatever time remained and
-            // may hide on the next frame.
+            // Increases and combos both restart the hide timer.
             m_remainingTimeToHide = TimeToHide;
         }
         void HandleFieryLevelDecrease()
