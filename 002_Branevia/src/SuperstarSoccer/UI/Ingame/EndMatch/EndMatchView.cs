@@ -222,7 +222,7 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.EndMatch
             IncreaseEndMatchStep();
             yield return WaitForSecondsOrSkip(TimeToFinishVictoryDefeat);
 
-            var baseReward = LoadBaseReward(isLocalVictory, pLeftScore, pRightScore);
+            var baseReward = LoadBaseReward(isLocalVictory, LocalTeam == FieldSide.Left ? pLeftScore : pRightScore, LocalTeam == FieldSide.Left ? pRightScore : pLeftScore);
             // Base rewards are set without rolling, so the counters open on the base values and
             // later roll from there up to the total.
             XPBaseRewardValue.SetValueInstant(baseReward.Xp);
@@ -377,8 +377,8 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.EndMatch
 
         private ProgressionData.Reward LoadBaseReward(bool pIsLocalVictory, int pPlayerGoals, int pOpponentGoals)
         {
-            // The score arguments are passed as left then right, while the parameters are named
-            // player and opponent goals.
+            // The score arguments are passed as the local team's goals then the opponent's,
+            // matching the parameter names.
             return ProgressionData.Instance.GetMatchBaseReward(pIsLocalVictory, MatchController.MatchCompletionFactor, pPlayerGoals, pOpponentGoals, MatchController.IsLocalMultiplayer);
         }
 
