@@ -174,13 +174,13 @@ namespace Branevia.SuperstarSoccer.UI.Ingame {
                     WaitingRoot.SetActive(false);
                     ReconnectingRoot.SetActive(false);
                     break;
-                // Reconnecting leaves ReconnectingRoot as it is, which is the only case that
-                // touches fewer than all five roots.
+                // Reconnecting shows ReconnectingRoot and hides the other four roots.
                 case NetworkManager.ConnectionStates.Reconnecting:
                     GraphicsRoot.SetActive(false);
                     ConnectingRoot.SetActive(false);
                     LobbyRoot.SetActive(false);
                     WaitingRoot.SetActive(false);
+                    ReconnectingRoot.SetActive(true);
                     break;
             }
         }
