@@ -76,9 +76,12 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.View {
             for (int i = 0; i < AvailableScreens.Count; i++)
             {
 				bool shouldSelect = AvailableScreens[i].Config == p_scheme;
-	            // Every entry is expected to have a spawned button; an entry that had no matching
-	            // scheme in InitializeScreen would fail here.
-	            AvailableScreens[i].SpawnedButton.HighlightButton(shouldSelect);
+	            // An entry that had no matching scheme in InitializeScreen has no spawned button
+	            // and is skipped here.
+	            if (AvailableScreens[i].SpawnedButton != null)
+	            {
+	                AvailableScreens[i].SpawnedButton.HighlightButton(shouldSelect);
+	            }
 
                 // check if left n right hand is the same description
                 if (AvailableScreens[i].LeftHandDescription == AvailableScreens[i].RightHandDescription)
