@@ -58,8 +58,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         }
 
         /// <summary>
-        /// Fills the bar one level at a time. A level-up fires only if XP is left over after the
-        /// bar is filled, so an exact fill does not level up until the next call.
+        /// Fills the bar one level at a time. A level-up fires whenever the bar is filled,
+        /// including an exact fill.
         /// </summary>
         IEnumerator AddXPRoutine(int p_xpAmount, Action<float> p_normalizedValueCallback, Action p_endCallback)
         {
@@ -101,7 +101,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 
                 _currentXP += xpToAdd;
 
-                if (xpRemaining > 0)
+                if (_currentLevelXP >= _currentLevelMaxXP)
                 {
                     OnLevelUp(_currentLevel + 1);
                 }
