@@ -45,6 +45,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component.Championship
                 // Only one trophy exists at a time; the old one goes even when the new captain is
                 // None.
                 Destroy(m_trophyInstance);
+                m_trophyParameters.RequiresInitialization = false;
             }
 
             if (p_captain == CharacterModel.None)
