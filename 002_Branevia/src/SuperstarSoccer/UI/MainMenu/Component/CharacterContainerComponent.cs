@@ -41,6 +41,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
     private Vector3 m_baseLocalPosition;
     private Transform m_characterPivot;
     private Vector3 m_hiddenCharacterOffset = 10000f * Vector3.down;
+    private bool m_characterHidden;
 
     private string m_triggerToSet;
     private string m_lastTrigger;
@@ -212,6 +213,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
       // The spawn point is 10000 units down plus the offset. SetNewCharacter removes the hidden
       // part after m_framesToWait frames, for example (0,-10000,0)+(1,0,0) becomes (1,0,0).
       m_baseLocalPosition                      = m_hiddenCharacterOffset + offsetEntry.Offset;
+      m_characterHidden                        = true;
       m_characterPivot.localPosition           = m_baseLocalPosition;
       m_currentCharacter.transform.localPosition = Vector3.zero;
 
@@ -320,7 +322,11 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         yield return null;
       }
       // Remove trick offset to move character into place
-      m_baseLocalPosition -= m_hiddenCharacterOffset;
+      if ( m_characterHidden )
+      {
+        m_baseLocalPosition -= m_hiddenCharacterOffset;
+        m_characterHidden = false;
+      }
 
       ClearPreviousCharacter();
     }
