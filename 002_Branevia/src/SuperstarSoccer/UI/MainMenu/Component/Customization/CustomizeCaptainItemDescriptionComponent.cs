@@ -179,7 +179,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component.Customization
                 this.PrerequisiteItemGO.SetActive (true);
                 this.PrerequisiteLabel.text = LocalizationFacade.GetUnlockRequirementMessage (p_item.Captain);
             }
-            if (this.PrerequisiteItemGO.activeSelf && p_item.HasPrerequisite)
+            if (this.PrerequisiteItemGO.activeSelf && p_item.HasPrerequisite && !p_item.SatisfiesPrerequisite)
             {
                 switch (p_item.Descriptor.UnlockPrerequisite)
                 {
