@@ -31,6 +31,10 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 
 		public void OnPointerClick(PointerEventData eventData)
 		{
+			if (!m_button.interactable)
+			{
+				return;
+			}
 			// Made non-interactive before dispatching, so a second click cannot send PauseGame
 			// twice before OnShow runs again.
 			m_button.interactable = false;
