@@ -19,6 +19,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         /// Starts empty so the first ShowMinion with a non-empty name always builds a model.
         /// </summary>
         private string m_showingMinionName = string.Empty;
+        private CharacterModel m_showingCaptain = CharacterModel.None;
+        private bool m_showingSecondaryUniform;
 
         public Signal<TeamPosition> OnModelClick = new Signal<TeamPosition>();
 
@@ -69,12 +71,13 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         }
 
         /// <summary>
-        /// Skips all work when the same name (ignoring case) is already shown, so the model is not
-        /// rebuilt and its animation not restarted.
+        /// Skips all work when the same name (ignoring case) is already shown for the same captain
+        /// and uniform, so the model is not rebuilt and its animation not restarted.
         /// </summary>
         public void ShowMinion(CharacterModel p_captain, CharacterModel p_minion, string p_minionName, bool p_useSecondaryUniform, bool p_isSelected = true)
         {
-            if (m_showingMinionName.Equals(p_minionName, StringComparison.InvariantCultureIgnoreCase))
+            if (m_showingMinionName.Equals(p_minionName, StringComparison.InvariantCultureIgnoreCase)
+                && m_showingCaptain == p_captain && m_showingSecondaryUniform == p_useSecondaryUniform)
                 return;
 
             MinionContainer.InstantiateCharacter(p_minion, p_captain, p_useSecondaryUniform, p_minionName, false, false, true, true, null);
@@ -87,6 +90,9 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
             ShowRole(t_characterRole);
 
             NameLabel.text = LocalizationFacade.GetMinionName(p_minionName);
+            m_showingMinionName = p_minionName ?? string.Empty;
+            m_showingCaptain = p_captain;
+            m_showingSecondaryUniform = p_useSecondaryUniform;
         }
 
         private void ComponentClicked()
