@@ -62,7 +62,13 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
 
 		public void LoadFromProfile()
 		{
-			this.PlayerNameLabel.text = ProfileFacade.GetPlayerName(true).ToUpperInvariant();
+			var t_playerName = ProfileFacade.GetPlayerName(true);
+			// Falls back to a generic name when the profile has none.
+			if (string.IsNullOrEmpty(t_playerName))
+			{
+				t_playerName = LocalizationFacade.GetGenericPlayerName();
+			}
+			this.PlayerNameLabel.text = t_playerName.ToUpperInvariant();
 			// Sets both current and displayed XP so the bar jumps to the profile value without
 			// animating.
 			_currentXP = _currentValue = ProfileFacade.GetPlayerXP();
