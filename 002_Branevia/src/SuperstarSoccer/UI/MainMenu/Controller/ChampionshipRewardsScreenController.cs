@@ -58,13 +58,15 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
             CaptainStatsComponent.SetCaptain(champMdl.PlayerTeam.Captain);
             GameFlowFacade.CustomizeThisCaptain = champMdl.PlayerTeam.Captain;
 
-            RewardsView.StartRewardingSequence();
+            RewardsView.StartRewardingSequence(champMdl);
         }
 
         private void HandleReadyToSubmit()
         {
             // Reads the real championship, not the simulated model used for display.
-            ProfileFacade.ProcessChampionshipFinished((int)GameFlowFacade.Championship.PlayerStanding, GameFlowFacade.Championship.PlayerTeam.Captain);
+            SinglePlayerChampionshipController champ = GameFlowFacade.Championship;
+            if (champ != null)
+                ProfileFacade.ProcessChampionshipFinished((int)champ.PlayerStanding, champ.PlayerTeam.Captain);
             RewardsView.Continue();
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Branevia.SuperstarSoccer.GameFlow.Facade;
+using Branevia.SuperstarSoccer.Gameplay.Championship;
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.Profile.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.Screen;
@@ -52,16 +52,16 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 		/// Resets the continue flag before starting, so a Continue call from an earlier run cannot
 		/// skip the wait for submission.
 		/// </summary>
-		public void StartRewardingSequence()
+		public void StartRewardingSequence(SinglePlayerChampionshipController p_championship)
 		{
 			_continue = false;
-			StartCoroutine(RewardingSequenceCR());
+			StartCoroutine(RewardingSequenceCR(p_championship));
 		}
 
-		private IEnumerator RewardingSequenceCR()
+		private IEnumerator RewardingSequenceCR(SinglePlayerChampionshipController p_championship)
 		{
-			var champRewards = ProfileFacade.GetChampionshipRewards((int)GameFlowFacade.Championship.PlayerStanding,
-				GameFlowFacade.Championship.PlayerTeam.Captain);
+			var champRewards = ProfileFacade.GetChampionshipRewards((int)p_championship.PlayerStanding,
+				p_championship.PlayerTeam.Captain);
 			
 			var baseReward = ProfileFacade.GetChampionshipBaseReward(champRewards);
 			XPBaseRewardPrize.RollingValue.SetValueInstant(baseReward.Xp);
@@ -73,8 +73,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 			
 			// Activating each bonus first lets isActiveAndEnabled below act as the "was this bonus
 			// earned" check.
-			FirstChampionshipPrize.gameObject.SetActive(GameFlowFacade.Championship.IsFirstWin);
-			FirstCaptainChampionshipPrize.gameObject.SetActive(GameFlowFacade.Championship.IsCaptainFirstWin);
+			FirstChampionshipPrize.gameObject.SetActive(p_championship.IsFirstWin);
+			FirstCaptainChampionshipPrize.gameObject.SetActive(p_championship.IsCaptainFirstWin);
 
 			if (FirstChampionshipPrize.isActiveAndEnabled)
 			{
@@ -188,7 +188,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.View.Championship
 			yield return new WaitForSeconds(TimeToFinishRewardsDeliver);
 
 			var unlockables = ProfileFacade.GetChampionshipUnlockableRewards(champRewards,
-				GameFlowFacade.Championship.PlayerTeam.Captain);
+				p_championship.PlayerTeam.Captain);
 			
 			// The stadium is taken out of the list so only captain items are left for the item
 			// slots.
