@@ -91,6 +91,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
             // Make sure the currency data is ready and show the captain wearing the items.
             ProfileFacade.EvaluateRentableItems();
             // The first category opens on spawn, so the category list must not be empty.
+            SelectTab(AvailableCategories[0], true);
             HandleTabClick(AvailableCategories[0]);
         }
 
