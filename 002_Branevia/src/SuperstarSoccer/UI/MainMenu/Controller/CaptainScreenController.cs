@@ -62,7 +62,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
         {
             base.OnEnable();
             m_view.OnBeforeSpawn.AddListener(OnBeforeScreenSpawned);
-            m_baseTitleKey = m_view.ScreenTitleKey;
+            m_baseTitleKey = m_baseTitleKey ?? m_view.ScreenTitleKey;
         }
 
         protected override void OnDisable()

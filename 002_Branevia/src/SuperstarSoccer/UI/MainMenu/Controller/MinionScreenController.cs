@@ -54,7 +54,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
             // Registered on enable so the title and announcer are set before the screen spawns.
             m_view.OnBeforeSpawn.AddListener(OnBeforeScreenSpawned);
 
-            m_baseTitleKey = m_view.ScreenTitleKey;
+            m_baseTitleKey = m_baseTitleKey ?? m_view.ScreenTitleKey;
 
             m_minionList = MinionDictionary.AllMinions;
         }
@@ -68,7 +68,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 
         void OnBeforeScreenSpawned(BaseScreenData p_data)
         {
-            var buildTeamData = p_data as BuildTeamData;
+            var buildTeamData = (p_data as BuildTeamData) ?? m_teamData;
             // The title key gets the team type in lower case as a suffix, e.g. base key plus
             // "_leftteam".
             m_view.ScreenTitleKey = m_baseTitleKey + "_" + buildTeamData.TeamType.ToString().ToLowerInvariant();
