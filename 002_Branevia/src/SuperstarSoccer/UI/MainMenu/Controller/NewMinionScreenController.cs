@@ -74,7 +74,10 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 
             // Stored once so the per-team suffix is always added to the base key, not to an
             // already suffixed one.
-            m_baseTitleKey = m_view.ScreenTitleKey;
+            if (string.IsNullOrEmpty(m_baseTitleKey))
+            {
+                m_baseTitleKey = m_view.ScreenTitleKey;
+            }
 
             m_view.OnBeforeSpawn.AddListener(OnBeforeScreenSpawned);
             Signals.Input.OnUIDirection.AddListener(HandleUIDirection);
@@ -177,6 +180,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
                         // Restore goes through SelectMinion, which refuses a name already on the
                         // team.
                         SelectMinion(m_activeTeamPosition, m_oldMinionModel, m_oldMinionName);
+                        UpdateModelComponents();
+                        UpdateActivePortraits();
                     }
                 }
             }
