@@ -261,6 +261,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
                 else
                 {
                     DebugMessenger.LogParams("Error adding user. Response: {0}", this, success);
+                    GenericPopupController.Hide();
                     // On failure a new name is offered instead of retrying the same one.
                     PickANameView.Randomize();
                 }
