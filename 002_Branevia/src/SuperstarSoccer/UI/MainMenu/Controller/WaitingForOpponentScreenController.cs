@@ -13,6 +13,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 		protected override void OnScreenSpawned(BaseScreenData p_data)
 		{
 			base.OnScreenSpawned(p_data);
+			m_sentNextClick = false;
 			m_viewActive = true;
 		}
 
@@ -29,8 +30,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
 				// Sets the flag on every frame while the screen is active.
 				NetworkManager.LocalTeamWasSelected = true;
 
-				// m_sentNextClick is never reset, so Next is sent at most once for the life of
-				// this component.
+				// m_sentNextClick is reset when the screen spawns, so Next is sent at most once
+				// each time this screen is shown.
 				if(Matchmaker.MatchIsReady && !m_sentNextClick && NetworkManager.AllTeamsSelected && NetworkManager.StadiumWasSelected)
 				{
 					bool response = MainMenuFlowManager.NextButtonClicked();
