@@ -76,6 +76,7 @@ namespace UnityEngine
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
 		WindowsEditor = 7,
+		Android = 11,
 		LinuxPlayer = 13
 	}
 

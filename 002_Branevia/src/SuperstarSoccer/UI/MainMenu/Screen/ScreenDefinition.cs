@@ -149,6 +149,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
 
         public List<GameObject> InstantiatedCards = new List<GameObject>();
         private GameObject m_instantiatedTitle;
+        private List<int> m_instantiatedCardIndices = new List<int>();
 
         public void PlayNextScreenAnimationStep()
         {
@@ -235,20 +236,21 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
             GameObject l_firstCard = null;
             for (int i = 0; i < Cards.Count; i++)
             {
-                // A card with HideForMobile or HideForAndroid set is always skipped here, whatever
-                // the platform, so no instance exists for it and InstantiatedCards can be shorter
+                // A card with HideForMobile or HideForAndroid set is skipped here on the matching
+                // platform, so no instance exists for it and InstantiatedCards can be shorter
                 // than Cards.
-                if (Cards[i].HideForMobile)
+                if (Cards[i].HideForMobile && Application.isMobilePlatform)
                 {
                     continue;
                 }
-                if (Cards[i].HideForAndroid)
+                if (Cards[i].HideForAndroid && Application.platform == RuntimePlatform.Android)
                 {
                     continue;
                 }
 
                 var l_card = m_manager.InstantiateCard();
                 InstantiatedCards.Add(l_card);
+                m_instantiatedCardIndices.Add(i);
 
                 if (l_firstCard == null)
                 {
@@ -259,7 +261,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
                 {
                     // The index is copied into a local so each delayed lambda captures its own
                     // value and not the loop variable.
-                    int l_index = i;
+                    int l_index = InstantiatedCards.Count - 1;
                     // Cards are revealed in reverse order: the last card shows at once and the
                     // first card shows last. With 3 cards, card 0 shows after 1.4s, card 1 after
                     // 0.7s and card 2 at 0s.
@@ -267,15 +269,17 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
 
                     CoroutineTools.InvokeLater(l_reverseIndex * 0.7f, () => ShowCard(l_index));
                 }
+            }
 
-                NavigationElementComponent l_navigationElement = l_card.GetComponent<NavigationElementComponent>();
+            for (int i = 0; i < InstantiatedCards.Count; i++)
+            {
+                NavigationElementComponent l_navigationElement = InstantiatedCards[i].GetComponent<NavigationElementComponent>();
                 if (l_navigationElement != null)
                 {
-                    // Left and right targets wrap around the full Cards list. With 4 cards, card 0
-                    // points left to 3 and card 3 points right to 0. The indices come from Cards,
-                    // not from InstantiatedCards, so a skipped card still counts toward the wrap.
-                    l_navigationElement.OnLeft.CardTargetIndex = (i - 1 + Cards.Count) % Cards.Count;
-                    l_navigationElement.OnRight.CardTargetIndex = (i + 1) % Cards.Count;
+                    // Left and right targets wrap around the instantiated cards. With 4 cards, card
+                    // 0 points left to 3 and card 3 points right to 0.
+                    l_navigationElement.OnLeft.CardTargetIndex = (i - 1 + InstantiatedCards.Count) % InstantiatedCards.Count;
+                    l_navigationElement.OnRight.CardTargetIndex = (i + 1) % InstantiatedCards.Count;
                 }
             }
 
@@ -467,9 +471,8 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
 
             MainMenuCard l_card = InstantiatedCards[p_index].GetComponentInChildren<MainMenuCard>();
             
-            // Cards[p_index] is read by the same index as InstantiatedCards, so the card type only
-            // lines up when no card was skipped during Spawn.
-            l_card.Show(Cards[p_index].Type);
+            // The card type is read from the Cards entry that this instance was created from.
+            l_card.Show(Cards[m_instantiatedCardIndices[p_index]].Type);
             l_card.OnClick.AddListener(HandleCardClick);
         }
 
@@ -634,6 +637,7 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Screen
             }
 
             InstantiatedCards.Clear();
+            m_instantiatedCardIndices.Clear();
 
             for (int i = 0; i < Arrows.Count; i++)
             {
