@@ -67,6 +67,9 @@ namespace Branevia.SuperstarSoccer.UI
 		private void OnDisable()
 		{
 			SkipButton.OnButtonPress.RemoveListener(CloseNotification);
+
+			// Disabling stops WaitCR, so clear the flag it would have cleared.
+			_isShowing = false;
 		}
 
 		public static void Notify(NotificationType pNotificationType, string pContent)
