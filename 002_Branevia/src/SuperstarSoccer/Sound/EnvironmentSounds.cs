@@ -67,7 +67,8 @@ namespace Branevia.SuperstarSoccer.Sound
 
         private void OnDestroy()
         {
-            m_instance = null;
+            if (m_instance == this)
+                m_instance = null;
         }
 
         // ==============

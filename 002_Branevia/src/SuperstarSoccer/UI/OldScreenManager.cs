@@ -39,9 +39,9 @@ namespace Branevia.SuperstarSoccer.UI
 
 		public static void UnregisterComponent(EScreenType p_type, OldBaseScreen p_screen)
 		{
-			if (m_screenMap.ContainsKey(p_type))
+			if (m_screenMap.ContainsKey(p_type) && m_screenMap[p_type] == p_screen)
 			{
-				// Sets the entry to null whichever screen was passed in.
+				// Sets the entry to null only when the passed screen is the registered one.
 				m_screenMap[p_type] = null;
 			}
 		}

@@ -58,7 +58,8 @@ namespace Branevia.SuperstarSoccer.Utilities
 
         private void OnDisable()
         {
-            Instance = null;
+            if (Instance == this)
+                Instance = null;
         }
 
         /// <summary>

@@ -54,7 +54,8 @@ namespace Branevia.SuperstarSoccer.Sound.CrowdChant
 
         private void OnDestroy()
         {
-            m_instance = null;
+            if (m_instance == this)
+                m_instance = null;
         }
 
         private void OnEnable()

@@ -46,7 +46,8 @@ namespace Branevia.SuperstarSoccer.UI.CharacterVariation
 
 		void OnDestroy()
 		{
-			m_instance = null;
+			if (m_instance == this)
+				m_instance = null;
 		}
 
 		private void Initialize()

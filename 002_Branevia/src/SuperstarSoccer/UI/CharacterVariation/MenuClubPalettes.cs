@@ -25,7 +25,8 @@ namespace Branevia.SuperstarSoccer.UI.CharacterVariation
 
 		void OnDisable()
 		{
-			m_instance = null;
+			if (m_instance == this)
+				m_instance = null;
 		}
 
 		/// <summary>

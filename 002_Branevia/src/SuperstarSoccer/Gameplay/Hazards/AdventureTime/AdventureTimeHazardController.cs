@@ -30,7 +30,8 @@ namespace Branevia.SuperstarSoccer.Gameplay.Hazards.AdventureTime
 
         private void OnDestroy()
         {
-            m_instance = null;
+            if (m_instance == this)
+                m_instance = null;
         }
 
         private PenguinHazard SpawnPenguinHazard(Vector3 p_position, Vector3 p_direction)
