@@ -34,7 +34,12 @@ namespace UnityEngine
 
 		public static ResourceRequest LoadAsync(string path)
 		{
-			return new ResourceRequest { asset = Load(path, typeof(Object)), isDone = true, progress = 1f };
+			return LoadAsync(path, typeof(Object));
+		}
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			return new ResourceRequest { asset = Load(path, type), isDone = true, progress = 1f };
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }

@@ -15,7 +15,7 @@ namespace Branevia.SuperstarSoccer.Utilities
         private static IEnumerator AsyncLoadCoroutine<T>(string p_path, UnityAction<T> p_callback) where T : UnityEngine.Object
         {
             // The path is relative to a Resources folder.
-            ResourceRequest request = Resources.LoadAsync(p_path);
+            ResourceRequest request = Resources.LoadAsync(p_path, typeof(T));
             yield return request;
             // The callback gets null when nothing is found or the asset is not a T.
             p_callback(request.asset as T);
