@@ -46,9 +46,14 @@ namespace Branevia.TeenTitansGo.Level.View
 
         private void Update()
         {
-            // Repeat wraps time into the range 0 to total duration. A negative start is wrapped
-            // immediately, so StartDelay actually acts as a phase offset.
-            m_currentTime = Mathf.Repeat(m_currentTime + Time.deltaTime, m_totalDuration);
+            // Repeat wraps time into the range 0 to total duration. While time is still negative
+            // the piston waits, so StartDelay holds it back before the first cycle.
+            m_currentTime += Time.deltaTime;
+            if (m_currentTime < 0f)
+            {
+                return;
+            }
+            m_currentTime = Mathf.Repeat(m_currentTime, m_totalDuration);
 
             float progress;
             // Up wait: progress 1 holds the piston at UpPosition.
