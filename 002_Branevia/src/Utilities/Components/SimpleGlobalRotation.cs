@@ -14,6 +14,7 @@ namespace Branevia.Utilities.Components
 		void Start()
 		{
 			_rigidbody=GetComponent<Rigidbody>();
+			_lastRotation = _rigidbody.rotation;
 		}
 		
 		void LateUpdate () {
