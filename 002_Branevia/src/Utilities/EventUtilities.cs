@@ -56,10 +56,9 @@ namespace Branevia.Utilities
 				return false;
 			}
 
-			// The field's delegate type is expected to take an Action; SetValue throws for other
-			// delegate types.
+			// Fields that can hold an Action get an empty Action; other delegate types are set to null.
 			Action emptyDelegate = () => { };
-			fieldInfo.SetValue(obj, emptyDelegate);
+			fieldInfo.SetValue(obj, fieldInfo.FieldType.IsInstanceOfType(emptyDelegate) ? emptyDelegate : null);
 
 			return true;
 		}
