@@ -23,7 +23,7 @@ namespace Branevia.Utilities
     {
         // The copy must mirror the original hierarchy by name; a missing path makes Find return
         // null and the call throws.
-        return p_root.transform.Find(GetPath(p_original, p_originalRoot)).GetComponent<T>();
+        return p_root.transform.Find(GetPath(p_original, p_originalRoot != null ? p_originalRoot.transform : null)).GetComponent<T>();
     }
     
     //-------------------------------------------------------------------------------------
