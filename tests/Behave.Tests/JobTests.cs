@@ -65,6 +65,44 @@ namespace Behave.Tests
 		}
 
 		[Fact]
+		public void UtilityGraphIsCopiedEditedAndTraced()
+		{
+			var design = new Patrol();
+			var graph = new UtilityGraph("Threat", design.Library);
+			var sum = new OperatorNode(null, graph);
+			new ConstantNode(sum, graph);
+			var gate = new GateNode(sum, graph);
+			new ConstantNode(gate, graph);
+			new RecordNode(gate, graph) { Target = design.Alert };
+
+			// Copy: record nodes keep their targets.
+			var copy = new UtilityGraph("Threat", graph, design.Library);
+			Assert.Same(design.Alert, ((RecordNode)((GateNode)((OperatorNode)copy.Root).Children[1]).Children[1]).Target);
+			Assert.True(copy.Valid);
+
+			// Edit: reordering children and changing the precision mark the graph for saving.
+			foreach (CombineNode node in new CombineNode[] { sum, gate })
+			{
+				graph.IsDirty = false;
+				Assert.True(node.MoveBack(node.Children[0]));
+				Assert.True(graph.IsDirty);
+				graph.IsDirty = false;
+				Assert.True(node.MoveForward(node.Children[0]));
+				Assert.True(graph.IsDirty);
+			}
+			graph.IsDirty = false;
+			gate.Precision = 3;
+			Assert.True(graph.IsDirty);
+
+			// Trace: curves driving each other in a cycle don't reference a record outside it.
+			var a = new UtilityCurve("a", design.Library);
+			var b = new UtilityCurve("b", design.Library);
+			a.Driver = b;
+			b.Driver = a;
+			Assert.False(a.References(design.Alert));
+		}
+
+		[Fact]
 		public void LibrarySavesIntoAnAssetAndLoadsBackEqual()
 		{
 			var design = new Patrol();
@@ -153,7 +191,27 @@ namespace Behave.Tests
 						Assert.Single(agent.Log);
 						Pump(monitor, () => received.Count > 6);
 						Assert.Equal(2, ((UpdateTree)received[6]).ActiveComponentID);
+
+						// Updates for an override or breakpoint that doesn't exist are dropped; the
+						// next command still takes effect.
+						monitor.Send(new UpdateOverride { TreeID = tree.ID, Name = "Missing", Value = (int)BehaveResult.Failure, Enabled = true });
+						monitor.Send(new UpdateBreakPoint { TreeID = tree.ID, ComponentID = 9, Enabled = true });
+						monitor.Send(new UpdateBreakPoint { TreeID = tree.ID, ComponentID = 2, Enabled = false });
+						Pump(monitor, () => !Debugging.ShouldBreak(tree, 2));
 					}
+
+					// Stopping the service and verifying it again starts it anew: it announces
+					// itself and a new monitor connects.
+					Debugging.StopService();
+					while (announce.Available > 0) announce.Receive(buffer);
+					Assert.True(Debugging.VerifyService());
+					Assert.Equal(4, announce.Receive(buffer));
+					length = announce.Receive(buffer);
+					received.Clear();
+					socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+					socket.Connect(((BroadcastAvailable)Interface.CreateMessage(buffer, 0, length)).EndPoint);
+					using (var monitor = new RemoteInterface(socket, (message, sender) => received.Add(message)))
+						Pump(monitor, () => received.OfType<InitialStateEnd>().Any());
 				}
 				finally
 				{

@@ -84,6 +84,12 @@ namespace Behave.Tests
 			Assert.False(design.Look.IsDirty || design.Root.IsDirty);
 			design.Look.Position = new Behave.Assets.Point(3, 4);
 			Assert.True(design.Again.IsDirty && design.Root.IsDirty);
+
+			// The tree reports its root's changes too.
+			design.Tree.IsDirty = false;
+			Assert.False(design.Tree.IsDirty);
+			design.Root.Invert = true;
+			Assert.True(design.Tree.IsDirty);
 		}
 
 		[Fact]
