@@ -5,6 +5,7 @@ using System.Reflection;
 using Branevia.Common.Math.Delaunay.View;
 using Branevia.DataStructures;
 using Branevia.Engine.Events;
+using Branevia.Module;
 using Branevia.SuperstarSoccer.AI.Player;
 using Branevia.SuperstarSoccer.Balance.Character;
 using Branevia.SuperstarSoccer.Environment;
@@ -13,11 +14,15 @@ using Branevia.SuperstarSoccer.Gameplay.Championship.Model;
 using Branevia.SuperstarSoccer.Input;
 using Branevia.SuperstarSoccer.Input.Module;
 using Branevia.SuperstarSoccer.Match;
+using Branevia.SuperstarSoccer.Network;
 using Branevia.SuperstarSoccer.Profile;
 using Branevia.SuperstarSoccer.Sound;
 using Branevia.SuperstarSoccer.Sound.CrowdChant;
 using Branevia.SuperstarSoccer.UI;
+using Branevia.SuperstarSoccer.UI.Ingame;
+using Branevia.SuperstarSoccer.UI.Ingame.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
+using Branevia.SuperstarSoccer.UI.MainMenu.Controller;
 using Branevia.SuperstarSoccer.UI.MainMenu.Flow;
 using Branevia.SuperstarSoccer.UI.MainMenu.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.Screen;
@@ -431,11 +436,11 @@ namespace Branevia.Tests
 			Assert.Equal(-1, ProfileFacade.GetChampionship().AllMatches[3].LeftScore);
 		}
 
-		sealed class Listener : IUpdatable
+		sealed class Listener : BaseModule<object>, IUpdatable
 		{
 			public int Updates, Destroys;
 			public void Update() { Updates++; }
-			public void Destroy() { Destroys++; }
+			public override void Destroy() { Destroys++; base.Destroy(); }
 		}
 
 		[Fact]
@@ -461,6 +466,20 @@ namespace Branevia.Tests
 			UnityEngine.Object.Destroy(dispatcher.gameObject);
 			EngineLoop.Frame();
 			Assert.True(listener.Destroys == 1 && other.Destroys == 0 && UnityEventDispatcher.Instance == null);
+		}
+
+		[Fact]
+		public void ModuleHolderUpdatesAndTearsDownEachModuleOnce()
+		{
+			ModuleHolder<IModule> holder = new ModuleHolder<IModule>();
+			Listener[] modules = { new Listener(), new Listener(), new Listener() };
+			Array.ForEach(modules, holder.AddModule);
+			// A module destroyed on its own gets no more updates; the holder's teardown destroys the others once.
+			modules[1].Destroy();
+			holder.Update();
+			Assert.Equal(new[] { 1, 0, 1 }, modules.Select(m => m.Updates));
+			holder.Destroy();
+			Assert.Equal(new[] { 1, 1, 1 }, modules.Select(m => m.Destroys));
 		}
 
 		// The menu scene's screen manager with one screen definition per type, and the coin and XP views each screen sets.
@@ -502,6 +521,9 @@ namespace Branevia.Tests
 			CleanWorld(true);
 			ScreensManager manager = Menu(EScreenType.ChooseGameMode, EScreenType.SelectCaptain, EScreenType.SelectTeam, EScreenType.Settings);
 			Animator animator = manager.GetComponent<Animator>();
+			manager.CardPrefab = new GameObject("Card");
+			manager.GetComponentInChildren<ScreenDefinition>().Cards.Add(new ScreenDefinition.CardEntry { Type = CardType.Online, HideForMobile = true });
+			manager.GetComponentInChildren<ScreenDefinition>().Cards.Add(new ScreenDefinition.CardEntry { Type = CardType.QuickMatch });
 			BuildTeamData data = new BuildTeamData(TeamControl.LocalPlayer, new TeamFormation(CharacterModel.Finn), TeamType.YourTeam);
 			List<BaseScreenData> spawned = new List<BaseScreenData>();
 			int despawned = 0;
@@ -509,6 +531,8 @@ namespace Branevia.Tests
 			ScreensManager.SpawnedScreen.OnDespawn.AddListener(() => despawned++);
 			Assert.Equal(EScreenType.ChooseGameMode, ScreensManager.SpawnedScreen.ScreenType);
 			Assert.True(animator.GetBool("In-ChooseGameMode") && !ScreensManager.IsDoingTransition);
+			// A card hidden on mobile is still instantiated on other platforms.
+			Assert.Equal(2, ScreensManager.SpawnedScreen.InstantiatedCards.Count);
 
 			ScreensManager.ShowScreen(EScreenType.SelectCaptain, data);
 			ScreensManager.SpawnedScreen.OnSpawn.AddListener(spawned.Add);
@@ -532,6 +556,25 @@ namespace Branevia.Tests
 		}
 
 		[Fact]
+		public void IngameMenuKeepsTheLatestMenusScreens()
+		{
+			CleanWorld();
+			Func<IngameMenuScreen> menu = () =>
+			{
+				GameObject root = new GameObject("IngameMenu");
+				IngameMenuScreen screen = new GameObject("Pause").AddComponent<IngameMenuScreen>();
+				screen.ScreenType = EScreenType.Pause;
+				screen.transform.SetParent(root.transform);
+				root.AddComponent<IngameMenuInitializer>();
+				return screen;
+			};
+			IngameMenuScreen old = menu(), current = menu();
+			// The old menu going away after the new one came up leaves the new screen registered.
+			old.transform.parent.gameObject.SetActive(false);
+			Assert.Same(current, OldScreenManager.GetScreen(EScreenType.Pause));
+		}
+
+		[Fact]
 		public void QuickMatchFlowStartsTheChosenCaptain()
 		{
 			CleanWorld(true);
@@ -551,6 +594,30 @@ namespace Branevia.Tests
 			Branevia.SuperstarSoccer.GameFlow.Model.MatchInfo match = GameFlowFacade.GetMatchInfo();
 			Assert.True(match.GetTeam(FieldSide.Left).Captain == picked && match.GetTeam(FieldSide.Left).Control == TeamControl.LocalPlayer);
 			Assert.Equal(TeamControl.AI, match.GetTeam(FieldSide.Right).Control);
+		}
+
+		[Fact]
+		public void WaitingScreenSendsNextEachTimeItIsShown()
+		{
+			CleanWorld(true);
+			ScreensManager manager = Menu(EScreenType.SelectCaptain, EScreenType.SelectTeam, EScreenType.WaitingForOpponent);
+			manager.GetComponentsInChildren<ScreenDefinition>()[2].gameObject.AddComponent<WaitingForOpponentScreenController>();
+			Matchmaker.MatchIsReady = NetworkManager.StadiumWasSelected = NetworkManager.RemoteTeamWasSelected = true;
+			try
+			{
+				MainMenuFlowManager.CancelFlow(false);
+				MainMenuFlowManager.StartFlow(EFlowType.QuickMatch);
+				Action wait = () => { ScreensManager.ShowScreen(EScreenType.WaitingForOpponent); manager.ClearPreviousScreen(); EngineLoop.Frame(); };
+				// Once ready, the waiting screen sends Next each time it is shown: from the captain to the team, then out of the flow.
+				wait();
+				Assert.Equal(EScreenType.SelectTeam, ScreensManager.CurrentScreen);
+				wait();
+				Assert.False(MainMenuFlowManager.HasFlow);
+			}
+			finally
+			{
+				Matchmaker.MatchIsReady = NetworkManager.StadiumWasSelected = NetworkManager.RemoteTeamWasSelected = NetworkManager.LocalTeamWasSelected = false;
+			}
 		}
 
 		[Fact]

@@ -6,6 +6,7 @@ using Branevia.Common.Math.Delaunay.View;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.AI;
 using Branevia.SuperstarSoccer.AI.Formation;
+using Branevia.SuperstarSoccer.AI.Player;
 using Branevia.SuperstarSoccer.Animation;
 using Branevia.SuperstarSoccer.Balance;
 using Branevia.SuperstarSoccer.Balance.Character;
@@ -338,6 +339,36 @@ namespace Branevia.Tests
 		}
 
 		[Fact]
+		public void AiCarrierOutlivesARivalTackleBegunTwiceAndEndedOnce()
+		{
+			MakeMatch(180f);
+			MakeSpawner(100f, 100f);
+			MakeBars(0f);
+			CharacterActor carrier = MakePlayer(CharacterModel.OffensiveKid, FieldSide.Left);
+			CharacterActor rival = MakePlayer(CharacterModel.DefensiveKid, FieldSide.Right);
+			carrier.transform.position = new Vector3(-10f, 0f, 0f);
+			rival.transform.position = new Vector3(-10.5f, 0f, 0f);
+			GameObject input = new GameObject("InputManager");
+			input.AddComponent<GameInputManager>().CharacterIndicatorPrefab = new GameObject("Indicator").AddComponent<ActiveCharacterIndicator>();
+			EngineLoop.Frame();
+			PlayerInputAgent ai = (PlayerInputAgent)GameInputManager.AddPlayer(FieldSide.Left, TeamControl.AI);
+			m_undo.Add(() => Signals.Match.OnMatchReset.Dispatch());
+			ai.GoalTargetOffensive = new GameObject("Goal").AddComponent<FieldArea>();
+			ai.GoalTargetOffensive.BottomLeft = ai.GoalTargetOffensive.TopRight = Child(ai.GoalTargetOffensive.gameObject, "Spot", new Vector3(20f, 0f, 0f)).transform;
+			MatchController.StartMatch();
+			ai.CurrentTarget = carrier;
+			Ball.Instance.SetOwner(carrier.BallOwner, false);
+
+			// A tackle started again before it ended sends its end once; the AI goes on running the ball to the goal.
+			Signals.Gameplay.OnTackleBegin.Dispatch(rival, Vector3.right);
+			Signals.Gameplay.OnTackleBegin.Dispatch(rival, Vector3.right);
+			Signals.Gameplay.OnTackleEnd.Dispatch(rival);
+			EngineLoop.Run(30);
+			Assert.True(carrier.transform.position.x > -9f && carrier.HasBall);
+			NoExceptions();
+		}
+
+		[Fact]
 		public void SpecialMoveBarFillsFromPlaysAndEmptiesWhenSprinting()
 		{
 			MakeMatch(180f);
@@ -573,6 +604,51 @@ namespace Branevia.Tests
 			NoExceptions();
 		}
 
+		[Fact]
+		public void BallResetDuringAPassLetsTheReceiversMatesTakeIt()
+		{
+			Ball ball = MakeBall();
+			CharacterActor passer = MakePlayer(CharacterModel.OffensiveKid, FieldSide.Left);
+			CharacterActor receiver = MakePlayer(CharacterModel.PlaymakerKid, FieldSide.Left);
+			CharacterActor mate = MakePlayer(CharacterModel.DefensiveKid, FieldSide.Left);
+			receiver.transform.position = new Vector3(8f, 0f, 0f);
+			mate.transform.position = new Vector3(-8f, 0f, 0f);
+			EngineLoop.Frame();
+			ball.SetOwner(passer.BallOwner, false);
+			ball.Pass(passer.BallOwner, receiver.BallOwner, 10f, 0f, 0f, false, false);
+			EngineLoop.Frame();
+			Assert.True(ball.IsPassing);
+
+			// A reset (kick-off, position reset) ends the pass in flight, so the receiver's mates may take the ball.
+			ball.Reset();
+			Assert.False(ball.IsPassing);
+			ball.SetOwner(mate.BallOwner, false);
+			Assert.Same(mate.BallOwner, ball.Owner);
+			NoExceptions();
+		}
+
+		[Fact]
+		public void PauseThenUnpauseInOneFrameAndLerpFromStopKeepTimeRunning()
+		{
+			m_undo.Add(() => { TimescaleManager.Unpause(); TimescaleManager.LerpTimeScaleTo(1f); EngineLoop.Frame(); });
+
+			// A pause taken back in the same frame leaves time running.
+			TimescaleManager.Pause(false);
+			TimescaleManager.Unpause();
+			EngineLoop.Run(2);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(TimescaleManager.GameIsPaused);
+
+			// From a stopped game the scale comes back in the given real time.
+			TimescaleManager.Pause(false);
+			EngineLoop.Frame();
+			Assert.Equal(0f, Time.timeScale);
+			TimescaleManager.LerpTimeScaleTo(1f, 0.5f);
+			EngineLoop.Run(40);
+			Assert.Equal(1f, Time.timeScale);
+			NoExceptions();
+		}
+
 		// The match end hands the score to the championship (OnMatchSubmitResults), as a championship match does.
 		static void PlayCupMatch(bool p_playerWins)
 		{
@@ -750,6 +826,16 @@ namespace Branevia.Tests
 
 			// Outside the examples, the nearest edge's two blend.
 			Near(new Vector3(-5, 0, -2), formations.GetFormation(new Vector3(0, 0, -20), false).CharacterPositions[0]);
+
+			// A team whose set gives no formation (nothing triangulated) plays on.
+			MakeBall();
+			GameObject unbaked = new GameObject("Unbaked");
+			unbaked.AddComponent<DelaunaySetView>();
+			TeamFormationAgent team = new GameObject("Team").AddComponent<TeamFormationAgent>();
+			team.Team = FieldSide.Left;
+			team.DefensiveFormationSet = unbaked.AddComponent<FormationSet>();
+			EngineLoop.Run(2);
+			NoExceptions();
 		}
 
 		[Fact]

@@ -351,12 +351,18 @@ namespace Branevia.Tests
 			rival.Send(EventCodes.SetMatchStartTime, new SetMatchStartTimeEvent { MatchStartTime = NetworkManager.ServerTime - 2000 });
 			rival.Send(EventCodes.PlayerIsReady, null);
 			rival.Send(EventCodes.MatchEnd, null);
+			// A keeper's save, with no keeper on this side (no match loaded): nothing to replay.
+			rival.Send(EventCodes.GKReaction, new GKReactionEvent { Team = (sbyte)FieldSide.Left, InterceptPosition = new PackedVector3(Vector3.zero), InterceptPositionTime = new PackedFixed(0.5f), PalmReboundVector = new PackedVector3(Vector3.zero) });
 			rival.Send(EventCodes.TeamSelectionFinished, new TeamSelectionFinishedEvent { TeamId = (sbyte)FieldSide.Right });
 			Assert.True(RunUntil(() => NetworkManager.RemoteTeamWasSelected));
 
 			Assert.Equal(2, NetworkManager.ClientsReady);
 			Assert.Equal(1, NetworkManager.ClientsMatchEnded);
 			Assert.InRange(NetworkManager.MatchTimestamp, 2000, 2500);
+
+			// Rating matchmaking for the next match counts the match ends anew.
+			NetworkManager.CreateOrJoinRoomBasedOnRating(1.0);
+			Assert.Equal(0, NetworkManager.ClientsMatchEnded);
 		}
 
 		[Fact]
@@ -406,11 +412,44 @@ namespace Branevia.Tests
 		}
 
 		[Fact]
+		public void LanJoinToAHostThatDoesNotAnswerGoesBackToTheLobbyAndJoinsOnceItListens()
+		{
+			// The room is advertised, but nothing listens on the game port yet.
+			new LanRival(48990).Advertise("lan-room", "Finn");
+			Matchmaker.Matchmake(Matchmaker.MatchmakingType.LANFriend);
+			List<RoomInfo> rooms = new List<RoomInfo>();
+			Assert.True(RunUntil(() => NetworkManager.GetOpenRooms(rooms) && rooms.Count > 0));
+			List<States> states = new List<States>();
+			Action<States> onState = states.Add;
+			NetSignals.OnConnectionStateChanged.AddListener(onState);
+			try
+			{
+				Matchmaker.SetRoomToJoin(rooms[0]);
+				Assert.True(RunUntil(() => states.SkipWhile(s => s != States.JoiningGame).Contains(States.InLobby)));
+			}
+			finally
+			{
+				NetSignals.OnConnectionStateChanged.RemoveListener(onState);
+			}
+
+			LanRival rival = new LanRival();
+			Assert.True(RunUntil(() => Matchmaker.MatchIsReady && rival.Got(EventCodes.UpdateMatchInfoRequest)));
+			Assert.False(NetworkManager.IsHost);
+		}
+
+		[Fact]
 		public void ManagerConnectsToTheBestRegionTheCloudAcceptsAndDisconnectsOnce()
 		{
 			ProfileFacade.SetPingForMultiplayerRegion("eu", 40);
 			ProfileFacade.SetPingForMultiplayerRegion("us", 120);
 			ProfileFacade.SetPingForMultiplayerRegion("xx", 10);
+			// Disconnecting while still connecting to the best region blames no region and tries no other.
+			NetworkManager.Initialize(NetworkManager.ConnectionModes.Internet);
+			NetworkManager.Disconnect();
+			EngineLoop.Run(2);
+			Assert.Equal(States.Disconnected, NetworkManager.ConnectionState);
+			Assert.Equal(new[] { "xx", "eu", "us" }, ProfileFacade.GetBestMultiplayerRegions());
+
 			int disconnects = 0;
 			Action onDisconnect = () => disconnects++;
 			NetSignals.OnNetworkDisconnect.AddListener(onDisconnect);
