@@ -68,8 +68,8 @@ namespace UnityEngine
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			if (s_QuitRequested)
 				Quit();
-			Time.unscaledTime += Time.frameStep;
-			Time.time += Time.frameStep * Time.timeScale;
+			Time.unscaledTime += Time.captureDeltaTime;
+			Time.time += Time.captureDeltaTime * Time.timeScale;
 		}
 
 		// Sends OnApplicationQuit, destroys every object and saves PlayerPrefs.

@@ -406,7 +406,7 @@ namespace Branevia.Tests
 				float failedAt = Time.time;
 				ConfigLoader.LoadedConfig.backend.rootEndpoint = server.Server.Root;
 				RunUntil(() => answer != null);
-				Assert.True(Time.time - failedAt >= 1f - Time.frameStep);
+				Assert.True(Time.time - failedAt >= 1f - Time.captureDeltaTime);
 				Assert.Equal("Brave Tiger", answer.result.username);
 				Assert.Equal(ConnectionStatus.Online, PlatformCaller.LastCallStatus);
 
