@@ -24,8 +24,8 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
         /// Codes 20 and 21 must stay unique across every handler, because they share one byte-sized
         /// event code space with the other event types.
         /// </summary>
-        private const byte DRIBBLE_EVENT = 20;
-        private const byte DRIBBLE_SUCCESS_EVENT = 21;
+        private const byte DRIBBLE_EVENT = EventCodes.Dribble;
+        private const byte DRIBBLE_SUCCESS_EVENT = EventCodes.DribbleSuccess;
 
         private static void Log(string p_message, params object[] p_args) {
         }

@@ -12,7 +12,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     /// applying the ones received.
     /// </summary>
     internal class FieryBallHandler : BaseEventHandler {
-        private const byte FIERY_BALL_UPDATE_EVENT = 35;
+        private const byte FIERY_BALL_UPDATE_EVENT = EventCodes.FieryBallLevelUpdate;
 
         private static void Log(string p_msg, params object[] p_args) {
         }

@@ -18,7 +18,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     /// same value.
     /// </summary>
     internal class GKDefenseChanceHandler : BaseEventHandler {
-        private const byte GK_CHANCE_ROLL_EVENT = 111;
+        private const byte GK_CHANCE_ROLL_EVENT = EventCodes.GKChanceRoll;
 
         private void OnEnable() {
             Signals.Gameplay.OnGKChanceRoll.AddListener(HandleGKDefenseChanceRoll);

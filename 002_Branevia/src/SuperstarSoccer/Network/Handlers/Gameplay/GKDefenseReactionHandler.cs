@@ -19,7 +19,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     /// same save.
     /// </summary>
     internal class GKDefenseReactionHandler : BaseEventHandler {
-        private const byte GK_REACTION_EVENT = 112;
+        private const byte GK_REACTION_EVENT = EventCodes.GKReaction;
 
         private void OnEnable() {
             Signals.Gameplay.OnGKDefenseReaction.AddListener(HandleGKDefenseReaction);

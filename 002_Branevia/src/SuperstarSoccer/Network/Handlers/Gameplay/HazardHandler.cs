@@ -12,13 +12,13 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     /// both clients name the same hazard instance.
     /// </summary>
     internal class HazardHandler : BaseEventHandler {
-        private const byte CLARENCE_HAZARD_START_EVENT = 60;
-        private const byte CLARENCE_HAZARD_END_EVENT = 61;
-        private const byte AT_SPAWN_PENGUIN_EVENT = 65;
-        private const byte AT_DESPAWN_PENGUIN_EVENT = 66;
-        private const byte CLARENCE_BALL_BUTTON_PRESSED_EVENT = 70;
-        private const byte CLARENCE_GUM_HIT_CHARACTER_EVENT = 71;
-        private const byte CLARENCE_GUM_DESPAWN_EVENT = 72;
+        private const byte CLARENCE_HAZARD_START_EVENT = EventCodes.HazardClarenceStart;
+        private const byte CLARENCE_HAZARD_END_EVENT = EventCodes.HazardClarenceEnd;
+        private const byte AT_SPAWN_PENGUIN_EVENT = EventCodes.HazardAdventureTimeSpawnPenguin;
+        private const byte AT_DESPAWN_PENGUIN_EVENT = EventCodes.HazardAdventureTimeDespawnPenguin;
+        private const byte CLARENCE_BALL_BUTTON_PRESSED_EVENT = EventCodes.HazardClarenceButtonPressed;
+        private const byte CLARENCE_GUM_HIT_CHARACTER_EVENT = EventCodes.HazardClarenceGumHitCharacter;
+        private const byte CLARENCE_GUM_DESPAWN_EVENT = EventCodes.HazardClarenceGumDespawn;
 
         private AdventureTimeHazardHandler m_adventureTimeHandler = new AdventureTimeHazardHandler();
         private ClarenceHazardHandler m_clarenceHandler = new ClarenceHazardHandler();

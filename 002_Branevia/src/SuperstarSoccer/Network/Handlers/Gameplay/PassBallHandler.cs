@@ -13,7 +13,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
     /// Sends a pass and replays received passes on the remote sender's character.
     /// </summary>
     internal class PassBallHandler : BaseEventHandler {
-        private const byte PASS_BALL_EVENT = 3;
+        private const byte PASS_BALL_EVENT = EventCodes.PassBall;
 
         public static void SendPassBallEvent(NetworkCharacter p_sender, NetworkCharacter p_receiver, bool p_highPass) {
             PassBallEvent lEvent = EventPool<PassBallEvent>.Get();

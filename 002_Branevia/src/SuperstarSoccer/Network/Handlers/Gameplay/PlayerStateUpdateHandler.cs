@@ -14,8 +14,8 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
         /// Code 0 is the reset event and code 1 the state update; both values must stay distinct
         /// from the other handlers' codes.
         /// </summary>
-        private const byte RESET_CHARACTER_POSITIONS_EVENT = 0;
-        private const byte PLAYER_STATE_UPDATE_EVENT = 1;
+        private const byte RESET_CHARACTER_POSITIONS_EVENT = EventCodes.ResetCharacterPositions;
+        private const byte PLAYER_STATE_UPDATE_EVENT = EventCodes.PlayerStateUpdate;
 
         /// <summary>
         /// The large negative start value stands for no reset received yet, so every update counts

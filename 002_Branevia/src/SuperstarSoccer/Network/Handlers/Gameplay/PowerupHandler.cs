@@ -12,8 +12,8 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
     [Serializable]
     class PowerupHandler : BaseEventHandler
     {
-        const byte PowerupSpawnEventCode = 50;
-        const byte PowerupCollectedEventCode = 52;
+        const byte PowerupSpawnEventCode = EventCodes.PowerupSpawn;
+        const byte PowerupCollectedEventCode = EventCodes.PowerupCollected;
 
         static InstanceList<PowerUpTrigger> _powerUpTriggers = new InstanceList<PowerUpTrigger>();
 

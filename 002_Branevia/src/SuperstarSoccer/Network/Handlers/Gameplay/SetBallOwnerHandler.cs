@@ -10,7 +10,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
     [Serializable]
     class SetBallOwnerHandler : BaseEventHandler
     {
-        const byte SetBallOwnerEventCode = 2;
+        const byte SetBallOwnerEventCode = EventCodes.SetBallOwner;
 
         static SetBallOwnerHandler m_instance;
 

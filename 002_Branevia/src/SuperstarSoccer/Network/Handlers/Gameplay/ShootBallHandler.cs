@@ -14,9 +14,9 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
     [Serializable]
     class ShootBallHandler : BaseEventHandler
     {
-        const byte ShootBallEventCode = 4;
-        const byte LerpShotPrepareEventCode = 5;
-        const byte TackleKickEventCode = 14;
+        const byte ShootBallEventCode = EventCodes.ShootBall;
+        const byte LerpShotPrepareEventCode = EventCodes.LerpShotPrepare;
+        const byte TackleKickEventCode = EventCodes.TackleKick;
 
         void OnEnable()
         {

@@ -14,10 +14,10 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay
     [Serializable]
     class SpecialMoveHandler : BaseEventHandler
     {
-        const byte SpecialMoveActivateEventCode = 40;
-        const byte SpecialMoveHitEventCode = 41;
-        const byte SpecialMoveSpawnEventCode = 42;
-        const byte SpecialBarUpdateEventCode = 43;
+        const byte SpecialMoveActivateEventCode = EventCodes.SpecialMoveActivate;
+        const byte SpecialMoveHitEventCode = EventCodes.SpecialMoveHit;
+        const byte SpecialMoveSpawnEventCode = EventCodes.SpecialMoveSpawn;
+        const byte SpecialBarUpdateEventCode = EventCodes.SpecialBarUpdate;
 
         const float SpecialBarUpdateInterval = 0.1f;
         float m_lastSpecialBarUpdateTime;

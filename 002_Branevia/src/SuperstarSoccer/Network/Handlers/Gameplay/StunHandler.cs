@@ -38,13 +38,13 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 			stunEvent.StunnedId = pStunned.CharacterId.Value;
 			stunEvent.Duration = new PackedFixed(pDuration);
 			stunEvent.StunType = (sbyte)pStunType;
-			NetworkManager.SendEvent<StunEvent>(30, stunEvent, false);
+			NetworkManager.SendEvent<StunEvent>(EventCodes.Stun, stunEvent, false);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager) {
 			if (p_senderID != NetworkManager.LocalClientId) {
 				byte b = p_eventCode;
-				if (b == 30) {
+				if (b == EventCodes.Stun) {
 					HandleStunEvent(GetEventData<StunEvent>(p_rawData));
 				}
 			}

@@ -225,7 +225,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 			tackleEvent.StartPosition = new PackedVector3(p_character.transform.position);
 			tackleEvent.TargetCharacterId = ((!(owner != null)) ? ((sbyte)(-1)) : owner.Actor.NetworkCharacter.CharacterId.Value);
 			tackleEvent.TargetPosition = new PackedVector3((!(owner != null)) ? (1000f * Vector3.down) : owner.transform.position);
-			NetworkManager.SendEvent<TackleEvent>(10, tackleEvent, false);
+			NetworkManager.SendEvent<TackleEvent>(EventCodes.Tackle, tackleEvent, false);
 		}
 
 		private void SendTackleHitCharacterEvent(int p_id, NetworkCharacter p_attacker, NetworkCharacter p_victim, bool p_ballWasStolen) {
@@ -234,25 +234,25 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 			tackleHitCharacterEvent.AttackerCharacterId = p_attacker.CharacterId.Value;
 			tackleHitCharacterEvent.VictimCharacterId = p_victim.CharacterId.Value;
 			tackleHitCharacterEvent.BallWasStolen = p_ballWasStolen;
-			NetworkManager.SendEvent<TackleHitCharacterEvent>(11, tackleHitCharacterEvent, false);
+			NetworkManager.SendEvent<TackleHitCharacterEvent>(EventCodes.TackleHitCharacter, tackleHitCharacterEvent, false);
 		}
 
 		private void SendTackleDidntHitCharacterEvent(int p_id) {
 			TackleDidntHitCharacterEvent tackleDidntHitCharacterEvent = EventPool<TackleDidntHitCharacterEvent>.Get();
 			tackleDidntHitCharacterEvent.MechanicId = p_id;
-			NetworkManager.SendEvent<TackleDidntHitCharacterEvent>(12, tackleDidntHitCharacterEvent, false);
+			NetworkManager.SendEvent<TackleDidntHitCharacterEvent>(EventCodes.TackleDidntHitCharacter, tackleDidntHitCharacterEvent, false);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager) {
 			if (p_senderID != NetworkManager.LocalClientId) {
 				switch (p_eventCode) {
-					case 10:
+					case EventCodes.Tackle:
 						HandleTackleEvent(GetEventData<TackleEvent>(p_rawData));
 						break;
-					case 11:
+					case EventCodes.TackleHitCharacter:
 						HandleTackleHitCharacterEvent(GetEventData<TackleHitCharacterEvent>(p_rawData));
 						break;
-					case 12:
+					case EventCodes.TackleDidntHitCharacter:
 						HandleTackleDidntHitCharacterEvent(GetEventData<TackleDidntHitCharacterEvent>(p_rawData));
 						break;
 				}

@@ -24,13 +24,13 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match {
 		private static void SendGoalEvent(FieldSide p_team) {
 			GoalEvent goalEvent = EventPool<GoalEvent>.Get();
 			goalEvent.ScorerTeam = (sbyte)(int)p_team;
-			NetworkManager.SendEvent<GoalEvent>(110, goalEvent, false);
+			NetworkManager.SendEvent<GoalEvent>(EventCodes.GoalScored, goalEvent, false);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager) {
 			if (p_senderID != NetworkManager.LocalClientId) {
 				byte b = p_eventCode;
-				if (b == 110) {
+				if (b == EventCodes.GoalScored) {
 					HandleGoalEvent(GetEventData<GoalEvent>(p_rawData));
 				}
 			}

@@ -123,7 +123,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			updateMatchInfoTeamEvent.ChildNameKeys.Add(p_formation.GetMinionName(TeamPosition.Child1));
 			updateMatchInfoTeamEvent.ChildNameKeys.Add(p_formation.GetMinionName(TeamPosition.Child2));
 			updateMatchInfoTeamEvent.ChildNameKeys.Add(p_formation.GetMinionName(TeamPosition.Child3));
-			NetworkManager.SendEvent<UpdateMatchInfoTeamEvent>(103, updateMatchInfoTeamEvent, true);
+			NetworkManager.SendEvent<UpdateMatchInfoTeamEvent>(EventCodes.UpdateMatchInfoTeam, updateMatchInfoTeamEvent, true);
 		}
 
 		private static void SendUpdatePlayerInfoEvent(FieldSide p_team, MatchInfo.Player p_playerInfo)
@@ -138,27 +138,27 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			// The constant version sent here is what the remote side passes to
 			// Matchmaker.CheckClientVersion.
 			updatePlayerInfoEvent.GameClientVersion = 1;
-			NetworkManager.SendEvent<UpdatePlayerInfoEvent>(107, updatePlayerInfoEvent, true);
+			NetworkManager.SendEvent<UpdatePlayerInfoEvent>(EventCodes.UpdatePlayerInfo, updatePlayerInfoEvent, true);
 		}
 
 		private static void SendUpdateMatchInfoStadiumEvent(StadiumModel p_stadium)
 		{
 			UpdateMatchInfoStadiumEvent updateMatchInfoStadiumEvent = EventPool<UpdateMatchInfoStadiumEvent>.Get();
 			updateMatchInfoStadiumEvent.StadiumId = (sbyte)p_stadium;
-			NetworkManager.SendEvent<UpdateMatchInfoStadiumEvent>(104, updateMatchInfoStadiumEvent, true);
+			NetworkManager.SendEvent<UpdateMatchInfoStadiumEvent>(EventCodes.UpdateMatchInfoStadium, updateMatchInfoStadiumEvent, true);
 		}
 
 		private static void SendTeamSelectionFinishedEvent(FieldSide p_team)
 		{
 			TeamSelectionFinishedEvent teamSelectionFinishedEvent = EventPool<TeamSelectionFinishedEvent>.Get();
 			teamSelectionFinishedEvent.TeamId = (sbyte)p_team;
-			NetworkManager.SendEvent<TeamSelectionFinishedEvent>(106, teamSelectionFinishedEvent, true);
+			NetworkManager.SendEvent<TeamSelectionFinishedEvent>(EventCodes.TeamSelectionFinished, teamSelectionFinishedEvent, true);
 		}
 
 		public static void RequestMatchData()
 		{
 			// The request carries no payload; the other client answers with its full state.
-			NetworkManager.SendEvent(105, false);
+			NetworkManager.SendEvent(EventCodes.UpdateMatchInfoRequest, false);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager)
@@ -170,19 +170,19 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			{
 				switch (p_eventCode)
 				{
-				case 103:
+				case EventCodes.UpdateMatchInfoTeam:
 					this.HandleUpdateMatchInfoTeamEvent(base.GetEventData<UpdateMatchInfoTeamEvent>(p_rawData));
 					break;
-				case 104:
+				case EventCodes.UpdateMatchInfoStadium:
 					this.HandleUpdateMatchInfoStadiumEvent(base.GetEventData<UpdateMatchInfoStadiumEvent>(p_rawData));
 					break;
-				case 105:
+				case EventCodes.UpdateMatchInfoRequest:
 					this.HandleUpdateMatchInfoRequestEvent();
 					break;
-				case 106:
+				case EventCodes.TeamSelectionFinished:
 					this.HandleTeamSelectionFinishedEvent(base.GetEventData<TeamSelectionFinishedEvent>(p_rawData));
 					break;
-				case 107:
+				case EventCodes.UpdatePlayerInfo:
 					this.HandleUpdatePlayerInfoEvent(base.GetEventData<UpdatePlayerInfoEvent>(p_rawData));
 					break;
 				}

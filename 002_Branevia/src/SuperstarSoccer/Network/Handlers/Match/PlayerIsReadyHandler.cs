@@ -11,22 +11,22 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 	{
 		public static void SendPlayerReadyEvent()
 		{
-			NetworkManager.SendEvent(100, true);
+			NetworkManager.SendEvent(EventCodes.PlayerIsReady, true);
 		}
 
 		public static void SendMatchEndEvent()
 		{
-			NetworkManager.SendEvent(120, true);
+			NetworkManager.SendEvent(EventCodes.MatchEnd, true);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager)
 		{
 			switch (p_eventCode)
 			{
-			case 100:
+			case EventCodes.PlayerIsReady:
 				NetworkManager.ClientsReady++;
 				break;
-			case 120:
+			case EventCodes.MatchEnd:
 				NetworkManager.ClientsMatchEnded++;
 				break;
 			}

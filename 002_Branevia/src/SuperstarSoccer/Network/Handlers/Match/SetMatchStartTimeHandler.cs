@@ -17,7 +17,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		{
 			SetMatchStartTimeEvent setMatchStartTimeEvent = EventPool<SetMatchStartTimeEvent>.Get();
 			setMatchStartTimeEvent.MatchStartTime = p_startTime;
-			NetworkManager.SendEvent<SetMatchStartTimeEvent>(101, setMatchStartTimeEvent, true);
+			NetworkManager.SendEvent<SetMatchStartTimeEvent>(EventCodes.SetMatchStartTime, setMatchStartTimeEvent, true);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager)
