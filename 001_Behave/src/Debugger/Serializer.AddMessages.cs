@@ -172,11 +172,11 @@ namespace Behave.Debugger
             {
                 ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Behave.Assets.AddAgent), message.GetType());
             }
-            int iD = message.ID;
+            int id = message.ID;
             // Value-type fields are written even when they are zero, so the reader always sees an
             // ID. A negative ID written as Int32 takes ten bytes on the wire.
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(iD, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(id, writer);
             string name = message.Name;
             // A null name is omitted entirely. The reader then leaves Name at its default, so null
             // and "missing" look the same at the other end.
@@ -261,9 +261,9 @@ namespace Behave.Debugger
             {
                 ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Behave.Assets.AddAgentTrees), message.GetType());
             }
-            int iD = message.ID;
+            int id = message.ID;
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(iD, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(id, writer);
             int[] treeIDs = message.TreeIDs;
             if (treeIDs != null)
             {
@@ -459,9 +459,9 @@ namespace Behave.Debugger
             {
                 ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Behave.Assets.AddCollection), message.GetType());
             }
-            int iD = message.ID;
+            int id = message.ID;
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(iD, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(id, writer);
             string name = message.Name;
             if (name != null)
             {
@@ -800,9 +800,9 @@ namespace Behave.Debugger
             {
                 ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Behave.Assets.AddTree), message.GetType());
             }
-            int iD = message.ID;
+            int id = message.ID;
             ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, writer);
-            ProtoBuf.ProtoWriter.WriteInt32(iD, writer);
+            ProtoBuf.ProtoWriter.WriteInt32(id, writer);
             string name = message.Name;
             if (name != null)
             {
@@ -1101,11 +1101,11 @@ namespace Behave.Debugger
             {
                 ProtoBuf.Meta.TypeModel.ThrowUnexpectedSubtype(typeof(Behave.Assets.BroadcastAvailable), message.GetType());
             }
-            byte[] iP = message.IP;
-            if (iP != null)
+            byte[] ip = message.IP;
+            if (ip != null)
             {
                 ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.String, writer);
-                ProtoBuf.ProtoWriter.WriteBytes(iP, writer);
+                ProtoBuf.ProtoWriter.WriteBytes(ip, writer);
             }
             int port = message.Port;
             ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, writer);

@@ -5,12 +5,12 @@ namespace Behave.Debugger
 	internal sealed partial class Serializer : global::ProtoBuf.Meta.TypeModel
 	{
 		/// <summary>
-		/// Fills a Library from a protobuf stream. A non-null include is updated in place, and its
-		/// lists are appended to rather than replaced. If include is null, a new Library is created
+		/// Fills a Library from a protobuf stream. A non-null instance is updated in place, and its
+		/// lists are appended to rather than replaced. If instance is null, a new Library is created
 		/// only when it is first needed. OnDeserialized always runs before the result is returned,
 		/// even on an empty stream.
 		/// </summary>
-		private static global::Behave.Assets.Library Read(global::Behave.Assets.Library include, global::ProtoBuf.ProtoReader reader)
+		private static global::Behave.Assets.Library Read(global::Behave.Assets.Library instance, global::ProtoBuf.ProtoReader reader)
 		{
 			int num;
 			while ((num = reader.ReadFieldHeader()) > 0)
@@ -22,12 +22,12 @@ namespace Behave.Debugger
 					// The Library is created lazily in every branch. NoteObject registers it with
 					// the reader so that AsReference objects further on can point back to it; this
 					// must happen before any nested read.
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var trees = include.m_Trees;
+					var trees = instance.m_Trees;
 					var originalTrees = (object)trees;
 					// Existing items are kept and new ones are appended. A list that already held
 					// 2 trees and receives 3 more on the wire ends with 5.
@@ -51,17 +51,17 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<global::Behave.Assets.Tree> newTrees = (originalTrees != treeList) ? treeList : null;
 					if (newTrees == null)
 						continue;
-					include.m_Trees = newTrees;
+					instance.m_Trees = newTrees;
 					continue;
 				}
 				case 2:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var blueprints = include.m_AgentBlueprints;
+					var blueprints = instance.m_AgentBlueprints;
 					var originalBlueprints = (object)blueprints;
 					var blueprintList = (blueprints ?? new List<global::Behave.Assets.AgentBlueprint>());
 					int fieldNumber3 = reader.FieldNumber;
@@ -75,17 +75,17 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<global::Behave.Assets.AgentBlueprint> newBlueprints = (originalBlueprints != blueprintList) ? blueprintList : null;
 					if (newBlueprints == null)
 						continue;
-					include.m_AgentBlueprints = newBlueprints;
+					instance.m_AgentBlueprints = newBlueprints;
 					continue;
 				}
 				case 3:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var actions = include.m_MandatoryActions;
+					var actions = instance.m_MandatoryActions;
 					var originalActions = (object)actions;
 					// Strings are read by value, so duplicates stay as separate entries and are
 					// not collapsed.
@@ -99,17 +99,17 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<string> newActions = (originalActions != actionList) ? actionList : null;
 					if (newActions == null)
 						continue;
-					include.m_MandatoryActions = newActions;
+					instance.m_MandatoryActions = newActions;
 					continue;
 				}
 				case 4:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var contexts = include.m_MandatoryContexts;
+					var contexts = instance.m_MandatoryContexts;
 					var originalContexts = (object)contexts;
 					var contextList = (contexts ?? new List<string>());
 					int fieldNumber5 = reader.FieldNumber;
@@ -121,17 +121,17 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<string> newContexts = (originalContexts != contextList) ? contextList : null;
 					if (newContexts == null)
 						continue;
-					include.m_MandatoryContexts = newContexts;
+					instance.m_MandatoryContexts = newContexts;
 					continue;
 				}
 				case 5:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var settings = include.m_DebuggerSettings;
+					var settings = instance.m_DebuggerSettings;
 					// The settings arrive as a length-prefixed sub-message. EndSubItem checks that
 					// exactly that length was consumed, so a nested read that under- or over-reads
 					// throws here.
@@ -144,17 +144,17 @@ namespace Behave.Debugger
 					// A null result leaves the previous settings unchanged.
 					if (debuggerSettings == null)
 						continue;
-					include.m_DebuggerSettings = debuggerSettings;
+					instance.m_DebuggerSettings = debuggerSettings;
 					continue;
 				}
 				case 6:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var records = include.m_Records;
+					var records = instance.m_Records;
 					var originalRecords = (object)records;
 					var recordList = (records ?? new List<global::Behave.Assets.Record>());
 					int fieldNumber6 = reader.FieldNumber;
@@ -169,17 +169,17 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<global::Behave.Assets.Record> newRecords = (originalRecords != recordList) ? recordList : null;
 					if (newRecords == null)
 						continue;
-					include.m_Records = newRecords;
+					instance.m_Records = newRecords;
 					continue;
 				}
 				case 7:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
-					var collections = include.m_Collections;
+					var collections = instance.m_Collections;
 					var originalCollections = (object)collections;
 					var collectionList = (collections ?? new List<global::Behave.Assets.Collection>());
 					int fieldNumber7 = reader.FieldNumber;
@@ -192,45 +192,45 @@ namespace Behave.Debugger
 					System.Collections.Generic.List<global::Behave.Assets.Collection> newCollections = (originalCollections != collectionList) ? collectionList : null;
 					if (newCollections == null)
 						continue;
-					include.m_Collections = newCollections;
+					instance.m_Collections = newCollections;
 					continue;
 				}
 				case 8:
 				{
-					if (include == null)
+					if (instance == null)
 					{
-						var created = (include = new global::Behave.Assets.Library());
+						var created = (instance = new global::Behave.Assets.Library());
 						global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 					}
 					// The existing m_NullRecord is passed in as the target, so the stream merges
 					// into it. With AsReference, the call may instead return an instance that was
 					// seen earlier in the stream.
-					var readRecord = (global::Behave.Assets.Record)global::ProtoBuf.BclHelpers.ReadNetObject((object)include.m_NullRecord, reader, 36, typeof(global::Behave.Assets.Record), global::ProtoBuf.BclHelpers.NetObjectOptions.AsReference | global::ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor);
+					var readRecord = (global::Behave.Assets.Record)global::ProtoBuf.BclHelpers.ReadNetObject((object)instance.m_NullRecord, reader, 36, typeof(global::Behave.Assets.Record), global::ProtoBuf.BclHelpers.NetObjectOptions.AsReference | global::ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor);
 					global::Behave.Assets.Record nullRecord = readRecord;
 					if (nullRecord == null)
 						continue;
-					include.m_NullRecord = nullRecord;
+					instance.m_NullRecord = nullRecord;
 					continue;
 				}
 				}
 				// Fields the model does not know are skipped, so newer writers stay readable. Even
 				// then, the Library is created so that an unknown-only stream still yields an
 				// object.
-				if (include == null)
+				if (instance == null)
 				{
-					var created = (include = new global::Behave.Assets.Library());
+					var created = (instance = new global::Behave.Assets.Library());
 					global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 				}
 				reader.SkipField();
 			}
 			// A stream with no fields at all still returns an empty Library rather than null.
-			if (include == null)
+			if (instance == null)
 			{
-				var created = (include = new global::Behave.Assets.Library());
+				var created = (instance = new global::Behave.Assets.Library());
 				global::ProtoBuf.ProtoReader.NoteObject(created, reader);
 			}
-			include.OnDeserialized();
-			return include;
+			instance.OnDeserialized();
+			return instance;
 		}
 		/// <summary>
 		/// Writes a MessageContainer. Field 1 always holds the message type. Fields 2 to 22 hold

@@ -8,21 +8,21 @@ namespace Behave.Debugger
 	internal sealed partial class Serializer : TypeModel
 	{
 		/// <summary>
-		/// Reads one MessageContainer from the current sub-message, reusing a when it is not null.
+		/// Reads one MessageContainer from the current sub-message, reusing instance when it is not null.
 		/// Field 1 carries the MessageType. Fields 2 to 22 each carry one payload message. Any
 		/// other field number is kept as extension data, so fields this reader does not know still
 		/// survive a read followed by a write.
 		/// </summary>
-		private static Behave.Assets.MessageContainer Read(Behave.Assets.MessageContainer a, ProtoReader c)
+		private static Behave.Assets.MessageContainer Read(Behave.Assets.MessageContainer instance, ProtoReader reader)
 		{
-			// The local type starts at MessageType.BroadcastAvailable, which is value 0. a.Type is
+			// The local type starts at MessageType.BroadcastAvailable, which is value 0. instance.Type is
 			// only assigned when field 1 is present, so a message without field 1 leaves Type as
 			// the container's own default.
 			MessageType messageType = MessageType.BroadcastAvailable;
 			int num;
 			// ReadFieldHeader returns 0 at the end of the current message or sub-item, which ends
 			// the loop. The loop does not depend on a declared length.
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
@@ -72,39 +72,39 @@ namespace Behave.Debugger
 																										// registers it through NoteObject before reading
 																										// into it. This lets a reference seen later in the
 																										// stream resolve to this same instance.
-																										if (a == null)
+																										if (instance == null)
 																										{
 																											Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																											ProtoReader.NoteObject(created, c);
-																											a = created;
+																											ProtoReader.NoteObject(created, reader);
+																											instance = created;
 																										}
 																										// Unknown field numbers are appended as extension
 																										// data instead of being skipped. A newer peer can
 																										// therefore add message kinds without breaking this
 																										// reader.
-																										c.AppendExtensionData(a);
+																										reader.AppendExtensionData(instance);
 																									}
 																									else
 																									{
-																										if (a == null)
+																										if (instance == null)
 																										{
 																											Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																											ProtoReader.NoteObject(created, c);
-																											a = created;
+																											ProtoReader.NoteObject(created, reader);
+																											instance = created;
 																										}
 																										// The existing payload is passed into Read so that a
 																										// repeated field 22 merges into the same Ping
 																										// instead of replacing it. A null result leaves the
 																										// current value untouched.
-																										Behave.Assets.MessageContainer target = a;
-																										Behave.Assets.Ping ping = a.Ping;
+																										Behave.Assets.MessageContainer target = instance;
+																										Behave.Assets.Ping ping = instance.Ping;
 																										// StartSubItem and EndSubItem must bracket the
 																										// nested Read. The token bounds the length-prefixed
 																										// payload, and EndSubItem checks that the nested
 																										// reader consumed exactly that length.
-																										SubItemToken token = ProtoReader.StartSubItem(c);
-																										Behave.Assets.Ping result = Read(ping, c);
-																										ProtoReader.EndSubItem(token, c);
+																										SubItemToken token = ProtoReader.StartSubItem(reader);
+																										Behave.Assets.Ping result = Read(ping, reader);
+																										ProtoReader.EndSubItem(token, reader);
 																										if (result != null)
 																										{
 																											target.Ping = result;
@@ -113,17 +113,17 @@ namespace Behave.Debugger
 																								}
 																								else
 																								{
-																									if (a == null)
+																									if (instance == null)
 																									{
 																										Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																										ProtoReader.NoteObject(created, c);
-																										a = created;
+																										ProtoReader.NoteObject(created, reader);
+																										instance = created;
 																									}
-																									Behave.Assets.MessageContainer target = a;
-																									Behave.Assets.RemoveCollection removeCollection = a.RemoveCollection;
-																									SubItemToken token = ProtoReader.StartSubItem(c);
-																									Behave.Assets.RemoveCollection result = Read(removeCollection, c);
-																									ProtoReader.EndSubItem(token, c);
+																									Behave.Assets.MessageContainer target = instance;
+																									Behave.Assets.RemoveCollection removeCollection = instance.RemoveCollection;
+																									SubItemToken token = ProtoReader.StartSubItem(reader);
+																									Behave.Assets.RemoveCollection result = Read(removeCollection, reader);
+																									ProtoReader.EndSubItem(token, reader);
 																									if (result != null)
 																									{
 																										target.RemoveCollection = result;
@@ -132,17 +132,17 @@ namespace Behave.Debugger
 																							}
 																							else
 																							{
-																								if (a == null)
+																								if (instance == null)
 																								{
 																									Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																									ProtoReader.NoteObject(created, c);
-																									a = created;
+																									ProtoReader.NoteObject(created, reader);
+																									instance = created;
 																								}
-																								Behave.Assets.MessageContainer target = a;
-																								Behave.Assets.UpdateCollection updateCollection = a.UpdateCollection;
-																								SubItemToken token = ProtoReader.StartSubItem(c);
-																								Behave.Assets.UpdateCollection result = Read(updateCollection, c);
-																								ProtoReader.EndSubItem(token, c);
+																								Behave.Assets.MessageContainer target = instance;
+																								Behave.Assets.UpdateCollection updateCollection = instance.UpdateCollection;
+																								SubItemToken token = ProtoReader.StartSubItem(reader);
+																								Behave.Assets.UpdateCollection result = Read(updateCollection, reader);
+																								ProtoReader.EndSubItem(token, reader);
 																								if (result != null)
 																								{
 																									target.UpdateCollection = result;
@@ -151,17 +151,17 @@ namespace Behave.Debugger
 																						}
 																						else
 																						{
-																							if (a == null)
+																							if (instance == null)
 																							{
 																								Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																								ProtoReader.NoteObject(created, c);
-																								a = created;
+																								ProtoReader.NoteObject(created, reader);
+																								instance = created;
 																							}
-																							Behave.Assets.MessageContainer target = a;
-																							Behave.Assets.AddCollection addCollection = a.AddCollection;
-																							SubItemToken token = ProtoReader.StartSubItem(c);
-																							Behave.Assets.AddCollection result = Read(addCollection, c);
-																							ProtoReader.EndSubItem(token, c);
+																							Behave.Assets.MessageContainer target = instance;
+																							Behave.Assets.AddCollection addCollection = instance.AddCollection;
+																							SubItemToken token = ProtoReader.StartSubItem(reader);
+																							Behave.Assets.AddCollection result = Read(addCollection, reader);
+																							ProtoReader.EndSubItem(token, reader);
 																							if (result != null)
 																							{
 																								target.AddCollection = result;
@@ -170,17 +170,17 @@ namespace Behave.Debugger
 																					}
 																					else
 																					{
-																						if (a == null)
+																						if (instance == null)
 																						{
 																							Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																							ProtoReader.NoteObject(created, c);
-																							a = created;
+																							ProtoReader.NoteObject(created, reader);
+																							instance = created;
 																						}
-																						Behave.Assets.MessageContainer target = a;
-																						Behave.Assets.UpdateBreakPoint updateBreakPoint = a.UpdateBreakPoint;
-																						SubItemToken token = ProtoReader.StartSubItem(c);
-																						Behave.Assets.UpdateBreakPoint result = Read(updateBreakPoint, c);
-																						ProtoReader.EndSubItem(token, c);
+																						Behave.Assets.MessageContainer target = instance;
+																						Behave.Assets.UpdateBreakPoint updateBreakPoint = instance.UpdateBreakPoint;
+																						SubItemToken token = ProtoReader.StartSubItem(reader);
+																						Behave.Assets.UpdateBreakPoint result = Read(updateBreakPoint, reader);
+																						ProtoReader.EndSubItem(token, reader);
 																						if (result != null)
 																						{
 																							target.UpdateBreakPoint = result;
@@ -189,17 +189,17 @@ namespace Behave.Debugger
 																				}
 																				else
 																				{
-																					if (a == null)
+																					if (instance == null)
 																					{
 																						Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																						ProtoReader.NoteObject(created, c);
-																						a = created;
+																						ProtoReader.NoteObject(created, reader);
+																						instance = created;
 																					}
-																					Behave.Assets.MessageContainer target = a;
-																					Behave.Assets.RemoveBreakPoint removeBreakPoint = a.RemoveBreakPoint;
-																					SubItemToken token = ProtoReader.StartSubItem(c);
-																					Behave.Assets.RemoveBreakPoint result = Read(removeBreakPoint, c);
-																					ProtoReader.EndSubItem(token, c);
+																					Behave.Assets.MessageContainer target = instance;
+																					Behave.Assets.RemoveBreakPoint removeBreakPoint = instance.RemoveBreakPoint;
+																					SubItemToken token = ProtoReader.StartSubItem(reader);
+																					Behave.Assets.RemoveBreakPoint result = Read(removeBreakPoint, reader);
+																					ProtoReader.EndSubItem(token, reader);
 																					if (result != null)
 																					{
 																						target.RemoveBreakPoint = result;
@@ -208,17 +208,17 @@ namespace Behave.Debugger
 																			}
 																			else
 																			{
-																				if (a == null)
+																				if (instance == null)
 																				{
 																					Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																					ProtoReader.NoteObject(created, c);
-																					a = created;
+																					ProtoReader.NoteObject(created, reader);
+																					instance = created;
 																				}
-																				Behave.Assets.MessageContainer target = a;
-																				Behave.Assets.AddBreakPoint addBreakPoint = a.AddBreakPoint;
-																				SubItemToken token = ProtoReader.StartSubItem(c);
-																				Behave.Assets.AddBreakPoint result = Read(addBreakPoint, c);
-																				ProtoReader.EndSubItem(token, c);
+																				Behave.Assets.MessageContainer target = instance;
+																				Behave.Assets.AddBreakPoint addBreakPoint = instance.AddBreakPoint;
+																				SubItemToken token = ProtoReader.StartSubItem(reader);
+																				Behave.Assets.AddBreakPoint result = Read(addBreakPoint, reader);
+																				ProtoReader.EndSubItem(token, reader);
 																				if (result != null)
 																				{
 																					target.AddBreakPoint = result;
@@ -227,17 +227,17 @@ namespace Behave.Debugger
 																		}
 																		else
 																		{
-																			if (a == null)
+																			if (instance == null)
 																			{
 																				Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																				ProtoReader.NoteObject(created, c);
-																				a = created;
+																				ProtoReader.NoteObject(created, reader);
+																				instance = created;
 																			}
-																			Behave.Assets.MessageContainer target = a;
-																			Behave.Assets.RemoveAgent removeAgent = a.RemoveAgent;
-																			SubItemToken token = ProtoReader.StartSubItem(c);
-																			Behave.Assets.RemoveAgent result = Read(removeAgent, c);
-																			ProtoReader.EndSubItem(token, c);
+																			Behave.Assets.MessageContainer target = instance;
+																			Behave.Assets.RemoveAgent removeAgent = instance.RemoveAgent;
+																			SubItemToken token = ProtoReader.StartSubItem(reader);
+																			Behave.Assets.RemoveAgent result = Read(removeAgent, reader);
+																			ProtoReader.EndSubItem(token, reader);
 																			if (result != null)
 																			{
 																				target.RemoveAgent = result;
@@ -246,17 +246,17 @@ namespace Behave.Debugger
 																	}
 																	else
 																	{
-																		if (a == null)
+																		if (instance == null)
 																		{
 																			Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																			ProtoReader.NoteObject(created, c);
-																			a = created;
+																			ProtoReader.NoteObject(created, reader);
+																			instance = created;
 																		}
-																		Behave.Assets.MessageContainer target = a;
-																		Behave.Assets.RemoveTree removeTree = a.RemoveTree;
-																		SubItemToken token = ProtoReader.StartSubItem(c);
-																		Behave.Assets.RemoveTree result = Read(removeTree, c);
-																		ProtoReader.EndSubItem(token, c);
+																		Behave.Assets.MessageContainer target = instance;
+																		Behave.Assets.RemoveTree removeTree = instance.RemoveTree;
+																		SubItemToken token = ProtoReader.StartSubItem(reader);
+																		Behave.Assets.RemoveTree result = Read(removeTree, reader);
+																		ProtoReader.EndSubItem(token, reader);
 																		if (result != null)
 																		{
 																			target.RemoveTree = result;
@@ -265,17 +265,17 @@ namespace Behave.Debugger
 																}
 																else
 																{
-																	if (a == null)
+																	if (instance == null)
 																	{
 																		Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																		ProtoReader.NoteObject(created, c);
-																		a = created;
+																		ProtoReader.NoteObject(created, reader);
+																		instance = created;
 																	}
-																	Behave.Assets.MessageContainer target = a;
-																	Behave.Assets.UpdateOverride updateOverride = a.UpdateOverride;
-																	SubItemToken token = ProtoReader.StartSubItem(c);
-																	Behave.Assets.UpdateOverride result = Read(updateOverride, c);
-																	ProtoReader.EndSubItem(token, c);
+																	Behave.Assets.MessageContainer target = instance;
+																	Behave.Assets.UpdateOverride updateOverride = instance.UpdateOverride;
+																	SubItemToken token = ProtoReader.StartSubItem(reader);
+																	Behave.Assets.UpdateOverride result = Read(updateOverride, reader);
+																	ProtoReader.EndSubItem(token, reader);
 																	if (result != null)
 																	{
 																		target.UpdateOverride = result;
@@ -284,17 +284,17 @@ namespace Behave.Debugger
 															}
 															else
 															{
-																if (a == null)
+																if (instance == null)
 																{
 																	Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																	ProtoReader.NoteObject(created, c);
-																	a = created;
+																	ProtoReader.NoteObject(created, reader);
+																	instance = created;
 																}
-																Behave.Assets.MessageContainer target = a;
-																Behave.Assets.RemoveOverride removeOverride = a.RemoveOverride;
-																SubItemToken token = ProtoReader.StartSubItem(c);
-																Behave.Assets.RemoveOverride result = Read(removeOverride, c);
-																ProtoReader.EndSubItem(token, c);
+																Behave.Assets.MessageContainer target = instance;
+																Behave.Assets.RemoveOverride removeOverride = instance.RemoveOverride;
+																SubItemToken token = ProtoReader.StartSubItem(reader);
+																Behave.Assets.RemoveOverride result = Read(removeOverride, reader);
+																ProtoReader.EndSubItem(token, reader);
 																if (result != null)
 																{
 																	target.RemoveOverride = result;
@@ -303,17 +303,17 @@ namespace Behave.Debugger
 														}
 														else
 														{
-															if (a == null)
+															if (instance == null)
 															{
 																Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-																ProtoReader.NoteObject(created, c);
-																a = created;
+																ProtoReader.NoteObject(created, reader);
+																instance = created;
 															}
-															Behave.Assets.MessageContainer target = a;
-															Behave.Assets.AddOverride addOverride = a.AddOverride;
-															SubItemToken token = ProtoReader.StartSubItem(c);
-															Behave.Assets.AddOverride result = Read(addOverride, c);
-															ProtoReader.EndSubItem(token, c);
+															Behave.Assets.MessageContainer target = instance;
+															Behave.Assets.AddOverride addOverride = instance.AddOverride;
+															SubItemToken token = ProtoReader.StartSubItem(reader);
+															Behave.Assets.AddOverride result = Read(addOverride, reader);
+															ProtoReader.EndSubItem(token, reader);
 															if (result != null)
 															{
 																target.AddOverride = result;
@@ -322,17 +322,17 @@ namespace Behave.Debugger
 													}
 													else
 													{
-														if (a == null)
+														if (instance == null)
 														{
 															Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-															ProtoReader.NoteObject(created, c);
-															a = created;
+															ProtoReader.NoteObject(created, reader);
+															instance = created;
 														}
-														Behave.Assets.MessageContainer target = a;
-														Behave.Assets.ResetTree resetTree = a.ResetTree;
-														SubItemToken token = ProtoReader.StartSubItem(c);
-														Behave.Assets.ResetTree result = Read(resetTree, c);
-														ProtoReader.EndSubItem(token, c);
+														Behave.Assets.MessageContainer target = instance;
+														Behave.Assets.ResetTree resetTree = instance.ResetTree;
+														SubItemToken token = ProtoReader.StartSubItem(reader);
+														Behave.Assets.ResetTree result = Read(resetTree, reader);
+														ProtoReader.EndSubItem(token, reader);
 														if (result != null)
 														{
 															target.ResetTree = result;
@@ -341,17 +341,17 @@ namespace Behave.Debugger
 												}
 												else
 												{
-													if (a == null)
+													if (instance == null)
 													{
 														Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-														ProtoReader.NoteObject(created, c);
-														a = created;
+														ProtoReader.NoteObject(created, reader);
+														instance = created;
 													}
-													Behave.Assets.MessageContainer target = a;
-													Behave.Assets.TickTree tickTree = a.TickTree;
-													SubItemToken token = ProtoReader.StartSubItem(c);
-													Behave.Assets.TickTree result = Read(tickTree, c);
-													ProtoReader.EndSubItem(token, c);
+													Behave.Assets.MessageContainer target = instance;
+													Behave.Assets.TickTree tickTree = instance.TickTree;
+													SubItemToken token = ProtoReader.StartSubItem(reader);
+													Behave.Assets.TickTree result = Read(tickTree, reader);
+													ProtoReader.EndSubItem(token, reader);
 													if (result != null)
 													{
 														target.TickTree = result;
@@ -360,17 +360,17 @@ namespace Behave.Debugger
 											}
 											else
 											{
-												if (a == null)
+												if (instance == null)
 												{
 													Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-													ProtoReader.NoteObject(created, c);
-													a = created;
+													ProtoReader.NoteObject(created, reader);
+													instance = created;
 												}
-												Behave.Assets.MessageContainer target = a;
-												Behave.Assets.SetTreePlugged setTreePlugged = a.SetTreePlugged;
-												SubItemToken token = ProtoReader.StartSubItem(c);
-												Behave.Assets.SetTreePlugged result = Read(setTreePlugged, c);
-												ProtoReader.EndSubItem(token, c);
+												Behave.Assets.MessageContainer target = instance;
+												Behave.Assets.SetTreePlugged setTreePlugged = instance.SetTreePlugged;
+												SubItemToken token = ProtoReader.StartSubItem(reader);
+												Behave.Assets.SetTreePlugged result = Read(setTreePlugged, reader);
+												ProtoReader.EndSubItem(token, reader);
 												if (result != null)
 												{
 													target.SetTreePlugged = result;
@@ -379,17 +379,17 @@ namespace Behave.Debugger
 										}
 										else
 										{
-											if (a == null)
+											if (instance == null)
 											{
 												Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-												ProtoReader.NoteObject(created, c);
-												a = created;
+												ProtoReader.NoteObject(created, reader);
+												instance = created;
 											}
-											Behave.Assets.MessageContainer target = a;
-											Behave.Assets.UpdateTree updateTree = a.UpdateTree;
-											SubItemToken token = ProtoReader.StartSubItem(c);
-											Behave.Assets.UpdateTree result = Read(updateTree, c);
-											ProtoReader.EndSubItem(token, c);
+											Behave.Assets.MessageContainer target = instance;
+											Behave.Assets.UpdateTree updateTree = instance.UpdateTree;
+											SubItemToken token = ProtoReader.StartSubItem(reader);
+											Behave.Assets.UpdateTree result = Read(updateTree, reader);
+											ProtoReader.EndSubItem(token, reader);
 											if (result != null)
 											{
 												target.UpdateTree = result;
@@ -398,17 +398,17 @@ namespace Behave.Debugger
 									}
 									else
 									{
-										if (a == null)
+										if (instance == null)
 										{
 											Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-											ProtoReader.NoteObject(created, c);
-											a = created;
+											ProtoReader.NoteObject(created, reader);
+											instance = created;
 										}
-										Behave.Assets.MessageContainer target = a;
-										Behave.Assets.AddAgentTrees addAgentTrees = a.AddAgentTrees;
-										SubItemToken token = ProtoReader.StartSubItem(c);
-										Behave.Assets.AddAgentTrees result = Read(addAgentTrees, c);
-										ProtoReader.EndSubItem(token, c);
+										Behave.Assets.MessageContainer target = instance;
+										Behave.Assets.AddAgentTrees addAgentTrees = instance.AddAgentTrees;
+										SubItemToken token = ProtoReader.StartSubItem(reader);
+										Behave.Assets.AddAgentTrees result = Read(addAgentTrees, reader);
+										ProtoReader.EndSubItem(token, reader);
 										if (result != null)
 										{
 											target.AddAgentTrees = result;
@@ -417,17 +417,17 @@ namespace Behave.Debugger
 								}
 								else
 								{
-									if (a == null)
+									if (instance == null)
 									{
 										Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-										ProtoReader.NoteObject(created, c);
-										a = created;
+										ProtoReader.NoteObject(created, reader);
+										instance = created;
 									}
-									Behave.Assets.MessageContainer target = a;
-									Behave.Assets.AddTree addTree = a.AddTree;
-									SubItemToken token = ProtoReader.StartSubItem(c);
-									Behave.Assets.AddTree result = Read(addTree, c);
-									ProtoReader.EndSubItem(token, c);
+									Behave.Assets.MessageContainer target = instance;
+									Behave.Assets.AddTree addTree = instance.AddTree;
+									SubItemToken token = ProtoReader.StartSubItem(reader);
+									Behave.Assets.AddTree result = Read(addTree, reader);
+									ProtoReader.EndSubItem(token, reader);
 									if (result != null)
 									{
 										target.AddTree = result;
@@ -436,17 +436,17 @@ namespace Behave.Debugger
 							}
 							else
 							{
-								if (a == null)
+								if (instance == null)
 								{
 									Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-									ProtoReader.NoteObject(created, c);
-									a = created;
+									ProtoReader.NoteObject(created, reader);
+									instance = created;
 								}
-								Behave.Assets.MessageContainer target = a;
-								Behave.Assets.AddAgent addAgent = a.AddAgent;
-								SubItemToken token = ProtoReader.StartSubItem(c);
-								Behave.Assets.AddAgent result = Read(addAgent, c);
-								ProtoReader.EndSubItem(token, c);
+								Behave.Assets.MessageContainer target = instance;
+								Behave.Assets.AddAgent addAgent = instance.AddAgent;
+								SubItemToken token = ProtoReader.StartSubItem(reader);
+								Behave.Assets.AddAgent result = Read(addAgent, reader);
+								ProtoReader.EndSubItem(token, reader);
 								if (result != null)
 								{
 									target.AddAgent = result;
@@ -455,17 +455,17 @@ namespace Behave.Debugger
 						}
 						else
 						{
-							if (a == null)
+							if (instance == null)
 							{
 								Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-								ProtoReader.NoteObject(created, c);
-								a = created;
+								ProtoReader.NoteObject(created, reader);
+								instance = created;
 							}
-							Behave.Assets.MessageContainer target = a;
-							Behave.Assets.InitialStateEnd initialStateEnd = a.InitialStateEnd;
-							SubItemToken token = ProtoReader.StartSubItem(c);
-							Behave.Assets.InitialStateEnd result = Read(initialStateEnd, c);
-							ProtoReader.EndSubItem(token, c);
+							Behave.Assets.MessageContainer target = instance;
+							Behave.Assets.InitialStateEnd initialStateEnd = instance.InitialStateEnd;
+							SubItemToken token = ProtoReader.StartSubItem(reader);
+							Behave.Assets.InitialStateEnd result = Read(initialStateEnd, reader);
+							ProtoReader.EndSubItem(token, reader);
 							if (result != null)
 							{
 								target.InitialStateEnd = result;
@@ -474,17 +474,17 @@ namespace Behave.Debugger
 					}
 					else
 					{
-						if (a == null)
+						if (instance == null)
 						{
 							Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-							ProtoReader.NoteObject(created, c);
-							a = created;
+							ProtoReader.NoteObject(created, reader);
+							instance = created;
 						}
-						Behave.Assets.MessageContainer target = a;
-						Behave.Assets.BroadcastAvailable broadcastAvailable = a.BroadcastAvailable;
-						SubItemToken token = ProtoReader.StartSubItem(c);
-						Behave.Assets.BroadcastAvailable result = Read(broadcastAvailable, c);
-						ProtoReader.EndSubItem(token, c);
+						Behave.Assets.MessageContainer target = instance;
+						Behave.Assets.BroadcastAvailable broadcastAvailable = instance.BroadcastAvailable;
+						SubItemToken token = ProtoReader.StartSubItem(reader);
+						Behave.Assets.BroadcastAvailable result = Read(broadcastAvailable, reader);
+						ProtoReader.EndSubItem(token, reader);
 						if (result != null)
 						{
 							target.BroadcastAvailable = result;
@@ -493,17 +493,17 @@ namespace Behave.Debugger
 				}
 				else
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
 					// The wire values 0 to 20 map one to one onto MessageType members. Each
 					// payload field number equals that value plus 2, so AddAgent is value 2 and
 					// sits in field 4. Renumbering either side breaks compatibility with an
 					// existing peer.
-					int value = c.ReadInt32();
+					int value = reader.ReadInt32();
 					switch (value)
 					{
 					case 0:
@@ -573,87 +573,87 @@ namespace Behave.Debugger
 						// An out-of-range value such as 21 throws instead of being stored. This
 						// means a message type added by a newer peer fails the whole read rather
 						// than being silently dropped.
-						c.ThrowEnumException(typeof(MessageType), value);
+						reader.ThrowEnumException(typeof(MessageType), value);
 						break;
 					}
-					a.Type = messageType;
+					instance.Type = messageType;
 				}
 			}
 			// An empty message, with no fields at all, still yields a fresh registered container,
 			// so callers never get null back.
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.MessageContainer created = new Behave.Assets.MessageContainer();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 
 		/// <summary>
 		/// Writes a Parameter. An exact type match is required because this model has no subtype
 		/// handling, so a derived instance throws instead of losing its extra data.
 		/// </summary>
-		private static void Write( Parameter a, ProtoWriter c)
+		private static void Write( Parameter instance, ProtoWriter writer)
 		{
-			if (a.GetType() != typeof(Parameter))
+			if (instance.GetType() != typeof(Parameter))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(Parameter), a.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(Parameter), instance.GetType());
 			}
-			Behave.Assets.Component m_Component = a.m_Component;
-			if (m_Component != null)
+			Behave.Assets.Component component = instance.m_Component;
+			if (component != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, c);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
 				// The component is written as a net object with AsReference, under key 22. A
 				// component shared by several parameters is emitted once and referenced
 				// afterwards, and the read side uses the same key and options.
-				BclHelpers.WriteNetObject(m_Component, c, 22, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
+				BclHelpers.WriteNetObject(component, writer, 22, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
 			}
-			ParameterType m_Type = a.m_Type;
+			ParameterType type = instance.m_Type;
 			// Context is the default, value 0, so it is not written. The reader starts from
 			// Context, so the round trip is unchanged.
-			if (m_Type != ParameterType.Context)
+			if (type != ParameterType.Context)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.Variant, c);
-				switch (m_Type)
+				ProtoWriter.WriteFieldHeader(2, WireType.Variant, writer);
+				switch (type)
 				{
 				case ParameterType.Context:
-					ProtoWriter.WriteInt32(0, c);
+					ProtoWriter.WriteInt32(0, writer);
 					break;
 				case ParameterType.String:
-					ProtoWriter.WriteInt32(1, c);
+					ProtoWriter.WriteInt32(1, writer);
 					break;
 				case ParameterType.Float:
-					ProtoWriter.WriteInt32(2, c);
+					ProtoWriter.WriteInt32(2, writer);
 					break;
 				default:
 					// Any enum value outside Context, String and Float throws rather than writing
 					// an unknown number.
-					ProtoWriter.ThrowEnumException(c, m_Type);
+					ProtoWriter.ThrowEnumException(writer, type);
 					break;
 				}
 			}
-			string m_Name = a.m_Name;
+			string name = instance.m_Name;
 			// A null name writes no field. On read the field is then absent, and m_Name keeps
 			// whatever value the object already had.
-			if (m_Name != null)
+			if (name != null)
 			{
-				ProtoWriter.WriteFieldHeader(3, WireType.String, c);
-				ProtoWriter.WriteString(m_Name, c);
+				ProtoWriter.WriteFieldHeader(3, WireType.String, writer);
+				ProtoWriter.WriteString(name, writer);
 			}
 		}
 
 		/// <summary>
-		/// Reads a Parameter, merging into a when a is not null. Fields other than 1, 2 and 3 are
+		/// Reads a Parameter, merging into instance when it is not null. Fields other than 1, 2 and 3 are
 		/// skipped and discarded, unlike in the message types that keep extension data.
 		/// </summary>
-		private static  Parameter Read( Parameter a, ProtoReader c)
+		private static  Parameter Read( Parameter instance, ProtoReader reader)
 		{
 			// When field 2 is absent, m_Type is never assigned, so the object's existing or
 			// constructed value stands. This matches the writer, which omits Context.
-			ParameterType m_Type = ParameterType.Context;
+			ParameterType type = ParameterType.Context;
 			int num;
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
@@ -661,24 +661,24 @@ namespace Behave.Debugger
 					{
 						if (num != 3)
 						{
-							if (a == null)
+							if (instance == null)
 							{
 								Behave.Assets.Parameter created = new Parameter();
-								ProtoReader.NoteObject(created, c);
-								a = created;
+								ProtoReader.NoteObject(created, reader);
+								instance = created;
 							}
-							c.SkipField();
+							reader.SkipField();
 						}
 						else
 						{
-							if (a == null)
+							if (instance == null)
 							{
 								Behave.Assets.Parameter created = new Parameter();
-								ProtoReader.NoteObject(created, c);
-								a = created;
+								ProtoReader.NoteObject(created, reader);
+								instance = created;
 							}
-							Behave.Assets.Parameter target = a;
-							string text = c.ReadString();
+							Behave.Assets.Parameter target = instance;
+							string text = reader.ReadString();
 							if (text != null)
 							{
 								target.m_Name = text;
@@ -687,98 +687,98 @@ namespace Behave.Debugger
 					}
 					else
 					{
-						if (a == null)
+						if (instance == null)
 						{
 							Behave.Assets.Parameter created = new Parameter();
-							ProtoReader.NoteObject(created, c);
-							a = created;
+							ProtoReader.NoteObject(created, reader);
+							instance = created;
 						}
-						int value = c.ReadInt32();
+						int value = reader.ReadInt32();
 						switch (value)
 						{
 						case 0:
-							m_Type = ParameterType.Context;
+							type = ParameterType.Context;
 							break;
 						case 1:
-							m_Type = ParameterType.String;
+							type = ParameterType.String;
 							break;
 						case 2:
-							m_Type = ParameterType.Float;
+							type = ParameterType.Float;
 							break;
 						default:
-							c.ThrowEnumException(typeof(ParameterType), value);
+							reader.ThrowEnumException(typeof(ParameterType), value);
 							break;
 						}
-						a.m_Type = m_Type;
+						instance.m_Type = type;
 					}
 				}
 				else
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.Parameter created = new Parameter();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					var target = a;
+					var target = instance;
 					// The existing component is passed in so that reference tracking can reuse or
 					// fill it. This key, 22, must match the one used in Write.
-					Behave.Assets.Component component = (Behave.Assets.Component)BclHelpers.ReadNetObject(a.m_Component, c, 22, typeof(Behave.Assets.Component), BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
+					Behave.Assets.Component component = (Behave.Assets.Component)BclHelpers.ReadNetObject(instance.m_Component, reader, 22, typeof(Behave.Assets.Component), BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
 					if (component != null)
 					{
 						target.m_Component = component;
 					}
 				}
 			}
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.Parameter created = new Parameter();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 
 		/// <summary>
 		/// Writes a ParameterValue. Its parameter is tracked by reference under key 40, so several
 		/// values pointing at one Parameter share a single instance after reading.
 		/// </summary>
-		private static void Write( ParameterValue a, ProtoWriter c)
+		private static void Write( ParameterValue instance, ProtoWriter writer)
 		{
-			if (a.GetType() != typeof(ParameterValue))
+			if (instance.GetType() != typeof(ParameterValue))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(ParameterValue), a.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(ParameterValue), instance.GetType());
 			}
-			Parameter m_Parameter = a.m_Parameter;
-			if (m_Parameter != null)
+			Parameter parameter = instance.m_Parameter;
+			if (parameter != null)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.String, c);
-				BclHelpers.WriteNetObject(m_Parameter, c, 40, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
+				ProtoWriter.WriteFieldHeader(1, WireType.String, writer);
+				BclHelpers.WriteNetObject(parameter, writer, 40, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
 			}
-			string m_StringValue = a.m_StringValue;
-			if (m_StringValue != null)
+			string stringValue = instance.m_StringValue;
+			if (stringValue != null)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.String, c);
-				ProtoWriter.WriteString(m_StringValue, c);
+				ProtoWriter.WriteFieldHeader(2, WireType.String, writer);
+				ProtoWriter.WriteString(stringValue, writer);
 			}
-			float m_FloatValue = a.m_FloatValue;
+			float floatValue = instance.m_FloatValue;
 			// A float of exactly 0 is omitted, so a value of 0 reads back as the field's existing
 			// value rather than as an explicit zero. Negative zero also compares equal to 0 and is
 			// omitted, so its sign is lost.
-			if (m_FloatValue != 0f)
+			if (floatValue != 0f)
 			{
-				ProtoWriter.WriteFieldHeader(3, WireType.Fixed32, c);
-				ProtoWriter.WriteSingle(m_FloatValue, c);
+				ProtoWriter.WriteFieldHeader(3, WireType.Fixed32, writer);
+				ProtoWriter.WriteSingle(floatValue, writer);
 			}
 		}
 
 		/// <summary>
 		/// Reads a ParameterValue. Unknown fields are skipped, not preserved.
 		/// </summary>
-		private static  ParameterValue Read( ParameterValue a, ProtoReader c)
+		private static  ParameterValue Read( ParameterValue instance, ProtoReader reader)
 		{
 			int num;
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
@@ -786,35 +786,35 @@ namespace Behave.Debugger
 					{
 						if (num != 3)
 						{
-							if (a == null)
+							if (instance == null)
 							{
 								Behave.Assets.ParameterValue created = new ParameterValue();
-								ProtoReader.NoteObject(created, c);
-								a = created;
+								ProtoReader.NoteObject(created, reader);
+								instance = created;
 							}
-							c.SkipField();
+							reader.SkipField();
 						}
 						else
 						{
-							if (a == null)
+							if (instance == null)
 							{
 								Behave.Assets.ParameterValue created = new ParameterValue();
-								ProtoReader.NoteObject(created, c);
-								a = created;
+								ProtoReader.NoteObject(created, reader);
+								instance = created;
 							}
-							a.m_FloatValue = c.ReadSingle();
+							instance.m_FloatValue = reader.ReadSingle();
 						}
 					}
 					else
 					{
-						if (a == null)
+						if (instance == null)
 						{
 							Behave.Assets.ParameterValue created = new ParameterValue();
-							ProtoReader.NoteObject(created, c);
-							a = created;
+							ProtoReader.NoteObject(created, reader);
+							instance = created;
 						}
-						Behave.Assets.ParameterValue target = a;
-						string text = c.ReadString();
+						Behave.Assets.ParameterValue target = instance;
+						string text = reader.ReadString();
 						if (text != null)
 						{
 							target.m_StringValue = text;
@@ -823,217 +823,217 @@ namespace Behave.Debugger
 				}
 				else 
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.ParameterValue created = new ParameterValue();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					var target = a;
+					var target = instance;
 					// This key, 40, and these options must stay identical to
 					// Write(ParameterValue), or references will not resolve.
-					Parameter parameter = (Parameter)BclHelpers.ReadNetObject(a.m_Parameter, c, 40, typeof(Parameter), BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
+					Parameter parameter = (Parameter)BclHelpers.ReadNetObject(instance.m_Parameter, reader, 40, typeof(Parameter), BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor);
 					if (parameter != null)
 					{
 						target.m_Parameter = parameter;
 					}
 				}
 			}
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.ParameterValue created = new ParameterValue();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 
 		/// <summary>
 		/// Ticks is always written, even when it is 0. Extension data captured on read is appended
 		/// afterwards, so unknown fields are passed through.
 		/// </summary>
-		private static void Write( Ping a, ProtoWriter c)
+		private static void Write( Ping instance, ProtoWriter writer)
 		{
-			if (a.GetType() != typeof(Ping))
+			if (instance.GetType() != typeof(Ping))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(Ping), a.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(Ping), instance.GetType());
 			}
-			long ticks = a.Ticks;
-			ProtoWriter.WriteFieldHeader(1, WireType.Variant, c);
-			ProtoWriter.WriteInt64(ticks, c);
-			ProtoWriter.AppendExtensionData(a, c);
+			long ticks = instance.Ticks;
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+			ProtoWriter.WriteInt64(ticks, writer);
+			ProtoWriter.AppendExtensionData(instance, writer);
 		}
 
 		/// <summary>
 		/// Reads a Ping. Fields other than 1 are kept as extension data, so a re-written Ping
 		/// forwards them unchanged.
 		/// </summary>
-		private static  Ping Read( Ping a, ProtoReader c)
+		private static  Ping Read( Ping instance, ProtoReader reader)
 		{
 			int num;
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.Ping created = new Ping();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					c.AppendExtensionData(a);
+					reader.AppendExtensionData(instance);
 				}
 				else
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.Ping created = new Ping();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					a.Ticks = c.ReadInt64();
+					instance.Ticks = reader.ReadInt64();
 				}
 			}
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.Ping created = new Ping();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 
 		/// <summary>
 		/// Both coordinates are omitted when they are 0. For example, (0, 3.5) writes only field 2,
 		/// and reading it into a fresh Point gives m_X = 0.
 		/// </summary>
-		private static void Write( Point a, ProtoWriter c)
+		private static void Write( Point instance, ProtoWriter writer)
 		{
-			if (a.GetType() != typeof(Point))
+			if (instance.GetType() != typeof(Point))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(Point), a.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(Point), instance.GetType());
 			}
-			float m_X = a.m_X;
-			if (m_X != 0f)
+			float x = instance.m_X;
+			if (x != 0f)
 			{
-				ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, c);
-				ProtoWriter.WriteSingle(m_X, c);
+				ProtoWriter.WriteFieldHeader(1, WireType.Fixed32, writer);
+				ProtoWriter.WriteSingle(x, writer);
 			}
-			float m_Y = a.m_Y;
-			if (m_Y != 0f)
+			float y = instance.m_Y;
+			if (y != 0f)
 			{
-				ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, c);
-				ProtoWriter.WriteSingle(m_Y, c);
+				ProtoWriter.WriteFieldHeader(2, WireType.Fixed32, writer);
+				ProtoWriter.WriteSingle(y, writer);
 			}
 		}
 
 		/// <summary>
-		/// Reads a Point, merging into a. Because zero fields are not written, reading into a
+		/// Reads a Point, merging into instance. Because zero fields are not written, reading into a
 		/// reused Point with nonzero coordinates keeps the old value for any coordinate that was 0
 		/// when written.
 		/// </summary>
-		private static  Point Read( Point a, ProtoReader c)
+		private static  Point Read( Point instance, ProtoReader reader)
 		{
 			int num;
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
 					if (num != 2)
 					{
-						if (a == null)
+						if (instance == null)
 						{
 							Behave.Assets.Point created = new Point();
-							ProtoReader.NoteObject(created, c);
-							a = created;
+							ProtoReader.NoteObject(created, reader);
+							instance = created;
 						}
-						c.SkipField();
+						reader.SkipField();
 					}
 					else
 					{
-						if (a == null)
+						if (instance == null)
 						{
 							Behave.Assets.Point created = new Point();
-							ProtoReader.NoteObject(created, c);
-							a = created;
+							ProtoReader.NoteObject(created, reader);
+							instance = created;
 						}
-						a.m_Y = c.ReadSingle();
+						instance.m_Y = reader.ReadSingle();
 					}
 				}
 				else
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.Point created = new Point();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					a.m_X = c.ReadSingle();
+					instance.m_X = reader.ReadSingle();
 				}
 			}
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.Point created = new Point();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 
 		/// <summary>
 		/// The ID is always written, including 0, so an agent with ID 0 round-trips explicitly.
 		/// Extension data follows it.
 		/// </summary>
-		private static void Write( RemoveAgent a, ProtoWriter c)
+		private static void Write( RemoveAgent instance, ProtoWriter writer)
 		{
-			if (a.GetType() != typeof(RemoveAgent))
+			if (instance.GetType() != typeof(RemoveAgent))
 			{
-				TypeModel.ThrowUnexpectedSubtype(typeof(RemoveAgent), a.GetType());
+				TypeModel.ThrowUnexpectedSubtype(typeof(RemoveAgent), instance.GetType());
 			}
-			int iD = a.ID;
-			ProtoWriter.WriteFieldHeader(1, WireType.Variant, c);
-			ProtoWriter.WriteInt32(iD, c);
-			ProtoWriter.AppendExtensionData(a, c);
+			int id = instance.ID;
+			ProtoWriter.WriteFieldHeader(1, WireType.Variant, writer);
+			ProtoWriter.WriteInt32(id, writer);
+			ProtoWriter.AppendExtensionData(instance, writer);
 		}
 
 		/// <summary>
 		/// Reads a RemoveAgent. Unknown fields go into extension data so they survive being
 		/// forwarded.
 		/// </summary>
-		private static  RemoveAgent Read( RemoveAgent a, ProtoReader c)
+		private static  RemoveAgent Read( RemoveAgent instance, ProtoReader reader)
 		{
 			int num;
-			while ((num = c.ReadFieldHeader()) > 0)
+			while ((num = reader.ReadFieldHeader()) > 0)
 			{
 				if (num != 1)
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.RemoveAgent created = new RemoveAgent();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
-					c.AppendExtensionData(a);
+					reader.AppendExtensionData(instance);
 				}
 				else
 				{
-					if (a == null)
+					if (instance == null)
 					{
 						Behave.Assets.RemoveAgent created = new RemoveAgent();
-						ProtoReader.NoteObject(created, c);
-						a = created;
+						ProtoReader.NoteObject(created, reader);
+						instance = created;
 					}
 					// A repeated field 1 overwrites the ID, so the last value in the stream wins.
-					a.ID = c.ReadInt32();
+					instance.ID = reader.ReadInt32();
 				}
 			}
-			if (a == null)
+			if (instance == null)
 			{
 				Behave.Assets.RemoveAgent created = new RemoveAgent();
-				ProtoReader.NoteObject(created, c);
-				a = created;
+				ProtoReader.NoteObject(created, reader);
+				instance = created;
 			}
-			return a;
+			return instance;
 		}
 	}
 }

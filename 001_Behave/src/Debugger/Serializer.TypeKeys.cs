@@ -130,21 +130,21 @@ namespace Behave.Debugger {
 	// Keys 58..65 are enums, which cannot be cast from null, so they go through helpers that
 	// substitute the enum's default.
 	case 58:
-	return _58(value, reader);
+	return ReadBoxedTesterType(value, reader);
 	case 59:
-	return _59(value, reader);
+	return ReadBoxedComponentCompletionType(value, reader);
 	case 60:
-	return _60(value, reader);
+	return ReadBoxedChildCompletionType(value, reader);
 	case 61:
-	return _61(value, reader);
+	return ReadBoxedPrioritySelectorType(value, reader);
 	case 62:
-	return _62(value, reader);
+	return ReadBoxedGateType(value, reader);
 	case 63:
-	return _63(value, reader);
+	return ReadBoxedOperatorType(value, reader);
 	case 64:
-	return _64(value, reader);
+	return ReadBoxedMessageType(value, reader);
 	case 65:
-	return _65(value, reader);
+	return ReadBoxedParameterType(value, reader);
 			default:
 			return null;
 			}
@@ -153,14 +153,14 @@ namespace Behave.Debugger {
 		/// A null value means no existing instance, so reading starts from default(TesterType)
 		/// rather than an unboxing cast that would throw.
 		/// </summary>
-		internal static object _58(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.TesterType), reader) : Read((Behave.Assets.TesterType)value, reader); }
-		internal static object _59(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ComponentCompletionType), reader) : Read((Behave.Assets.ComponentCompletionType)value, reader); }
-		internal static object _60(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ChildCompletionType), reader) : Read((Behave.Assets.ChildCompletionType)value, reader); }
-		internal static object _61(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.PrioritySelectorType), reader) : Read((Behave.Assets.PrioritySelectorType)value, reader); }
-		internal static object _62(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.GateType), reader) : Read((Behave.Assets.GateType)value, reader); }
-		internal static object _63(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.OperatorType), reader) : Read((Behave.Assets.OperatorType)value, reader); }
-		internal static object _64(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.MessageType), reader) : Read((Behave.Assets.MessageType)value, reader); }
-		internal static object _65(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ParameterType), reader) : Read((Behave.Assets.ParameterType)value, reader); }
+		internal static object ReadBoxedTesterType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.TesterType), reader) : Read((Behave.Assets.TesterType)value, reader); }
+		internal static object ReadBoxedComponentCompletionType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ComponentCompletionType), reader) : Read((Behave.Assets.ComponentCompletionType)value, reader); }
+		internal static object ReadBoxedChildCompletionType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ChildCompletionType), reader) : Read((Behave.Assets.ChildCompletionType)value, reader); }
+		internal static object ReadBoxedPrioritySelectorType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.PrioritySelectorType), reader) : Read((Behave.Assets.PrioritySelectorType)value, reader); }
+		internal static object ReadBoxedGateType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.GateType), reader) : Read((Behave.Assets.GateType)value, reader); }
+		internal static object ReadBoxedOperatorType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.OperatorType), reader) : Read((Behave.Assets.OperatorType)value, reader); }
+		internal static object ReadBoxedMessageType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.MessageType), reader) : Read((Behave.Assets.MessageType)value, reader); }
+		internal static object ReadBoxedParameterType(object value, ProtoBuf.ProtoReader reader) { return value == null ? Read(default(Behave.Assets.ParameterType), reader) : Read((Behave.Assets.ParameterType)value, reader); }
 		public Serializer() {
 		}
 		/// <summary>
