@@ -43,16 +43,15 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager) {
 			if (p_senderID != NetworkManager.LocalClientId) {
-				byte b = p_eventCode;
-				if (b == EventCodes.Stun) {
+				if (p_eventCode == EventCodes.Stun) {
 					HandleStunEvent(GetEventData<StunEvent>(p_rawData));
 				}
 			}
 		}
 
 		private void HandleStunEvent(StunEvent p_data) {
-			NetworkCharacter character = NetworkCharacterList.GetCharacter((int)p_data.StunnerId);
-			NetworkCharacter character2 = NetworkCharacterList.GetCharacter((int)p_data.StunnedId);
+			NetworkCharacter character = NetworkCharacterList.GetCharacter(p_data.StunnerId);
+			NetworkCharacter character2 = NetworkCharacterList.GetCharacter(p_data.StunnedId);
 			float num = p_data.Duration.ToFloat();
 			StunVulnerability.Actions stunType = (StunVulnerability.Actions)p_data.StunType;
 			if (character != null && character2 != null) {

@@ -75,8 +75,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		private int GetNewMechanicId() {
 			sbyte b = m_nextTackleId;
 			m_nextTackleId = (sbyte)(m_nextTackleId + 1);
-			sbyte b2 = b;
-			return NetworkManager.LocalClientId ^ (b2 << 20);
+			return NetworkManager.LocalClientId ^ (b << 20);
 		}
 
 		private void ClearMechanicId(int p_id) {
@@ -280,8 +279,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 					float num2 = OrientedAngle(vector, asUnityVector);
 					float num3 = OrientedAngle(vector2, asUnityVector);
 					float angle = Mathf.Clamp(num2 - num3, 0f - MaxAngleChangeDegrees, MaxAngleChangeDegrees);
-					Vector3 vector3 = Quaternion.AngleAxis(angle, Vector3.up) * asUnityVector;
-					asUnityVector = vector3;
+					asUnityVector = Quaternion.AngleAxis(angle, Vector3.up) * asUnityVector;
 				}
 				TackleDataEntry tackleDataEntry = new TackleDataEntry();
 				tackleDataEntry.Id = p_data.MechanicId;

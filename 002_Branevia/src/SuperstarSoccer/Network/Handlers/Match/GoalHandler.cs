@@ -23,14 +23,13 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match {
 
 		private static void SendGoalEvent(FieldSide p_team) {
 			GoalEvent goalEvent = EventPool<GoalEvent>.Get();
-			goalEvent.ScorerTeam = (sbyte)(int)p_team;
+			goalEvent.ScorerTeam = (sbyte)p_team;
 			NetworkManager.SendEvent<GoalEvent>(EventCodes.GoalScored, goalEvent, false);
 		}
 
 		public override void HandleEvent(byte p_eventCode, byte[] p_rawData, int p_senderID, NetworkManager p_manager) {
 			if (p_senderID != NetworkManager.LocalClientId) {
-				byte b = p_eventCode;
-				if (b == EventCodes.GoalScored) {
+				if (p_eventCode == EventCodes.GoalScored) {
 					HandleGoalEvent(GetEventData<GoalEvent>(p_rawData));
 				}
 			}

@@ -50,15 +50,13 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		{
 			// FieldSide.Mine is a local alias and is mapped to the real network side before the
 			// locality check.
-			bool flag = p_team == FieldSide.Mine;
-			if (flag)
+			if (p_team == FieldSide.Mine)
 			{
 				p_team = NetworkManager.LocalTeam;
 			}
 			// Remote-team changes and offline play never queue a send, so applying an incoming
 			// formation does not echo it back.
-			bool flag2 = NetworkManager.IsInGame && NetworkManager.IsTeamLocal(p_team);
-			if (flag2)
+			if (NetworkManager.IsInGame && NetworkManager.IsTeamLocal(p_team))
 			{
 				m_formationToSend = p_formation;
 			}
@@ -67,8 +65,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		private void Update()
 		{
 			// Sending from Update batches formation changes to one network event per frame.
-			bool flag = MatchInfoHandler.m_formationToSend != null;
-			if (flag)
+			if (MatchInfoHandler.m_formationToSend != null)
 			{
 				MatchInfoHandler.SendUpdateMatchInfoTeamEvent(NetworkManager.LocalTeam, MatchInfoHandler.m_formationToSend);
 				// Cleared after sending so the same formation is not sent again next frame.
@@ -78,8 +75,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 
 		public static void HandlePlayerInfoUpdated(FieldSide p_team, MatchInfo.Player p_playerInfo)
 		{
-			bool flag = NetworkManager.IsInGame && NetworkManager.IsTeamLocal(p_team);
-			if (flag)
+			if (NetworkManager.IsInGame && NetworkManager.IsTeamLocal(p_team))
 			{
 				MatchInfoHandler.SendUpdatePlayerInfoEvent(p_team, p_playerInfo);
 			}
@@ -89,8 +85,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		{
 			// The flag lets the receiver apply a remote stadium without sending it back, which
 			// would loop between the clients.
-			bool flag = NetworkManager.IsInGame && p_sendNetworkEvent;
-			if (flag)
+			if (NetworkManager.IsInGame && p_sendNetworkEvent)
 			{
 				MatchInfoHandler.SendUpdateMatchInfoStadiumEvent(p_stadium);
 			}
@@ -98,8 +93,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 
 		public static void HandleLocalTeamSelected()
 		{
-			bool flag = NetworkManager.IsInGame;
-			if (flag)
+			if (NetworkManager.IsInGame)
 			{
 				MatchInfoHandler.SendTeamSelectionFinishedEvent(NetworkManager.LocalTeam);
 			}
@@ -165,8 +159,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		{
 			// Events from this client are ignored, so its own broadcasts never overwrite local
 			// state.
-			bool flag = p_senderID == NetworkManager.LocalClientId;
-			if (!flag)
+			if (p_senderID != NetworkManager.LocalClientId)
 			{
 				switch (p_eventCode)
 				{
@@ -192,10 +185,9 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		private void HandleUpdateMatchInfoTeamEvent(UpdateMatchInfoTeamEvent p_data)
 		{
 			FieldSide fieldSide = (FieldSide)p_data.TeamId;
-			bool flag = NetworkManager.IsTeamLocal(fieldSide);
 			// Messages about our own team are dropped so remote data cannot replace the local
 			// line-up.
-			if (!flag)
+			if (!NetworkManager.IsTeamLocal(fieldSide))
 			{
 				CharacterModel characterModel = (CharacterModel)p_data.Captain;
 				CharacterModel characterModel2 = (CharacterModel)p_data.Child1;
@@ -229,8 +221,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 		private void HandleUpdatePlayerInfoEvent(UpdatePlayerInfoEvent p_data)
 		{
 			FieldSide fieldSide = (FieldSide)p_data.TeamId;
-			bool flag = NetworkManager.IsTeamLocal(fieldSide);
-			if (!flag)
+			if (!NetworkManager.IsTeamLocal(fieldSide))
 			{
 				GameFlowFacade.SetPlayerInfo(fieldSide, p_data.PlayerName, p_data.PlayerRating, p_data.PlayerClubId, p_data.PlayerLevel, p_data.PlayerRank);
 				Matchmaker.CheckClientVersion(p_data.GameClientVersion);
@@ -256,8 +247,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			MatchInfoHandler.SendUpdatePlayerInfoEvent(localTeam, matchInfo.GetPlayer(localTeam));
 			// Selection completion is repeated only when it really happened, so the peer does not
 			// move on early.
-			bool localTeamWasSelected = NetworkManager.LocalTeamWasSelected;
-			if (localTeamWasSelected)
+			if (NetworkManager.LocalTeamWasSelected)
 			{
 				MatchInfoHandler.SendTeamSelectionFinishedEvent(localTeam);
 			}
