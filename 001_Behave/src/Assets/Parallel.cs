@@ -32,7 +32,7 @@ namespace Behave.Assets
 		/// are carried over.
 		/// </summary>
 		public Parallel(Parallel original, Tree tree)
-		: base(original as OutputComponent, tree)
+		: base(original, tree)
 		{
 			m_ComponentCompletion = original.m_ComponentCompletion;
 			m_ChildCompletion = original.m_ChildCompletion;

@@ -39,7 +39,7 @@ namespace Behave.Assets
 		/// Only names are copied; records and type stay at their defaults here.
 		/// </summary>
 		public PrioritySelector(PrioritySelector original, Tree tree)
-		: base(original as OutputComponent, tree)
+		: base(original, tree)
 		{
             m_OutputNames = new List<string>(original.m_OutputNames);
 		}

@@ -63,7 +63,7 @@ namespace Branevia.SuperstarSoccer.Animation
 		private bool m_gameStarted;
 		
 		/// <summary>
-		/// Neither field is read or written in the shown code.
+		/// Neither field is read or written.
 		/// </summary>
 		private Quaternion m_circleStartOrientation;
 		private float m_circleStartY;

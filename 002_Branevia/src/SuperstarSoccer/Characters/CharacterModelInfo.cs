@@ -372,17 +372,17 @@ namespace Branevia.SuperstarSoccer.Characters {
         }
 
         public void SetEnableOnSpecialMoveProps(bool p_enable) {
-            foreach (Component objA in SpecialMoveProps) {
-                Renderer renB = objA.GetComponent<Renderer>();
-                if (renB != null && renB.GetComponentInParent<SpecialMovePropAnimation>() == null) {
-                    renB.enabled = p_enable;
+            foreach (Component prop in SpecialMoveProps) {
+                Renderer propRenderer = prop.GetComponent<Renderer>();
+                if (propRenderer != null && propRenderer.GetComponentInParent<SpecialMovePropAnimation>() == null) {
+                    propRenderer.enabled = p_enable;
                 }
             }
 
-            foreach (Component objA in SpecialMovePropShadows) {
-                Renderer renB = objA.GetComponent<Renderer>();
-                if (renB != null && renB.GetComponentInParent<SpecialMovePropAnimation>() == null) {
-                    renB.enabled = p_enable;
+            foreach (Component prop in SpecialMovePropShadows) {
+                Renderer propRenderer = prop.GetComponent<Renderer>();
+                if (propRenderer != null && propRenderer.GetComponentInParent<SpecialMovePropAnimation>() == null) {
+                    propRenderer.enabled = p_enable;
                 }
             }
         }

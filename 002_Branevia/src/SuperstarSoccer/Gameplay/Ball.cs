@@ -724,8 +724,7 @@ namespace Branevia.SuperstarSoccer.Gameplay {
     /// <param name="p_normal">Normal to rebound with, based on ball velocity.</param>
     /// <param name="p_factor">Rebound strength.</param>
     public void Rebound (Vector3 p_normal, float p_factor = 1.0f) {
-      var p_velocity = p_factor * Vector3.Reflect(Velocity, p_normal);
-      ReleaseBall (p_velocity);
+      ReleaseBall (p_factor * Vector3.Reflect(Velocity, p_normal));
     }
     /// <summary>
     /// Rebound the ball towards a direction.
@@ -733,8 +732,7 @@ namespace Branevia.SuperstarSoccer.Gameplay {
     /// <param name="p_direction">Rebound direction.</param>
     /// <param name="p_factor">Rebound strength.</param>
     public void ReboundTowards (Vector3 p_direction, float p_factor = 1.0f) {
-      var p_velocity = p_factor * p_direction;
-      ReleaseBall(p_velocity);
+      ReleaseBall(p_factor * p_direction);
     }
     #endregion
 

@@ -20,7 +20,7 @@ namespace Branevia.SuperstarSoccer.Profile.Persistence
 	{
 
 		/// <summary>
-		/// Unused in the shown code; Clear resets all three references to null.
+		/// Unused; Clear resets all three references to null.
 		/// </summary>
 		private struct ProfileCache
 		{

@@ -144,10 +144,10 @@ namespace Branevia.SuperstarSoccer.UI.Ingame.EndMatch
         IEnumerator WaitForSecondsOrSkipRoutine(float p_seconds)
         {
             m_waitingForSkip = true;
-            float p_elapsed = 0;
-            while (p_elapsed < p_seconds && !m_shouldSkip)
+            float elapsed = 0;
+            while (elapsed < p_seconds && !m_shouldSkip)
             {
-                p_elapsed += Time.deltaTime;
+                elapsed += Time.deltaTime;
                 yield return null;
             }
             m_waitingForSkip = false;
