@@ -79,7 +79,7 @@ namespace Branevia.SuperstarSoccer.Profile
 				//if there's a version mismatch or you're an old account, load default profile
 				//try to get saved profile
 				
-				if (loadedProfile == null || loadedProfile.ProfileVersion != 7)
+				if (loadedProfile == null || loadedProfile.ProfileVersion != SuperstarSoccerProfile.CurrentProfileVersion)
 			    {
 				    m_profile = SuperstarSoccerProfile.DefaultProfile;
                     m_profileIsDirty = true;

@@ -111,8 +111,8 @@ namespace Branevia.SuperstarSoccer.Profile.Model
 					m_cachedDefaultProfile.DefaultLeftTeam = DefaultFormations.GetPlayerDefaultFormation(CharacterModel.Gumball, FieldSide.Left);
 					m_cachedDefaultProfile.DefaultRightTeam = DefaultFormations.GetPlayerDefaultFormation(CharacterModel.Steven, FieldSide.Right);
 					m_cachedDefaultProfile.DefaultAITeam = DefaultFormations.GetComputerDefaultFormation(CharacterModel.Steven, true);
-					m_cachedDefaultProfile.PlayerCasualRating = 1000.0;
-					m_cachedDefaultProfile.PlayerRating = 1000.0;
+					m_cachedDefaultProfile.PlayerCasualRating = RatingCalculator.DefaultCasualRating;
+					m_cachedDefaultProfile.PlayerRating = RatingCalculator.DefaultRankedRating;
 					m_cachedDefaultProfile.CurrentChampionship = null;
 					m_cachedDefaultProfile.HasOnlineAccount = false;
 					m_cachedDefaultProfile.PendingRatingToSend = true;
