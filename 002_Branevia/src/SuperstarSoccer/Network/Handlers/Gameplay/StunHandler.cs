@@ -50,12 +50,12 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		private void HandleStunEvent(StunEvent p_data) {
-			NetworkCharacter character = NetworkCharacterList.GetCharacter(p_data.StunnerId);
-			NetworkCharacter character2 = NetworkCharacterList.GetCharacter(p_data.StunnedId);
-			float num = p_data.Duration.ToFloat();
+			NetworkCharacter stunner = NetworkCharacterList.GetCharacter(p_data.StunnerId);
+			NetworkCharacter stunned = NetworkCharacterList.GetCharacter(p_data.StunnedId);
+			float duration = p_data.Duration.ToFloat();
 			StunVulnerability.Actions stunType = (StunVulnerability.Actions)p_data.StunType;
-			if (character != null && character2 != null) {
-				StunVulnerability.ResolveDribbleVsTackle(character.Actor, character2.Actor, stunType, num);
+			if (stunner != null && stunned != null) {
+				StunVulnerability.ResolveDribbleVsTackle(stunner.Actor, stunned.Actor, stunType, duration);
 			}
 		}
 	}

@@ -73,9 +73,9 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		private int GetNewMechanicId() {
-			sbyte b = m_nextTackleId;
+			sbyte tackleId = m_nextTackleId;
 			m_nextTackleId = (sbyte)(m_nextTackleId + 1);
-			return NetworkManager.LocalClientId ^ (b << 20);
+			return NetworkManager.LocalClientId ^ (tackleId << 20);
 		}
 
 		private void ClearMechanicId(int p_id) {
@@ -91,9 +91,9 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		private static float GetTimeToTackleLine(Vector3 p_position, float p_speed, Vector3 p_startPoint, Vector3 p_direction) {
-			Vector3 vector = Vector3.Project(p_position - p_startPoint, p_direction);
-			float num = Vector3.Distance(p_position, p_startPoint + vector);
-			return num / p_speed;
+			Vector3 alongLine = Vector3.Project(p_position - p_startPoint, p_direction);
+			float distanceToLine = Vector3.Distance(p_position, p_startPoint + alongLine);
+			return distanceToLine / p_speed;
 		}
 
 		private IEnumerator WaitForTackleSuccessRoutine(int p_id) {
@@ -123,16 +123,16 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		public static bool ShouldRollbackTackle(CharacterActor p_attacker, CharacterActor p_target) {
-			int value;
-			if (!m_instance.m_lastTackleId.TryGetValue(p_attacker, out value)) {
+			int tackleId;
+			if (!m_instance.m_lastTackleId.TryGetValue(p_attacker, out tackleId)) {
 				return false;
 			}
 			TackleDataEntry tackleDataEntry;
-			if (!m_instance.m_tackleData.TryGetValue(value, out tackleDataEntry)) {
+			if (!m_instance.m_tackleData.TryGetValue(tackleId, out tackleDataEntry)) {
 				return false;
 			}
-			float p_remainingDuration = 0.001f * (tackleDataEntry.Timestamp - NetworkManager.MatchTimestamp) + tackleDataEntry.Duration;
-			return ShouldRollbackTackle(p_remainingDuration, p_target, tackleDataEntry.StartPosition, tackleDataEntry.Direction);
+			float remainingDuration = 0.001f * (tackleDataEntry.Timestamp - NetworkManager.MatchTimestamp) + tackleDataEntry.Duration;
+			return ShouldRollbackTackle(remainingDuration, p_target, tackleDataEntry.StartPosition, tackleDataEntry.Direction);
 		}
 
 		private static bool ShouldRollbackTackle(float p_remainingDuration, TackleDataEntry tackle) {
@@ -140,19 +140,19 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		public static bool ShouldRollbackTackle(float p_remainingDuration, CharacterActor p_target, Vector3 p_startPosition, Vector3 p_direction) {
-			int p_timestamp = NetworkManager.MatchTimestamp;
-			PlayerState stateAtTimestamp = p_target.NetworkCharacter.GetStateAtTimestamp(p_timestamp, 999999);
+			int nowTimestamp = NetworkManager.MatchTimestamp;
+			PlayerState stateNow = p_target.NetworkCharacter.GetStateAtTimestamp(nowTimestamp, 999999);
 			float characterSpeed = p_target.CharacterMovement.MaxSpeed;
-			float f = GetTimeToTackleLine(stateAtTimestamp.Position, characterSpeed, p_startPosition, p_direction);
-			float f2 = Mathf.Clamp01(f / p_remainingDuration);
-			int p_timestamp2 = NetworkManager.MatchTimestamp + Mathf.RoundToInt(1000f * p_remainingDuration);
-			PlayerState stateAtTimestamp2 = p_target.NetworkCharacter.GetStateAtTimestamp(p_timestamp2, 999999);
-			float f3 = GetTimeToTackleLine(stateAtTimestamp2.Position, characterSpeed, p_startPosition, p_direction);
-			float f4 = Mathf.Clamp01(f3 / p_remainingDuration);
-			float num = 0.7f;
-			float num2 = 0.3f;
-			float num3 = f2 * num + f4 * num2;
-			if (num3 > m_instance.RollbackPredictionThreshold) {
+			float timeToLineNow = GetTimeToTackleLine(stateNow.Position, characterSpeed, p_startPosition, p_direction);
+			float timeToLineRatioNow = Mathf.Clamp01(timeToLineNow / p_remainingDuration);
+			int endTimestamp = NetworkManager.MatchTimestamp + Mathf.RoundToInt(1000f * p_remainingDuration);
+			PlayerState stateAtEnd = p_target.NetworkCharacter.GetStateAtTimestamp(endTimestamp, 999999);
+			float timeToLineAtEnd = GetTimeToTackleLine(stateAtEnd.Position, characterSpeed, p_startPosition, p_direction);
+			float timeToLineRatioAtEnd = Mathf.Clamp01(timeToLineAtEnd / p_remainingDuration);
+			float nowWeight = 0.7f;
+			float endWeight = 0.3f;
+			float rollbackScore = timeToLineRatioNow * nowWeight + timeToLineRatioAtEnd * endWeight;
+			if (rollbackScore > m_instance.RollbackPredictionThreshold) {
 				return true;
 			}
 			return false;
@@ -195,22 +195,22 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 			if (!NetworkManager.IsInGame) {
 				return;
 			}
-			int value;
-			if (!m_lastTackleId.TryGetValue(p_attacker, out value)) {
+			int tackleId;
+			if (!m_lastTackleId.TryGetValue(p_attacker, out tackleId)) {
 				return;
 			}
-			TackleDataEntry tackleDataEntry = m_tackleData[value];
-			bool num = p_attacker.HasBall || p_victim.HasBall;
+			TackleDataEntry tackleDataEntry = m_tackleData[tackleId];
+			bool ballInvolved = p_attacker.HasBall || p_victim.HasBall;
 			if (p_victim.IsLocal) {
-				SendTackleHitCharacterEvent(value, p_attacker.NetworkCharacter, p_victim.NetworkCharacter, num);
-				if (num) {
+				SendTackleHitCharacterEvent(tackleId, p_attacker.NetworkCharacter, p_victim.NetworkCharacter, ballInvolved);
+				if (ballInvolved) {
 					tackleDataEntry.WaitingForSufferedTackleConfirmation = false;
-					ClearMechanicId(value);
+					ClearMechanicId(tackleId);
 				}
-			} else if (num) {
+			} else if (ballInvolved) {
 				tackleDataEntry.WaitingForAttackedTackleConfirmation = true;
 				tackleDataEntry.Victim = p_victim;
-				StartCoroutine(RollbackPredictionRoutine(value));
+				StartCoroutine(RollbackPredictionRoutine(tackleId));
 			}
 		}
 
@@ -259,39 +259,39 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
 		}
 
 		private float OrientedAngle(Vector3 p_from, Vector3 p_to) {
-			float num = Vector3.Angle(p_from, p_to);
-			num *= Mathf.Sign(Vector3.Cross(p_from, p_to).y);
-			return num;
+			float angle = Vector3.Angle(p_from, p_to);
+			angle *= Mathf.Sign(Vector3.Cross(p_from, p_to).y);
+			return angle;
 		}
 
 		private void HandleTackleEvent(TackleEvent p_data) {
-			NetworkCharacter character = NetworkCharacterList.GetCharacter(p_data.CharacterId);
-			if (character != null) {
-				Vector3 asUnityVector = p_data.TackleDirection.AsUnityVector3;
-				float num = 1f;
-				NetworkCharacter character2 = NetworkCharacterList.GetCharacter(p_data.TargetCharacterId);
-				Vector3 asUnityVector2 = p_data.StartPosition.AsUnityVector3;
-				Vector3 asUnityVector3 = p_data.TargetPosition.AsUnityVector3;
-				if (character2 != null) {
-					Vector3 vector = asUnityVector3 - asUnityVector2;
-					Vector3 vector2 = character2.transform.position - character.transform.position;
-					num = Mathf.Clamp(vector2.magnitude / vector.magnitude, MinSpeedFactor, MaxSpeedFactor);
-					float num2 = OrientedAngle(vector, asUnityVector);
-					float num3 = OrientedAngle(vector2, asUnityVector);
-					float angle = Mathf.Clamp(num2 - num3, 0f - MaxAngleChangeDegrees, MaxAngleChangeDegrees);
-					asUnityVector = Quaternion.AngleAxis(angle, Vector3.up) * asUnityVector;
+			NetworkCharacter attacker = NetworkCharacterList.GetCharacter(p_data.CharacterId);
+			if (attacker != null) {
+				Vector3 direction = p_data.TackleDirection.AsUnityVector3;
+				float speedFactor = 1f;
+				NetworkCharacter target = NetworkCharacterList.GetCharacter(p_data.TargetCharacterId);
+				Vector3 startPosition = p_data.StartPosition.AsUnityVector3;
+				Vector3 targetPosition = p_data.TargetPosition.AsUnityVector3;
+				if (target != null) {
+					Vector3 sentOffset = targetPosition - startPosition;
+					Vector3 currentOffset = target.transform.position - attacker.transform.position;
+					speedFactor = Mathf.Clamp(currentOffset.magnitude / sentOffset.magnitude, MinSpeedFactor, MaxSpeedFactor);
+					float sentAngle = OrientedAngle(sentOffset, direction);
+					float currentAngle = OrientedAngle(currentOffset, direction);
+					float angle = Mathf.Clamp(sentAngle - currentAngle, 0f - MaxAngleChangeDegrees, MaxAngleChangeDegrees);
+					direction = Quaternion.AngleAxis(angle, Vector3.up) * direction;
 				}
 				TackleDataEntry tackleDataEntry = new TackleDataEntry();
 				tackleDataEntry.Id = p_data.MechanicId;
 				tackleDataEntry.Timestamp = p_data.Timestamp;
-				tackleDataEntry.StartPosition = character.transform.position;
-				tackleDataEntry.Direction = asUnityVector;
+				tackleDataEntry.StartPosition = attacker.transform.position;
+				tackleDataEntry.Direction = direction;
 				m_tackleData[p_data.MechanicId] = tackleDataEntry;
-				m_lastTackleId[character.Actor] = p_data.MechanicId;
-				character.LastMechanicTimestamp = p_data.Timestamp;
-				character.Actor.Mechanics.InterruptAllMechanics();
-				character.Actor.Mechanics.Tackle(asUnityVector, num);
-				tackleDataEntry.Duration = character.Actor.Mechanics.GetTackleDuration();
+				m_lastTackleId[attacker.Actor] = p_data.MechanicId;
+				attacker.LastMechanicTimestamp = p_data.Timestamp;
+				attacker.Actor.Mechanics.InterruptAllMechanics();
+				attacker.Actor.Mechanics.Tackle(direction, speedFactor);
+				tackleDataEntry.Duration = attacker.Actor.Mechanics.GetTackleDuration();
 			}
 			if (NetworkManager.DebugOptions.AutoDribble) {
 				CoroutineTools.InvokeLater(NetworkManager.DebugOptions.AutoDribbleDelay, delegate {

@@ -189,22 +189,22 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			// line-up.
 			if (!NetworkManager.IsTeamLocal(fieldSide))
 			{
-				CharacterModel characterModel = (CharacterModel)p_data.Captain;
-				CharacterModel characterModel2 = (CharacterModel)p_data.Child1;
-				CharacterModel characterModel3 = (CharacterModel)p_data.Child2;
-				CharacterModel characterModel4 = (CharacterModel)p_data.Child3;
+				CharacterModel captain = (CharacterModel)p_data.Captain;
+				CharacterModel child1 = (CharacterModel)p_data.Child1;
+				CharacterModel child2 = (CharacterModel)p_data.Child2;
+				CharacterModel child3 = (CharacterModel)p_data.Child3;
 				MatchInfoHandler.Log("HandleUpdateMatchInfoTeamEvent team:{0} captain:{1} child1:{2} child2:{3} child3:{4}", new object[]
 				{
 					fieldSide,
-					characterModel,
-					characterModel2,
-					characterModel3,
-					characterModel4
+					captain,
+					child1,
+					child2,
+					child3
 				});
-				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Captain, characterModel);
-				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child1, characterModel2);
-				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child2, characterModel3);
-				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child3, characterModel4);
+				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Captain, captain);
+				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child1, child1);
+				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child2, child2);
+				GameFlowFacade.SetCharacterModel(fieldSide, TeamPosition.Child3, child3);
 				GameFlowFacade.SetCharacterItems(fieldSide, p_data.CaptainItems, p_data.GoalkeeperItems);
 				// Names are applied only when all three keys arrive; otherwise earlier names
 				// remain.
@@ -230,9 +230,9 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 
 		private void HandleUpdateMatchInfoStadiumEvent(UpdateMatchInfoStadiumEvent p_data)
 		{
-			StadiumModel p_stadiumModel = (StadiumModel)p_data.StadiumId;
+			StadiumModel stadium = (StadiumModel)p_data.StadiumId;
 			// false keeps HandleStadiumUpdated from sending the stadium straight back.
-			GameFlowFacade.SetStadium(p_stadiumModel, false);
+			GameFlowFacade.SetStadium(stadium, false);
 			NetworkManager.StadiumWasSelected = true;
 		}
 
