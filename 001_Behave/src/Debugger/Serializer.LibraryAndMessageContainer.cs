@@ -205,7 +205,7 @@ namespace Behave.Debugger
 					// The existing m_NullRecord is passed in as the target, so the stream merges
 					// into it. With AsReference, the call may instead return an instance that was
 					// seen earlier in the stream.
-					var readRecord = (global::Behave.Assets.Record)global::ProtoBuf.BclHelpers.ReadNetObject((object)instance.m_NullRecord, reader, 36, typeof(global::Behave.Assets.Record), global::ProtoBuf.BclHelpers.NetObjectOptions.AsReference | global::ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor);
+					var readRecord = (global::Behave.Assets.Record)global::ProtoBuf.BclHelpers.ReadNetObject(instance.m_NullRecord, reader, 36, typeof(global::Behave.Assets.Record), global::ProtoBuf.BclHelpers.NetObjectOptions.AsReference | global::ProtoBuf.BclHelpers.NetObjectOptions.UseConstructor);
 					global::Behave.Assets.Record nullRecord = readRecord;
 					if (nullRecord == null)
 						continue;

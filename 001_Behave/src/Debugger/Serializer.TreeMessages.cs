@@ -232,7 +232,7 @@ namespace Behave.Debugger
             // AsReference writes a given library instance once and encodes later occurrences as
             // references to it. UseConstructor lets the reader build a new instance when none is
             // supplied. Key 38 pairs this write with the matching Read.
-            if (library != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); BclHelpers.WriteNetObject((object)library, writer, 38, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
+            if (library != null) { ProtoWriter.WriteFieldHeader(1, WireType.String, writer); BclHelpers.WriteNetObject(library, writer, 38, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
             string name = obj.m_Name;
             // Null name and null comment are omitted. An empty string is non-null and is still
             // written.
@@ -241,12 +241,12 @@ namespace Behave.Debugger
             {
                 List<Component> components = obj.m_Components;
                 foreach (Component component in components)
-                { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); BclHelpers.WriteNetObject((object)component, writer, 22, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
+                { ProtoWriter.WriteFieldHeader(3, WireType.String, writer); BclHelpers.WriteNetObject(component, writer, 22, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
             }
             Connection connection = obj.m_BaseConnection;
             // A null base connection writes no field 4, so a reader leaves m_BaseConnection as it
             // was. Key 33 pairs with the Read side.
-            if (connection != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); BclHelpers.WriteNetObject((object)connection, writer, 33, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
+            if (connection != null) { ProtoWriter.WriteFieldHeader(4, WireType.String, writer); BclHelpers.WriteNetObject(connection, writer, 33, BclHelpers.NetObjectOptions.AsReference | BclHelpers.NetObjectOptions.UseConstructor); }
             float frequency = obj.m_Frequency;
             // A frequency of exactly 0 is omitted, so the reader keeps whatever default the Tree
             // constructor sets instead of reading a 0. NaN is not equal to 0, so it is written.

@@ -314,9 +314,9 @@ namespace Behave.Debugger {
             if (obj.m_Type != default(global::Behave.Assets.TesterType)) {
                 global::ProtoBuf.ProtoWriter.WriteFieldHeader(2, global::ProtoBuf.WireType.Variant, writer);
                 switch (obj.m_Type) {
-                    case global::Behave.Assets.TesterType.Larger: global::ProtoBuf.ProtoWriter.WriteInt32((int) 0, writer); break;
-                    case global::Behave.Assets.TesterType.Smaller: global::ProtoBuf.ProtoWriter.WriteInt32((int) 1, writer); break;
-                    case global::Behave.Assets.TesterType.Equal: global::ProtoBuf.ProtoWriter.WriteInt32((int) 2, writer); break;
+                    case global::Behave.Assets.TesterType.Larger: global::ProtoBuf.ProtoWriter.WriteInt32(0, writer); break;
+                    case global::Behave.Assets.TesterType.Smaller: global::ProtoBuf.ProtoWriter.WriteInt32(1, writer); break;
+                    case global::Behave.Assets.TesterType.Equal: global::ProtoBuf.ProtoWriter.WriteInt32(2, writer); break;
                     default:
                         global::ProtoBuf.ProtoWriter.ThrowEnumException(writer, obj.m_Type);
                         break;
