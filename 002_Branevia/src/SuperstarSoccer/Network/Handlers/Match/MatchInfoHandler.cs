@@ -131,7 +131,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Match
 			updatePlayerInfoEvent.PlayerRank = (sbyte)p_playerInfo.PlayerRank;
 			// The constant version sent here is what the remote side passes to
 			// Matchmaker.CheckClientVersion.
-			updatePlayerInfoEvent.GameClientVersion = 1;
+			updatePlayerInfoEvent.GameClientVersion = Matchmaker.GameClientVersion;
 			NetworkManager.SendEvent<UpdatePlayerInfoEvent>(EventCodes.UpdatePlayerInfo, updatePlayerInfoEvent, true);
 		}
 
