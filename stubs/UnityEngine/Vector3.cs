@@ -58,8 +58,11 @@ namespace UnityEngine
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
 
+		// As in Unity, 0 when either vector has no length.
 		public static float Angle(Vector3 from, Vector3 to)
 		{
+			if (from.sqrMagnitude * to.sqrMagnitude < 1e-30f)
+				return 0f;
 			return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 		}
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Branevia.Actors.Business;
+using Branevia.Actors.FSM;
 using Branevia.Common.Math.Delaunay.View;
 using Branevia.SuperstarSoccer.Actor;
 using Branevia.SuperstarSoccer.AI;
@@ -366,6 +368,49 @@ namespace Branevia.Tests
 			EngineLoop.Run(30);
 			Assert.True(carrier.transform.position.x > -9f && carrier.HasBall);
 			NoExceptions();
+		}
+
+		[Fact]
+		public void KeeperDiveScalesTheReactionsClipJumpToTheInterceptDistance()
+		{
+			CharacterActor keeper = MakePlayer(CharacterModel.DefensiveKid, FieldSide.Left);
+			JumpDefense dive = AddThreeStep<JumpDefense>(Child(keeper.gameObject, "Dive"));
+			dive.CatchIntroAnimation = dive.CatchActiveAnimation = dive.CatchRecoveryAnimation = new AnimationClip();
+			dive.PalmIntroAnimation = dive.PalmActiveAnimation = dive.PalmRecoveryAnimation = new AnimationClip();
+			dive.SetDirection(new Vector3(3.2f, 0f, 0f));
+
+			dive.Prepare(1f, GoalKeeperAgent.DefenseReactionType.Catch);
+			Near(3.2f / keeper.ModelInfo.CatchJumpDistance, dive.MoveMechanic.RootMotionMultiplier);
+			dive.Prepare(1f, GoalKeeperAgent.DefenseReactionType.Palm);
+			Near(3.2f / keeper.ModelInfo.PalmJumpDistance, dive.MoveMechanic.RootMotionMultiplier);
+		}
+
+		enum Step { First, Second }
+
+		sealed class Steps : Fsm<IActor, Step>
+		{
+			public override void CreateStates() { InitStates(new StateBase[] { new Entered(Step.First, true), new Entered(Step.Second, false) }, Step.First); }
+		}
+
+		// A state that, once entered, asks for the next one from its OnEnterState.
+		sealed class Entered : Fsm<IActor, Step>.StateBase
+		{
+			readonly Step m_type;
+			readonly bool m_goOn;
+			public Entered(Step p_type, bool p_goOn) { m_type = p_type; m_goOn = p_goOn; }
+			public override Step StateType { get { return m_type; } }
+			public override void OnEnterState() { if (m_goOn) m_fsm.SetNextState(Step.Second); }
+		}
+
+		[Fact]
+		public void StateMachineTakesAChangeAskedForOnEnteringAtTheNextUpdate()
+		{
+			Steps steps = new Steps();
+			steps.Init(null);
+			steps.Update();
+			Assert.Equal(Step.First, steps.CurrentStateType);
+			steps.Update();
+			Assert.Equal(Step.Second, steps.CurrentStateType);
 		}
 
 		[Fact]

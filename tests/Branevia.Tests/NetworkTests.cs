@@ -355,6 +355,10 @@ namespace Branevia.Tests
 			rival.Send(EventCodes.GKReaction, new GKReactionEvent { Team = (sbyte)FieldSide.Left, InterceptPosition = new PackedVector3(Vector3.zero), InterceptPositionTime = new PackedFixed(0.5f), PalmReboundVector = new PackedVector3(Vector3.zero) });
 			rival.Send(EventCodes.TeamSelectionFinished, new TeamSelectionFinishedEvent { TeamId = (sbyte)FieldSide.Right });
 			Assert.True(RunUntil(() => NetworkManager.RemoteTeamWasSelected));
+			// The keeper's save roll reaches the other client as rolled.
+			Branevia.SuperstarSoccer.Signals.Gameplay.OnGKChanceRoll.Dispatch(FieldSide.Left, 0.7f);
+			Assert.True(RunUntil(() => rival.Got(EventCodes.GKChanceRoll)));
+			Assert.Equal(0.7f, (float)rival.Read<GKChanceRollEvent>(EventCodes.GKChanceRoll).ChanceRoll);
 
 			Assert.Equal(2, NetworkManager.ClientsReady);
 			Assert.Equal(1, NetworkManager.ClientsMatchEnded);
@@ -500,6 +504,10 @@ namespace Branevia.Tests
 			BytePacker.PackPoint(data, 0, new Vector3(-10f, 12f, 5f), min, max, 14, 8, 10, true);
 			BytePacker.UnpackPoint(data, 0, out ball, min, max, 14, 8, 10);
 			Assert.True(Vector3.Distance(new Vector3(-10f, 10f, 5f), ball) < 0.05f, "ball read back as " + ball);
+			// Its velocity, falling straight down, reads back straight down.
+			BytePacker.PackVector3(data, 0, new Vector3(0f, -9f, 0f), Vector3.zero, Vector3.one * 30f);
+			BytePacker.UnpackVector3(data, 0, out ball, Vector3.zero, Vector3.one * 30f);
+			Assert.True(Vector3.Distance(new Vector3(0f, -9f, 0f), ball) < 0.1f, "velocity read back as " + ball);
 		}
 
 		[Fact]

@@ -52,6 +52,7 @@ namespace Behave.Debugger
         private DateTime m_LastPing;
         private System.Threading.Timer m_PingTimer;
         private Queue<ProtocolMessage> m_IncomingQueue = new Queue<ProtocolMessage>();
+        private readonly object m_SendLock = new object();
 
         public ProtocolMessageHandler onReceive;
 
@@ -204,15 +205,19 @@ namespace Behave.Debugger
             if (!Valid)
                 return;
             var data = message.GetBytes();
-            m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)));
-            m_Socket.Send(data, 0, data.Length, SocketFlags.None);
+            lock (m_SendLock)
+            {
+                m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(data.Length)));
+                m_Socket.Send(data, 0, data.Length, SocketFlags.None);
+            }
         }
 
         public void Ping()
         {
             if (!Valid)
                 return;
-            m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(0)));
+            lock (m_SendLock)
+                m_Socket.Send(BitConverter.GetBytes(IPAddress.HostToNetworkOrder(0)));
         }
 
         public override void Dispose()

@@ -8,8 +8,8 @@ namespace Branevia.Utilities
     public static class RandomTools
     {
         /// <summary>
-        /// Returns default(T) for a null or empty list; with a predicate it walks the list in order
-        /// and falls back to the last item, which may not satisfy the predicate.
+        /// Returns default(T) for a null or empty list; with a predicate it picks among the matching
+        /// items and falls back to the last item when none matches.
         /// </summary>
         public static T GetRandomItem<T>(this IList<T> p_list, Predicate<T> p_condition = null)
         {
@@ -27,13 +27,22 @@ namespace Branevia.Utilities
         }
 
         /// <summary>
-        /// Each item owns a slot of 1/Count; a rejected item shifts the target left by one slot
-        /// instead of growing the covered range. With 4 items, step is 0.25.
+        /// Each matching item owns one slot of a range as long as the number of matches; rejected
+        /// items own none. With 2 matches of 4 items, the target lies in 0..2.
         /// </summary>
         private static T GetRandomItemWithPredicate<T>(IList<T> p_list, Predicate<T> p_condition)
         {
-            float randomValue = UnityEngine.Random.value;
-            float step = 1f / p_list.Count;
+            int matches = 0;
+            for (int i = 0; i < p_list.Count; i++)
+            {
+                if (p_condition(p_list[i]))
+                {
+                    matches++;
+                }
+            }
+
+            float randomValue = UnityEngine.Random.value * matches;
+            float step = 1f;
             float totalSteps = step;
 
             for (int i = 0; i < p_list.Count; i++)
@@ -47,14 +56,9 @@ namespace Branevia.Utilities
 
                     totalSteps += step;
                 }
-                else
-                {
-                    randomValue -= step;
-                }
             }
 
-            // Reached when rounding leaves the target past the last covered slot, or when no item
-            // matches.
+            // Reached only when no item matches.
             return p_list[p_list.Count - 1];
         }
 

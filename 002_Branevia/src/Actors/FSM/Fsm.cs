@@ -185,9 +185,9 @@ namespace Branevia.Actors.FSM
         public void Resume() { m_pause = false; }
 
         /// <summary>
-        /// The old state exits before the new one enters. The request is cleared after
-        /// OnEnterState, so a SetNextState made inside OnEnterState is lost. Requesting the current
-        /// state again runs its exit and enter.
+        /// The old state exits before the new one enters. The request is cleared before
+        /// OnEnterState, so a SetNextState made inside OnEnterState is applied on the next Update.
+        /// Requesting the current state again runs its exit and enter.
         /// </summary>
         protected void CheckStateChange()
         {
@@ -204,9 +204,9 @@ namespace Branevia.Actors.FSM
             }
 
             m_currentState = m_nextState;
-            m_currentState.OnEnterState();
-
             m_nextState = null;
+
+            m_currentState.OnEnterState();
         }      
 
 

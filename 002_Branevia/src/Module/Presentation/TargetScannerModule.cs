@@ -125,8 +125,7 @@ namespace Branevia.Module.Presentation
             this.Angle = p_angle;
             this.m_radius = p_radius;
             this.m_scanInterval = p_scanInterval;
-            // The mask argument is treated as a layer index and turned into a single-bit mask.
-            this.m_targetMask = (LayerMask)(1 << (int)p_targetMask);
+            this.m_targetMask = p_targetMask;
             this.m_selector = TargetSelectorFactory.GetSelector(new TargetSelectorParams() {
                 OwnTransform = this.m_transform,
                 SelectorType = p_type

@@ -106,8 +106,7 @@ namespace Branevia.SuperstarSoccer.Gameplay.Mechanics
                 IntroAnimation = CatchIntroAnimation;
                 ActiveAnimation = CatchActiveAnimation;
                 RecoveryAnimation = CatchRecoveryAnimation;
-                // Both branches take their jump distance from PalmJumpDistance.
-                m_animJumpDistance = Actor.ModelInfo.PalmJumpDistance;
+                m_animJumpDistance = Actor.ModelInfo.CatchJumpDistance;
             }
         }
 

@@ -8,7 +8,7 @@ namespace Branevia.SuperstarSoccer.Network.Events
     public class GKChanceRollEvent : TBase
     {
         public sbyte Team { get; set; }
-        public sbyte ChanceRoll { get; set; }
+        public double ChanceRoll { get; set; }
 
         public void Write(TProtocol oprot)
         {
@@ -16,8 +16,8 @@ namespace Branevia.SuperstarSoccer.Network.Events
             oprot.WriteFieldBegin(new TField("Team", TType.Byte, 1));
             oprot.WriteByte(Team);
             oprot.WriteFieldEnd();
-            oprot.WriteFieldBegin(new TField("ChanceRoll", TType.Byte, 2));
-            oprot.WriteByte(ChanceRoll);
+            oprot.WriteFieldBegin(new TField("ChanceRoll", TType.Double, 2));
+            oprot.WriteDouble(ChanceRoll);
             oprot.WriteFieldEnd();
             oprot.WriteFieldStop();
             oprot.WriteStructEnd();
@@ -38,8 +38,8 @@ namespace Branevia.SuperstarSoccer.Network.Events
                     case 1 when field.Type == TType.Byte:
                         Team = iprot.ReadByte();
                         break;
-                    case 2 when field.Type == TType.Byte:
-                        ChanceRoll = iprot.ReadByte();
+                    case 2 when field.Type == TType.Double:
+                        ChanceRoll = iprot.ReadDouble();
                         break;
                     default:
                         TProtocolUtil.Skip(iprot, field.Type);

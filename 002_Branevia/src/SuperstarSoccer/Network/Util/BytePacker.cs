@@ -280,7 +280,7 @@ namespace Branevia.SuperstarSoccer.Network.Util
                 longAngle = -longAngle;
             }
 
-            float latAngle = Vector3.Angle(tmpVector, p_value);
+            float latAngle = Mathf.Abs(90f - Vector3.Angle(Vector3.up, p_value));
 
             if (p_value.y > 0) {
                 latAngle = -latAngle;

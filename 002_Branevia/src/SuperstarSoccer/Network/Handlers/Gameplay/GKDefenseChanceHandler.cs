@@ -41,9 +41,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
             GKChanceRollEvent lEvent = EventPool<GKChanceRollEvent>.Get();
 
             lEvent.Team = (sbyte) pGKTeam;
-            // The float is cast to sbyte, so any fraction is dropped and the roll has to lie
-            // between -128 and 127 to arrive unchanged; 42.7 arrives as 42.
-            lEvent.ChanceRoll = (sbyte) pChanceRoll;
+            lEvent.ChanceRoll = pChanceRoll;
 
             NetworkManager.SendEvent(GK_CHANCE_ROLL_EVENT, lEvent, false);
         }
@@ -60,7 +58,7 @@ namespace Branevia.SuperstarSoccer.Network.Handlers.Gameplay {
             // A roll that arrives while the match timer is stopped is discarded.
             if(NetworkManager.IsInGame && MatchController.MatchTimerRunning) {
                 FieldSide gkTeam = (FieldSide) p_data.Team;
-                float chanceRoll = p_data.ChanceRoll;
+                float chanceRoll = (float) p_data.ChanceRoll;
 
                 CharacterActor lGoalkeeper = CharacterManager.GetGoalKeeper(gkTeam);
 

@@ -63,7 +63,9 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
         /// </summary>
         IEnumerator AddXPRoutine(int p_xpAmount, Action<float> p_normalizedValueCallback, Action p_endCallback)
         {
-            // A looping sound whose starting pitch is set from the current fill.
+            // A looping sound whose starting pitch is set from the current fill; one still looping
+            // from an earlier call is stopped, as its handle is replaced.
+            _sfx.Stop();
             _sfx = DoctorAudio.Play("sfx_ui_ingame_endmatch_pointcount_loop", loop:true);
             _sfx.SetPitch(Mathf.Lerp(MinPitchForDeliverAudio, MaxPitchForDeliverAudio, XPSlider.value));
 
@@ -136,6 +138,13 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Component
                 TestAddXPNow = false;
                 AddXP(TestXPToAdd);
             }
+        }
+
+        // A coroutine ended with the object never reaches its own Stop, so its looping sound is
+        // stopped here.
+        void OnDestroy()
+        {
+            _sfx.Stop();
         }
 
         protected override void StartValue()

@@ -73,9 +73,9 @@ namespace Branevia.SuperstarSoccer.UI.MainMenu.Controller
         {
             ScreenView.SetupBrackets(p_targetState, false);
 
-            // A Center standing is treated as the player having been knocked out, which plays the
-            // failed animation.
-            if (GameFlowFacade.Championship.PlayerStanding == EPlayerStanding.Disqualified)
+            // A Disqualified standing means the player was knocked out, which plays the failed
+            // animation.
+            if (p_targetState.PlayerStanding == EPlayerStanding.Disqualified)
             {
                 ScreenView.SetTrigger("Failed");
                 ScreenView.SetupFailedCell(p_targetState.PlayerTeam.Captain);
