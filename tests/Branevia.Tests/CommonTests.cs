@@ -22,11 +22,14 @@ using Branevia.SuperstarSoccer.UI;
 using Branevia.SuperstarSoccer.UI.Ingame;
 using Branevia.SuperstarSoccer.UI.Ingame.Component;
 using Branevia.SuperstarSoccer.UI.MainMenu.Component;
+using Branevia.SuperstarSoccer.UI.MainMenu.Component.Championship;
 using Branevia.SuperstarSoccer.UI.MainMenu.Controller;
 using Branevia.SuperstarSoccer.UI.MainMenu.Flow;
 using Branevia.SuperstarSoccer.UI.MainMenu.Model;
 using Branevia.SuperstarSoccer.UI.MainMenu.Screen;
+using Branevia.SuperstarSoccer.UI.MainMenu.View.Championship;
 using Branevia.SuperstarSoccer.Utilities;
+using Branevia.Utilities;
 using InControl;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -331,6 +334,45 @@ namespace Branevia.Tests
 			Assert.Empty(Playing(group));
 		}
 
+		[Fact]
+		public void XpBarsLoopSoundStopsWhenAddedTwiceOrDestroyedMidway()
+		{
+			CleanWorld(true);
+			List<AudioSource> group = AudioGroup("sfx_ui_ingame_endmatch_pointcount_loop", 1, 1f);
+			GameObject bar = new GameObject("XP");
+			bar.AddComponent<Animator>();
+			PlayerStatsComponent stats = bar.AddComponent<PlayerStatsComponent>();
+			stats.LevelNumberLabel = bar.AddComponent<Text>();
+			stats.TotalXPLabel = new GameObject("Total").AddComponent<Text>();
+			stats.XPSlider = bar.AddComponent<Slider>();
+			stats.RollingLabel = new GameObject("Rolling").AddComponent<RollingValueComponent>();
+			stats.RollingLabel.Speed = 1000f;
+			EngineLoop.Frame();
+
+			stats.AddXP(30);
+			stats.AddXP(30);
+			EngineLoop.Run(30);
+			Assert.DoesNotContain(Playing(group), s => s.isPlaying);
+			stats.AddXP(30);
+			EngineLoop.Frame();
+			Assert.Single(Playing(group), s => s.isPlaying);
+			UnityEngine.Object.Destroy(bar);
+			EngineLoop.Frame();
+			Assert.DoesNotContain(Playing(group), s => s.isPlaying);
+		}
+
+		[Fact]
+		public void RandomPickWithAConditionTakesOnlyMatchingItems()
+		{
+			int[] items = { 1, 2, 3, 4 };
+			for (int i = 0; i < 50; i++)
+				Assert.Equal(1, items.GetRandomItem(v => v == 1));
+			HashSet<int> picked = new HashSet<int>();
+			for (int i = 0; i < 200; i++)
+				picked.Add(items.GetRandomItem(v => v % 2 == 0));
+			Assert.Equal(new[] { 2, 4 }, picked.OrderBy(v => v));
+		}
+
 		static DelaunaySetView DelaunaySet(params Vector3[] p_points)
 		{
 			DelaunaySetView set = new GameObject("Formation").AddComponent<DelaunaySetView>();
@@ -553,6 +595,41 @@ namespace Branevia.Tests
 			manager.ClearPreviousScreen();
 			ScreensManager.CloseScreen(EScreenType.ChooseGameMode);
 			Assert.True(ScreensManager.CurrentScreen == EScreenType.None && ScreensManager.SpawnedScreen == null);
+		}
+
+		[Fact]
+		public void ChampionshipBracketsWithoutAChampionshipPlayASimulatedRound()
+		{
+			CleanWorld(true);
+			GameFlowFacade.ResetChampionship();
+			ScreensManager manager = Menu(EScreenType.ChampionshipBrackets);
+			GameObject screen = manager.GetComponentInChildren<ScreenDefinition>().gameObject;
+			screen.SetActive(false);
+			ChampionshipScreenView view = screen.AddComponent<ChampionshipScreenView>();
+			view.CaptainContainer = new GameObject("Cell");
+			view.CaptainContainer.AddComponent<ChampionshipCaptainCellComponent>();
+			view.FailedCellContainer = new GameObject("Failed").transform;
+			view.RoundNameComponent = new GameObject("Round").AddComponent<ChampionshipRoundNameComponent>();
+			view.RoundNameComponent.RoundName = view.RoundNameComponent.gameObject.AddComponent<Text>();
+			view.LoserFinalGO = new GameObject("LoserFinal");
+			view.LeaveButtonGO = new GameObject("Leave");
+			screen.AddComponent<ChampionshipScreenController>().ScreenView = view;
+			screen.SetActive(true);
+			List<string> errors = new List<string>();
+			Application.LogCallback collect = (m, st, t) => { if (t == LogType.Exception) errors.Add(m); };
+			Application.logMessageReceived += collect;
+			try
+			{
+				ScreensManager.ShowScreen(EScreenType.ChampionshipBrackets);
+				// The simulated round moves on after 1.5 s.
+				EngineLoop.Run(120);
+			}
+			finally
+			{
+				Application.logMessageReceived -= collect;
+			}
+			Assert.Empty(errors);
+			Assert.True(view.LeaveButtonGO.activeSelf);
 		}
 
 		[Fact]
