@@ -243,13 +243,14 @@ namespace Branevia.SuperstarSoccer.Network
                                                                         , Ball.Instance.RigidBodyDrag
                                                                         , (_currentState.Timestamp - _receivedState.Timestamp) * ExtrapolationFactor / 1000.0f);
                 Vector3 newPosition = ntp.Position;
-                // Clamping to the radius keeps the predicted ball from going below the ground.
-                newPosition.y = Mathf.Max(newPosition.y, Ball.Instance.Radius);
 
                 // update the ghost
                 if(ReceivedBallGhost != null)
                 {
                     ReceivedBallGhost.gameObject.SetActive(ShowReceivedGhost && _receivedState.Position != Vector3.zero);
+                    // Clamping to the radius keeps the predicted ball from showing below the
+                    // ground.
+                    newPosition.y = Mathf.Max(newPosition.y, Ball.Instance.Radius);
                     ReceivedBallGhost.position = newPosition;
                 }
 
